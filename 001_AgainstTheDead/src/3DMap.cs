@@ -19,7 +19,7 @@ namespace AgainstTheDead
         /// Gives the extents of the ragged grid. Y is the floor count, Z is the longest row list on
         /// any floor, and X is the longest cell list in any row. With no floors, all three are 0.
         /// </summary>
-        public void MaxCoords(out int lngMaxX, out int lngMaxY, out int lngMaxZ)
+        public void MaxCoords(ref int lngMaxX, ref int lngMaxY, ref int lngMaxZ)
         {
             lngMaxX = 0;
             // Y needs no scan because every floor adds exactly one level.

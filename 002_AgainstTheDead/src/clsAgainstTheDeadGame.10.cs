@@ -30,7 +30,7 @@ namespace AgainstTheDead
             clsMenu oMenu = null;
             clsPuppet oPuppet;
             clsPickItem oShowPurchaseItem = null;
-            clsLevelScriptMgr.cstNPCharType lngShowAcquiredTag = clsLevelScriptMgr.cstNPCharType.Root;
+            clsLevelScriptMgr.cstNPCharType lngShowAcquiredTag = clsLevelScriptMgr.cstNPCharType.cstNone;
 
         try
         {
@@ -227,21 +227,21 @@ namespace AgainstTheDead
 
                             switch (oShowPurchaseItem.lngPickItemType)
                             {
-                                case clsLevelScriptMgr.cstNPCharType.s9mmClip:
+                                case clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm:
                                     strDescription1 = oMsgMgr.GetMsg(62).strMessage.Replace("*1", pyrPlayer1.lngAmmo09mm.ToString());
                                     break;
 
 
-                                case clsLevelScriptMgr.cstNPCharType.s12gaClip:
+                                case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
                                     strDescription1 = oMsgMgr.GetMsg(cstMenuPosPercent).strMessage.Replace("*1", pyrPlayer1.lngAmmo12ga.ToString());
                                     break;
 
-                                case clsLevelScriptMgr.cstNPCharType.sFirstAidKit:
+                                case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
                                     strDescription1 = oMsgMgr.GetMsg(56).strMessage + ": " + pyrPlayer1.lngHealth.ToString() + "/" + pyrPlayer1.lngHealthMax.ToString();
                                     break;
 
-                                case clsLevelScriptMgr.cstNPCharType.sPistol:
-                                case clsLevelScriptMgr.cstNPCharType.sRevolver:
+                                case clsLevelScriptMgr.cstNPCharType.cstBeretta:
+                                case clsLevelScriptMgr.cstNPCharType.cstSigSauer:
                                     // PlayerDamageByType also fills strDescription3 through its
                                     // out parameter, so the third line here comes from the armory,
                                     // not from this switch.
@@ -270,8 +270,8 @@ namespace AgainstTheDead
                                         strDescription2 = oMsgMgr.GetMsg(cstShowControlsBtnSizeTms2).strMessage + ":";
                                     break;
 
-                                case clsLevelScriptMgr.cstNPCharType.sOverback:
-                                case clsLevelScriptMgr.cstNPCharType.sOverUnder:
+                                case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
+                                case clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun:
                                     lngDamage = armArmory.PlayerDamageByType(cstWeapon.cstShotGun, out strDescription3);
 
                                     if (!(0 == lngDamage))

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
-using AgainstTheDeadLib;
 using System.IO;
 
 namespace AgainstTheDead
@@ -153,6 +152,54 @@ namespace AgainstTheDead
             cstStoreUpgrade,
             cstStoreDowngrade,
             cstStoreShortOnAmmo
+        }
+        /// <summary>
+        /// Menu captions: each value is the ID of the caption's text in the message manager.
+        /// </summary>
+        public enum cstControlMessages
+        {
+            cstMainMenu = 1,
+            cstHowToPlayMenu = 2,
+            cstContentLocked = 3,
+            cstTrialWarningMsg = 3,
+            cstPlayGameMenu = 4,
+            cstSoundCtrlMenuSel = 5,
+            cstGetContentMenu = 6,
+            cstExitGameMenuSel = 7,
+            cstExitGameMenu = 8,
+            cstMenuOptionYes = 9,
+            cstMenuOptionNo = 10,
+            cstEndLevelMenu = 11,
+            cstPausedMenu = 12,
+            cstSoundCtrlMenu = 13,
+            cstPlayerDeathMenu = 15,
+            cstGoBackMenu = 18,
+            cstSoundVolumeMenu = 20,
+            // The sound window keeps this row but never shows it, so it has no text of its own.
+            cstSoundFXVolumeMenu = 22,
+            cstMenuTextMsgSel = 22,
+            cstTrialExitMenu = 23,
+            cstStoreIntroMenuYes = 29,
+            cstStoreIntroMenuNo = 30,
+            cstStoreIntroMenu = 31,
+            cstStoreMainMenu = 31,
+            cstStoreBuyItemMenu = 32,
+            cstStoreUpgradePlayerMenu = 33,
+            cstStoreContinueMenu = 34,
+            cstMoneyAvailableMenu = 54,
+            cstMoneyUpgradesMenu = 58,
+            cstPauseResumeMenu = 66,
+            cstPlayerDeathAnswerNo = 68,
+            cstPauseGiveUpMenu = 69,
+            cstTurnCtrlMenu = 70,
+            cstTurnDegreesMenu = 71,
+            cstChooseLevelMenu = 88,
+            cstLevelNumMenuSel = 89,
+            cstTutorialLevelMenuSel = 90,
+            cstMustBuyAmmoMenu = 91,
+            cstMustBuyAmmoYes = 92,
+            cstMustBuyAmmoNo = 93,
+            cstHowToPlay01Msg = 501
         }
         public enum cstNPCharAttackType
         {

@@ -353,15 +353,15 @@ namespace AgainstTheDead
             mobHoldTimeOut = new clsMob();
 
             //cached load npchar Zombie
-            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstNPCharZombie, 8, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstZombie01A, 8, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
             //cached load npchar Lunatic
-            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstNPCharLunatic, 6, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstZombie02A, 6, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
             //cached NPChar Robber
-            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstNPCharRobber, 3, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstZombie01C, 3, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
             //cached NPChar Militant
-            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstNPCharMilitant, 3, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstZombie02D, 3, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
             //cached NPChar Watchguard
-            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstNPCharWatchguard, 2, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            mobEnemies.AddCachedNPChar(clsLevelScriptMgr.cstNPCharType.cstZombie01D, 2, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
 
             #endregion
 
@@ -370,7 +370,7 @@ namespace AgainstTheDead
             clsPickItem pckItem = null;
             pitPurchaseItems = new clsPickItemList();
 
-            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstNPCharWeapGirl,
+            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm,
                                                                    new Vector3(0, 0, -200),
                                                                    0, 0, 0, 0, clsLevelScriptMgr.cstNPCharType.cstNone),
                                                                 ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
@@ -378,33 +378,33 @@ namespace AgainstTheDead
             // AddPickItem appends to the list, so the last entry is the item just added. Each
             // PreSetDisplayShell call has to follow its own add directly.
             pckItem = pitPurchaseItems.lstPickItems[pitPurchaseItems.lstPickItems.Count - 1];
-            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(52), (float)clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.26f, 25);
+            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(52), clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.26f, 25);
 
             //-----
-            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstNPCharShootGirl,
+            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga,
                                                                    new Vector3(0, 0, -200),
                                                                    0, 0, 0, 0, clsLevelScriptMgr.cstNPCharType.cstNone),
                                                                 ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
 
             pckItem = pitPurchaseItems.lstPickItems[pitPurchaseItems.lstPickItems.Count - 1];
-            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(53), (float)clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.28f, 30);
+            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(53), clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.28f, 30);
             //-----
-            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstNPCharWeapGirl_70p,
+            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstHealthPack01,
                                                                    new Vector3(0, 0, -200),
                                                                    0, 0, 0, 0, clsLevelScriptMgr.cstNPCharType.cstNone),
                                                                 ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
 
             pckItem = pitPurchaseItems.lstPickItems[pitPurchaseItems.lstPickItems.Count - 1];
-            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(40), (float)clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.224f, 30);
+            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(40), clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.224f, 30);
 
             //-----
-            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstNPCharWeapGirlA3_70p,
+            pitPurchaseItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun,
                                                                    new Vector3(0, 0, -200),
                                                                    0, 0, 0, 0, clsLevelScriptMgr.cstNPCharType.cstNone),
                                                                 ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
             
             pckItem = pitPurchaseItems.lstPickItems[pitPurchaseItems.lstPickItems.Count - 1];
-            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(46), (float)clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.224f, 30);
+            pckItem.PreSetDisplayShell(oMsgMgr.GetMsg(46), clsAgainstTheDeadGame.cstPickDisplayShellBottomY, 0.224f, 30);
             #endregion
 
             #region Viewer Set Camera Properties & 3D Manager Properties

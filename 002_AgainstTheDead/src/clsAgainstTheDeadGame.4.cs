@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using AgainstTheDeadLib;
 
 namespace AgainstTheDead
 {
@@ -19,94 +18,6 @@ namespace AgainstTheDead
     /// </summary>
     public partial class clsAgainstTheDeadGame : Microsoft.Xna.Framework.Game
     {
-        public const int cstMaxCellsToUpdateStd = 80;
-        public const int cstControlTextSpace = 24;
-        public const int cstBubbleTxtRowHeight = 26;
-        public const int cstCurtainCounter = 75;
-        public const int cstFlockSideRangeAngle2 = 74;
-        public const int cstSpawnRotDelta = 72;
-        public const string cstBeretta = "Beretta";
-
-        private GraphicsDeviceManager grpGraphics;
-
-        private cstGamePhase lngGamePhase;                  //contains the game phase for the 3D map mode
-        private cstGamePhase lngCloseCurtainsNextPhase;     //after applying the curtain down effect 
-        //based upon the "lngGamePhase" it goes to a certain phase
-        private cstOnMarksPhase lngOnMarksPhase;            //only used if lngGamePhase == cstOnMarks
-        private clsGenerateMap mapGenerator;                //the wonderfull labyrinth generator 
-        private cls3DMap mapWorldMap;                       //3D Depth based cell map of the labyrinth
-        private cls3DMapSpecialCell mclEndCell;             //Last territory cell to reach to level up
-        private clsLabyrinth lbrWorldMap;                   //logical map (level based)
-        private clsLabGateMgr gteLabGateMgr;                //just in case there are hidden gates
-        private clsViewer vwrViewer;                        //the player camera manager with some vectors
-        private clsAnimLibrary libAnimations;               //library (models and animations)
-        private clsPlayer pyrPlayer1;                       //the avatar the user can control
-        private IMessageMgr oMsgMgr;                        //Language levels (was intended but not implemented in game)
-        private clsLevelMgr oLevelMgr;                      //stages and waves stuff (some load from the InMemory asset)
-        private clsLevelIniMgr oLevelIniMgr;                //for storage in the isolated storage stuff (they are not the 
-        //same as the ones for testing within the visual studio assets)
-        private clsMob mobEnemies;                          //babies and wandering dead guys
-        private clsMob mobTeleport;                         //dead guys teleporting in a gate
-        private clsMob mobHoldTimeOut;
-        private clsPickItemList pitPickItems;
-        private clsPuppet pptSalesGirl;                     //stands in the store
-        private clsPuppet pptChest01;
-        private clsDirectionMgr dirMgrHelper;               //manages the 3D 90 degrees stuff, and another constants
-        private List<clsPuppet> lstTheatrePuppets;          //puppet participators in the story playing theatre
-        private clsWeaponBelt bltWeaponBelt;                //hand weapon controller, holster and draw weapon management
-        private clsArmory armArmory;                        //this is the weapons armory
-        private List<cls3DMapSpecialCell> lstBossCells;
-        private Random rndRandomMgr;
-        private int lngCurtainIndex;
-        private int lngGameLevel;                           //zero based game level identifier
-        private bool blnLevelCleared;
-        private bool blnSetLevelIntroTheatre;
-        private bool blnApplyIniFile;
-        private bool blnTheatreBossHasViewer;               //for the intro boss
-        private cstCurtainPhase lngCurtainPhase;
-        private cstPlayingSong lngPlayingSong;
-        //Buffered texts literals
-        private string strControlEnemiesInSight;            
-        private string strControlKills;
-        private string strControlScore;
-        private string strControlDrawWpn;
-        private string strControlDrawHolster;
-        private string strControlAmmo;
-        private string strControlKeys;
-        private string strControlWave;
-        private string strControlAccept;
-        private string strControlBack;
-        private string strControlSelect;
-        private string strControlTurn;
-        private string strControlMove;
-        private string strControlForward;
-        private string strControlBackward;
-        private string strControlSideStep;
-        private string strControlCancel;
-        private string strControlChangeWpn;
-        private string strControlAction;
-        private string strControlShowControls;
-        private string strControlSelectWpn;
-        private string strControlShoot;
-        private string strControl180Turn;
-        private string strControlReload;
-        private string strControlGameMenu;
-        private bool blnMessagesCached;
-
-        //background assets
-
-        private List<clsBackGndItem> lstBackgroundItemsDay01;
-
-        private string strErrors;
-
-        //UI managers
-
-        private IQuickWnd oMyCurrentWnd;                    //if it is nothing it means it will be the play camera instead
-        private cstMenuPhase lngMenuPhase;
-        private clsCreditTextCol oMyCredits;                //only for dev
-        private bool blnIsTrialMode;
-        private clsCellFXMgrCol lstShaders;
-
         /// <summary>
         /// Called when graphics resources need to be unloaded.
         /// </summary>
@@ -415,13 +326,13 @@ namespace AgainstTheDead
                 {
                     switch (mapWorldMap.lstSpecialCells[lngIterator].lngType)
                     {
-                        case cls3DMapSpecialCell.cstSpecialCellType.cstPlayerBorn:
+                        case cst3DMapSpcCellStart:
                             mclBornCell = mapWorldMap.lstSpecialCells[lngIterator];
                             break;
-                        case cls3DMapSpecialCell.cstSpecialCellType.cstEnd:
+                        case cst3DMapSpcCellEnd:
                             mclEndCell = mapWorldMap.lstSpecialCells[lngIterator];
                             break;
-                        case cls3DMapSpecialCell.cstSpecialCellType.cstStore:
+                        case cst3DMapSpcCellGateKey:
 
                             // Cell indices become world coordinates with 1300 units per cell, and
                             // 0.5 puts the point in the cell centre. For example, index X 3, Z 7
@@ -430,15 +341,15 @@ namespace AgainstTheDead
                             dblScalerVector.Y = 0;
                             dblScalerVector.Z = 0.5f + mapWorldMap.lstSpecialCells[lngIterator].lngIndexZ;
 
-                            // Every store cell gets a health kit pickup at its centre.
-                            pitPickItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.clsHealthKit,
+                            // Every gate-key cell gets a gate key pickup at its centre.
+                            pitPickItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstGateKey,
                                 1300.0f * dblScalerVector, mapWorldMap.lstSpecialCells[lngIterator].lngIndexX,
                                 mapWorldMap.lstSpecialCells[lngIterator].lngIndexY, //2009 09-09
                                 mapWorldMap.lstSpecialCells[lngIterator].lngIndexZ,
-                                0, clsLevelScriptMgr.cstNPCharType.cstUnknown), ref dirMgrHelper, ref libAnimations,
+                                0, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations,
                                 Content, grpGraphics.GraphicsDevice);
                             break;
-                        case cls3DMapSpecialCell.cstSpecialCellType.cstBoss:
+                        case cst3DMapSpcCellBossCell:
                             lstBossCells.Add(mapWorldMap.lstSpecialCells[lngIterator]);
                             break;
                     }

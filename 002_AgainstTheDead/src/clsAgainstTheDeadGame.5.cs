@@ -12,7 +12,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 
-using AgainstTheDeadLib;
 
 namespace AgainstTheDead
 {
@@ -287,7 +286,7 @@ namespace AgainstTheDead
               if (null != oLevelMgr.spwEnemies)
               {
                 itmChar = oLevelMgr.spwEnemies.Spawn(pyrPlayer1.pptPlayer, blnNPCChooseTeleport, 
-                  oLevelMgr.ctlMobLevel.lngSpawnRotDelta, clsLevelScriptMgr.cstNPCharType.cstNormalCharType, 
+                  oLevelMgr.ctlMobLevel.lngSpawnRotDelta, clsLevelScriptMgr.cstNPCharType.cstRandom, 
                   false, ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr);
                 // A held character leaves the hold list only when Spawn finds a place for it; the
                 // spawn gap then restarts from the level's value.
@@ -542,13 +541,13 @@ namespace AgainstTheDead
                   strErrors = ("My my, no boss cells!!!!");
                   // MANUAL SPAWNING - SPECIAL
                   itmBossChar = oLevelMgr.spwEnemies.Spawn(pyrPlayer1.pptPlayer, false, oLevelMgr.ctlMobLevel.lngSpawnRotDelta,
-                    clsLevelScriptMgr.cstNPCharType.cstBossCharType, true, ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr);
+                    clsLevelScriptMgr.cstNPCharType.cstGateKey, true, ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr);
                   // Placement is tried without teleport, then with teleport, then at the spawner's
                   // last known good spot. If all three fail, the player gets an extra key instead.
                   if (null == itmBossChar)
                   {
                     itmBossChar = oLevelMgr.spwEnemies.Spawn(pyrPlayer1.pptPlayer, true, oLevelMgr.ctlMobLevel.lngSpawnRotDelta,
-                    clsLevelScriptMgr.cstNPCharType.cstBossCharType, true, ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr);
+                    clsLevelScriptMgr.cstNPCharType.cstGateKey, true, ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr);
                   }
                   if (null == itmBossChar)
                   {
@@ -595,7 +594,7 @@ namespace AgainstTheDead
               if (null != oLevelMgr.spwEnemies)
               {
                 if (mobEnemies.AddNPChar(oLevelMgr.spwEnemies.Spawn(pyrPlayer1.pptPlayer, 
-                  blnNPCChooseTeleport, oLevelMgr.ctlMobLevel.lngSpawnRotDelta, clsLevelScriptMgr.cstNPCharType.cstNormalCharType, 
+                  blnNPCChooseTeleport, oLevelMgr.ctlMobLevel.lngSpawnRotDelta, clsLevelScriptMgr.cstNPCharType.cstRandom, 
                   true, ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr), 
                   ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice)) 
                   mobEnemies.lngSpawnGapCounter = oLevelMgr.ctlMobLevel.lngSpawnGap;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
-using AgainstTheDeadLib;
 
 namespace AgainstTheDead
 {
@@ -22,7 +21,7 @@ namespace AgainstTheDead
 
             switch (lngItemType)
             {
-                case clsLevelScriptMgr.cstNPCharType.cstKeyCandelabra:
+                case clsLevelScriptMgr.cstNPCharType.cstGateKey:
                     pyrPlayer1.lngKeyCount++;
                     blnProcessed = true;
                     // A failed pickup sound must not undo the key already counted above.
@@ -32,15 +31,15 @@ namespace AgainstTheDead
                     }
                     catch { }  //---bury this error. good enough
                     break;
-                case clsLevelScriptMgr.cstNPCharType.cstAmmo09:
+                case clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm:
                     pyrPlayer1.lngAmmo09mm += 25;
                     blnProcessed = true;
                     break;
-                case clsLevelScriptMgr.cstNPCharType.cstAmmo12:
+                case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
                     pyrPlayer1.lngAmmo12ga += 10;
                     blnProcessed = true;
                     break;
-                case clsLevelScriptMgr.cstNPCharType.cstHealthKit:
+                case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
                     // At full health the kit is not consumed. Otherwise it gives 5 health, capped
                     // at lngHealthMax, for example 98 of 100 becomes 100.
                     if (pyrPlayer1.lngHealth < pyrPlayer1.lngHealthMax)
@@ -53,7 +52,7 @@ namespace AgainstTheDead
                         blnProcessed = true;
                     }
                     break;
-                case clsLevelScriptMgr.cstNPCharType.cstGunParts:
+                case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
                     // Gun parts give the shotgun only if that item is not already owned. A
                     // duplicate pickup returns false.
                     if (!armArmory.HasItem(lngItemType))
@@ -415,7 +414,7 @@ namespace AgainstTheDead
                     vecRelBossPosition = pyrPlayer1.pptPlayer.vecPosition - new Vector3(2, 0, 975);
                     lbrWorldMap.IdentifyCellPosition(vecRelBossPosition, out BossLabPositionZ, out BossLabPositionX, out BossLabPositionY);
 
-                    ndiBoss = new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstEnemy2, vecRelBossPosition,
+                    ndiBoss = new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstThalia, vecRelBossPosition,
                                                 BossLabPositionZ, BossLabPositionX, BossLabPositionY, dirMgrHelper.lngHalfRound,
                                                 clsLevelScriptMgr.cstNPCharType.cstNone);
 

@@ -53,7 +53,7 @@ namespace AgainstTheDead
                                 // Health and shield items that do not come from the armory are
                                 // shrunk to 0.45 and lowered by 10 units while spinning. All other
                                 // items get the plain rotation.
-                                if (pkiShowAcquired.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstTypeHealth || pkiShowAcquired.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstTypeShield)
+                                if (pkiShowAcquired.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun || pkiShowAcquired.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun)
                                 {
                                     // The order is scale, then rotation, then translation, so the
                                     // item shrinks and spins about its own origin before being
@@ -486,8 +486,8 @@ namespace AgainstTheDead
                     vecPosition += new Vector3(120.0f, 0, -150f);
                     // The cell indices are still zero at this point; IdentifyCellPosition is only
                     // called for the second character.
-                    mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstTypeZombie1, vecPosition,
-                        lngCellIndexX, lngCellIndexY, lngCellIndexZ, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstTypeNone), ref dirMgrHelper, ref libAnimations, Content, this.GraphicsDevice);
+                    mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstZombie01A, vecPosition,
+                        lngCellIndexX, lngCellIndexY, lngCellIndexZ, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, this.GraphicsDevice);
                     pptTmp = mobEnemies.lstNPChars[mobEnemies.lstNPChars.Count - 1].pptNPChar;
                     // Faces half a round minus an eighth; the scientist below gets half a round
                     // plus an eighth, so the two stand angled toward each other.
@@ -500,8 +500,8 @@ namespace AgainstTheDead
 
                     vecPosition += new Vector3(-240.0f, 0, -80.0f);
                     lbrWorldMap.IdentifyCellPosition(vecPosition, out lngCellIndexX, out lngCellIndexY, out lngCellIndexZ);
-                    mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstTypeMadScientist, vecPosition,
-                        lngCellIndexX, lngCellIndexY, lngCellIndexZ, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstTypeNone), ref dirMgrHelper, ref libAnimations, Content, this.GraphicsDevice);
+                    mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstZombie02A, vecPosition,
+                        lngCellIndexX, lngCellIndexY, lngCellIndexZ, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, this.GraphicsDevice);
                     pptTmp = mobEnemies.lstNPChars[mobEnemies.lstNPChars.Count - 1].pptNPChar;
                     pptTmp.lngHorzRotationIndex = dirMgrHelper.lngHalfRound + dirMgrHelper.lngQuarterRound / 2;
                     pptTmp.SetNextAnimation("Zombie02StandEnd", 1);

@@ -436,7 +436,7 @@ namespace AgainstTheDead
                             // be turned off.
                             oPickItem.blnPurchaseAvailable = true;
 
-                            if (oPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstShotGunPickUp)
+                            if (oPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun)
                             {
                                 // lngEffect01 holds the first level at which the shotgun can be
                                 // bought. It is also hidden once the armory already has one.

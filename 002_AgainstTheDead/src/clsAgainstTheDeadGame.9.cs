@@ -5,9 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
-using AgainstTheDeadLib;
-using AgainstTheDead.Ini;
-using AgainstTheDead.Effects;
 #endregion
 
 namespace AgainstTheDead
@@ -392,8 +389,8 @@ namespace AgainstTheDead
                             // treated as a handgun upgrade.
                             switch (pkiChoice.lngPickItemType)
                             {
-                                case clsLevelScriptMgr.cstNPCharType.cstShotgunItem:
-                                case clsLevelScriptMgr.cstNPCharType.cstShotgunRicochetItem:
+                                case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
+                                case clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun:
                                     wpnMyWeapon = cstWeapon.cstShotGun;
                                     break;
                                 default:
@@ -481,8 +478,8 @@ namespace AgainstTheDead
                             pkiChoice = (clsPickItem)pitDowngradeStore.lstPickItems[lngSelectedStoreDowngrade];
                             switch (pkiChoice.lngPickItemType)
                             {
-                                case clsLevelScriptMgr.cstNPCharType.cstShotgunItem:
-                                case clsLevelScriptMgr.cstNPCharType.cstShotgunRicochetItem:
+                                case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
+                                case clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun:
                                     wpnMyWeapon = cstWeapon.cstShotGun;
                                     break;
                                 default:

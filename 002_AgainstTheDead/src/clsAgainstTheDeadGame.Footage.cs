@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using AgainstTheDeadLib;
 
 namespace AgainstTheDead
 {
@@ -44,7 +43,7 @@ namespace AgainstTheDead
             String strSubCycle = "01";
             clsPuppet pptGarbage = null;
             clsPuppet pptICrystal = null;
-            clsLevelScriptMgr.cstNPCharType lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstGrlAWrkGreen;
+            clsLevelScriptMgr.cstNPCharType lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
             int lngX = 0;
 
             Exception errLoading;
@@ -594,7 +593,7 @@ namespace AgainstTheDead
                             // The NPC count is taken before the add, so it equals the list index
                             // of the character added next.
                             lngExtraIndex = mobEnemies.lstNPChars.Count;
-                            mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstGrlThalia, vecTgtLocation, lngTemp21, lngTemp22, lngTemp23, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNoType), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
+                            mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstThalia, vecTgtLocation, lngTemp21, lngTemp22, lngTemp23, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
                             pptICrystal = mobEnemies.lstNPChars[lngExtraIndex].pptNPChar;
                             pptICrystal.lngHorzRotationIndex = dirMgrHelper.lngHalfRound;
                             pptICrystal.SetNextAnimation("SitOhMy01", 1);
@@ -687,23 +686,23 @@ namespace AgainstTheDead
                                 {
                                     #region Difficulty
                                     case 0:
-                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstGuyAWrkGreen;
+                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstZombie02A;
                                         strSubCycle = "02";
                                         break;
                                     case 4:
-                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstGuyBWntBlue;
+                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstZombie02D;
                                         strSubCycle = "02";
                                         break;
                                     case 5:
-                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstBoyZntGreen;
+                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstZombie01C;
                                         strSubCycle = "01";
                                         break;
                                     case 1:
-                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstGrlBWraith;
+                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstZombie01B;
                                         strSubCycle = "01";
                                         break;
                                     default:
-                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstGrlAWrkGreen;
+                                        lngTempNPCType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
                                         strSubCycle = "01";
                                         break;
                                     #endregion
@@ -729,7 +728,7 @@ namespace AgainstTheDead
                                 }
                                 // Every guard reuses the cell indices computed for the seated
                                 // character's position, not its own.
-                                mobEnemies.AddNPChar(new clsNPCDistItem(lngTempNPCType, vecLocation, lngTemp21, lngTemp22, lngTemp23, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNoType), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
+                                mobEnemies.AddNPChar(new clsNPCDistItem(lngTempNPCType, vecLocation, lngTemp21, lngTemp22, lngTemp23, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
                                 pptICrystal = mobEnemies.lstNPChars[mobEnemies.lstNPChars.Count - 1].pptNPChar;
                                 pptICrystal.lngHorzRotationIndex = lngHorzDir;
                                 // The guard pose on each side matches its placement: L for the

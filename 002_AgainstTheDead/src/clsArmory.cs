@@ -94,8 +94,8 @@ namespace AgainstTheDead
                         pikPickItem.lngPrice = amiArmoryItem.lngUpgradePrice;
                         pikPickItem.lngPickItemType = amiArmoryItem.lngPickItemType;
                         pikPickItem.lngEffect01 = amiArmoryItem.wpnBeltWeapon.lngDamage;
-                        if (pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstPYSRWpn || 
-                            pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstPYSRWpnMossBerg)
+                        if (pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun || 
+                            pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun)
                         {
                             // Shotgun-type items replace the generic belt pose with the L1 pose.
                             pikPickItem.pptPickItem.SetNextAnimation("WeaponBeltL1Setup", 1);
@@ -135,8 +135,8 @@ namespace AgainstTheDead
                     pikPickItem.lngPickItemType = amiArmoryItem.lngPickItemType;
                     pikPickItem.lngEffect01 = amiArmoryItem.wpnBeltWeapon.lngDamage;
                     pikPickItem.blnComesFromArmory = true;
-                    if (pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstPYSRWpn || 
-                        pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstPYSRWpnMossBerg)
+                    if (pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun || 
+                        pikPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun)
                     {
                         pikPickItem.pptPickItem.SetNextAnimation("WeaponBeltL1Setup", 1);
                     } //if
@@ -160,21 +160,21 @@ namespace AgainstTheDead
             switch (lngPickItemType)
             {
                 // Phantom is offered from level 1 once the player owns the pistol.
-                case clsLevelScriptMgr.cstNPCharType.cstPYSRWpnPhantom:
+                case clsLevelScriptMgr.cstNPCharType.cstSigSauer:
                     if (0 < lngPlayerLevel)
                     {
                         foreach (clsArmoryItem amiItem in lstWeapons)
                         {
                             amiArmoryItem = amiItem;
                             if (amiArmoryItem.lngPickItemType == 
-                                clsLevelScriptMgr.cstNPCharType.cstPYSRPistol && amiArmoryItem.blnPlayerHasIt)
+                                clsLevelScriptMgr.cstNPCharType.cstBeretta && amiArmoryItem.blnPlayerHasIt)
                             {
                                 blnReturn = true;
                             } //if
                         } //foreach
                     } //if
                     break;
-                case clsLevelScriptMgr.cstNPCharType.cstPYSRWpnMossBerg:
+                case clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun:
                     // Mossberg is offered only above level 5 and once the plain shotgun is owned.
                     if (5 < lngPlayerLevel)
                     {
@@ -182,7 +182,7 @@ namespace AgainstTheDead
                         {
                             amiArmoryItem = amiItem;
                             if (amiArmoryItem.lngPickItemType ==
-                                clsLevelScriptMgr.cstNPCharType.cstPYSRWpn && 
+                                clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun && 
                                 amiArmoryItem.blnPlayerHasIt)
                             {
                                 blnReturn = true;
@@ -206,23 +206,23 @@ namespace AgainstTheDead
             {
                 // The pistol may be bought back only while the Phantom is owned; shotgun likewise
                 // requires the Mossberg.
-                case clsLevelScriptMgr.cstNPCharType.cstPYSRPistol:
+                case clsLevelScriptMgr.cstNPCharType.cstBeretta:
                     foreach (clsArmoryItem amiItem in lstWeapons)
                     {
                         amiArmoryItem = amiItem;
                         if (amiArmoryItem.lngPickItemType ==
-                            clsLevelScriptMgr.cstNPCharType.cstPYSRWpnPhantom && amiArmoryItem.blnPlayerHasIt)
+                            clsLevelScriptMgr.cstNPCharType.cstSigSauer && amiArmoryItem.blnPlayerHasIt)
                         {
                             blnReturn = true;
                         } //if
                     } //foreach
                     break;
-                case clsLevelScriptMgr.cstNPCharType.cstPYSRWpn:
+                case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
                     foreach (clsArmoryItem amiItem in lstWeapons)
                     {
                         amiArmoryItem = amiItem;
                         if (amiArmoryItem.lngPickItemType ==
-                            clsLevelScriptMgr.cstNPCharType.cstPYSRWpnMossBerg && 
+                            clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun && 
                             amiArmoryItem.blnPlayerHasIt)
                         {
                             blnReturn = true;

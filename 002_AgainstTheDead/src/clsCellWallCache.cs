@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using AgainstTheDeadLib;
 
 namespace AgainstTheDead
 {
@@ -9,7 +8,7 @@ namespace AgainstTheDead
     /// </summary>
     internal class clsCellWallCache
     {
-        public cls3DMapCell.cstWallType lngWallType = cls3DMapCell.cstWallType.cstDistWall;
+        public cls3DMapCell.cstWallType lngWallType = cls3DMapCell.cstWallType.cstNone;
         public List<clsCellWall> lstWalls = new List<clsCellWall>();
         public string strExtraEnd01 = "";
 

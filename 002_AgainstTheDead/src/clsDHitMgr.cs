@@ -1,6 +1,5 @@
 namespace AgainstTheDead
 {
-    using AgainstTheDeadLib;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using System;

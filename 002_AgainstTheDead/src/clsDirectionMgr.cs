@@ -1,6 +1,5 @@
 namespace AgainstTheDead
 {
-    using AgainstTheDeadLib;
     using Microsoft.Xna.Framework;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace AgainstTheDead
 {
-    using AgainstTheDeadLib;
     using Microsoft.Xna.Framework;
     using System;
     using System.Collections.Generic;
@@ -34,8 +33,8 @@ namespace AgainstTheDead
         {
             if (0 >= this.lstCritters.Count)
             {
-                this.lstCritters.Add(new clsSpawnProbItem(clsLevelScriptMgr.cstNPCharType.lngAggressor, 90));
-                this.lstCritters.Add(new clsSpawnProbItem(clsLevelScriptMgr.cstNPCharType.lngFrenzied, 10));
+                this.lstCritters.Add(new clsSpawnProbItem(clsLevelScriptMgr.cstNPCharType.cstZombie01A, 90));
+                this.lstCritters.Add(new clsSpawnProbItem(clsLevelScriptMgr.cstNPCharType.cstZombie02D, 10));
             }
         }
 
@@ -45,7 +44,7 @@ namespace AgainstTheDead
         /// </summary>
         private clsLevelScriptMgr.cstNPCharType LotteryNPC(ref Random rndRandomMgr)
         {
-            clsLevelScriptMgr.cstNPCharType lngNPCCharType = clsLevelScriptMgr.cstNPCharType.lngAggressor;
+            clsLevelScriptMgr.cstNPCharType lngNPCCharType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
             int lngDraw = rndRandomMgr.Next(0, 100);
             int lngOddsSum = 0;
             int index = 0;
@@ -72,18 +71,18 @@ namespace AgainstTheDead
         /// </summary>
         private clsLevelScriptMgr.cstNPCharType LotteryPick(ref Random rndRandomMgr)
         {
-            clsLevelScriptMgr.cstNPCharType blank = clsLevelScriptMgr.cstNPCharType.Blank;
+            clsLevelScriptMgr.cstNPCharType blank = clsLevelScriptMgr.cstNPCharType.cstNone;
             switch (rndRandomMgr.Next(0, 50))
             {
                 case 0:
                 case 1:
-                    return clsLevelScriptMgr.cstNPCharType.lngTrapDoor;
+                    return clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm;
                 case 2:
-                    return clsLevelScriptMgr.cstNPCharType.lngFogLifter;
+                    return clsLevelScriptMgr.cstNPCharType.cstHealthPack01;
 
                 case 3:
                 case 4:
-                    return clsLevelScriptMgr.cstNPCharType.lngForceCloak;
+                    return clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga;
 
                 default:
                     return blank;
@@ -113,7 +112,7 @@ namespace AgainstTheDead
             bool blnDone = false;
             bool blnInsideMap = false;
             clsCell cell = null;
-            clsLevelScriptMgr.cstNPCharType lngNPCCharType = clsLevelScriptMgr.cstNPCharType.lngAggressor;
+            clsLevelScriptMgr.cstNPCharType lngNPCCharType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
             if (pptTarget != null)
             {
                 while (!blnDone)
@@ -142,7 +141,7 @@ namespace AgainstTheDead
                                 {
                                     // The lottery is resolved only once a valid cell is found, so
                                     // failed attempts do not use up draws.
-                                    if (lngAfterDeathPickup == clsLevelScriptMgr.cstNPCharType.lngLottery)
+                                    if (lngAfterDeathPickup == clsLevelScriptMgr.cstNPCharType.cstRandom)
                                     {
                                         lngAfterDeathPickup = this.LotteryPick(ref rndRandomMgr);
                                     }
@@ -219,7 +218,7 @@ namespace AgainstTheDead
                         {
                             if (cell.blnIsFloor)
                             {
-                                item = new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.lngAggressor, vecSpawnPosition, lngPosX, lngPosY, lngPosZ, dirMgrHelper.lngHalfRound + lngRotIndex, clsLevelScriptMgr.cstNPCharType.Blank);
+                                item = new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstZombie01A, vecSpawnPosition, lngPosX, lngPosY, lngPosZ, dirMgrHelper.lngHalfRound + lngRotIndex, clsLevelScriptMgr.cstNPCharType.cstNone);
                             }
                         }
                     }

@@ -37,7 +37,7 @@ namespace AgainstTheDead
             int lngCurrentDirection = 0;
             int lngLocalValue = 0;
             int lngRandomWall = 1;
-            int lngChosenWall = (int)(cls3DMapCell.cstWallType.cstWall);
+            int lngChosenWall = (int)(cls3DMapCell.cstWallType.cstOfficeWall01);
             int lngLocalVerticalIteration = 0;
             int lngLocalBuildingHeight = 0;
             bool blnNorthIsWall = false;
@@ -63,8 +63,8 @@ namespace AgainstTheDead
             bool blnSwitchPathForce = false;
             cls3DMapSpecialCell specKeyLocation = null;
 
-            cls3DMapCell.cstWallType wltFinalInnerWall = cls3DMapCell.cstWallType.cstInnerWall;
-            cls3DMapCell.cstWallType wltFinalBossFloor = cls3DMapCell.cstWallType.cstGroundFloor;
+            cls3DMapCell.cstWallType wltFinalInnerWall = cls3DMapCell.cstWallType.cstMuseumInnerWall;
+            cls3DMapCell.cstWallType wltFinalBossFloor = cls3DMapCell.cstWallType.cstWoodFloor;
             cls3DMapSpecialCell specPlayerStart = new cls3DMapSpecialCell(0, 0, 0, 0);
             cls3DMapSpecialCell specLabExit = null;
             System.Collections.Generic.List<cls3DMapSpecialCell> lstBombs = new System.Collections.Generic.List<cls3DMapSpecialCell>();
@@ -86,7 +86,7 @@ namespace AgainstTheDead
 
                         // There is always at least one wall type, so the random pick below and
                         // IdentifyWallType both have something to index.
-                        if (lstWallTypes.Count <= 0) lstWallTypes.Add(cls3DMapCell.cstWallType.cstWall);
+                        if (lstWallTypes.Count <= 0) lstWallTypes.Add(cls3DMapCell.cstWallType.cstOfficeWall01);
 
                         gteGateMgr.DefineGates(lngLabSectionLength, lngMaxZ, lngBossGroundZ, lngLabIterationsXCount, lngSpecialGateCase, ref rndRandomMgr);
 
@@ -506,7 +506,7 @@ namespace AgainstTheDead
                                     xSE.lngEastVertIteration = lngLocalVerticalIteration;
                                     xSE.lngBuildingHeight = lngLocalBuildingHeight;
 
-                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNoWall) blnEastIsWall = true;
+                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNone) blnEastIsWall = true;
 
                                     if (lngLocalValue == 0 && lngCurrentIteration == 0)
                                     {
@@ -536,7 +536,7 @@ namespace AgainstTheDead
                                     xS.lngWestVertIteration = lngLocalVerticalIteration;
                                     xS.lngBuildingHeight = lngLocalBuildingHeight;
 
-                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNoWall) blnWestIsWall = true;
+                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNone) blnWestIsWall = true;
 
                                     if (lngLocalValue == 0 && lngCurrentIteration == 0)
                                     {
@@ -566,7 +566,7 @@ namespace AgainstTheDead
                                     xN.lngNorthVertIteration = lngLocalVerticalIteration;
                                     xN.lngBuildingHeight = lngLocalBuildingHeight;
 
-                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNoWall) blnNorthIsWall = true;
+                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNone) blnNorthIsWall = true;
 
                                     if (lngLocalValue == 0 && lngCurrentIteration == 0)
                                     {
@@ -597,11 +597,11 @@ namespace AgainstTheDead
                                     xSE.lngSouthVertIteration = lngLocalVerticalIteration;
                                     xSE.lngBuildingHeight = lngLocalBuildingHeight;
 
-                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNoWall) blnSouthIsWall = true;
+                                    if (lngChosenWall != (int)cls3DMapCell.cstWallType.cstNone) blnSouthIsWall = true;
 
                                     // Start and exit door walls are put only on the outer south
                                     // cell; the inner one keeps xN's south wall.
-                                    if (lngChosenWall == (int)cls3DMapCell.cstWallType.cstPlayerStartLabDoorWall) // make doors
+                                    if (lngChosenWall == (int)cls3DMapCell.cstWallType.cstElevatorGate) // make doors
                                     {
                                         xS.wltSouth = xN.wltSouth;
                                         xSE.wltSouth = (cls3DMapCell.cstWallType)lngChosenWall;
@@ -625,41 +625,41 @@ namespace AgainstTheDead
 
                                     if (blnNorthIsWall) // draw North complementary cell and walls
                                     {
-                                        xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionSouth;
-                                        xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionSouth; // set the mirror wall type
+                                        xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk1000;
+                                        xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk1000; // set the mirror wall type
 
-                                        if (blnNorthIsCornerLeft) xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerSW;
+                                        if (blnNorthIsCornerLeft) xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk2000;
                                     }
 
                                     if (blnSouthIsWall) // draw South complementary cell and walls
                                     {
-                                        xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionNorth;
-                                        xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionNorth; // set the mirror wall type
-                                        if (blnSouthIsCornerLeft) xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerNE;
+                                        xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0100;
+                                        xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0100; // set the mirror wall type
+                                        if (blnSouthIsCornerLeft) xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0200;
                                     }
 
                                     if (blnEastIsWall) // draw East compementary cell and walls
                                     {
-                                        if (!(blnNorthIsWall)) xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionEast; else xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerSE;
+                                        if (!(blnNorthIsWall)) xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0010; else xN.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk1010;
                                         
                                         if (!(blnSouthIsWall))
                                         {
-                                            if (blnSouthIsExternalCorner) xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerNW;
-                                            else xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionEast;
+                                            if (blnSouthIsExternalCorner) xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0020;
+                                            else xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0010;
                                         }
-                                        else xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerEN;
+                                        else xSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0110;
                                     }
 
                                     if (blnWestIsWall) // draw West compementary cell and walls
                                     {
                                         if (!blnNorthIsWall)
                                         {
-                                            if (blnNorthIsExternalCorner) xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerWS;
-                                            else xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionWest;
+                                            if (blnNorthIsExternalCorner) xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0002;
+                                            else xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0001;
                                         }
-                                        else xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerWN;
-                                        if (!blnSouthIsWall) xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorExtensionWest;
-                                        else xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstFloorCornerES;
+                                        else xNWSE.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk1001;
+                                        if (!blnSouthIsWall) xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0001;
+                                        else xS.wltFlrExt1 = cls3DMapCell.cstWallType.cstSideWalk0101;
                                     }
 
 
@@ -667,16 +667,16 @@ namespace AgainstTheDead
                                     
                                     if (gteGateMgr.IsGateRow(lngZ, out lngGateIndex) && !blnNorthIsWall) // check to see if the room has a gate on the north side
                                     {
-                                        xNWSE.wltNorth = cls3DMapCell.cstWallType.cstLabExteriorNMultiDoor; // set multi-gate flat wall type
-                                        xN.wltNorth = cls3DMapCell.cstWallType.cstLabExteriorNMultiDoor; // set multi-gate flat wall type
+                                        xNWSE.wltNorth = cls3DMapCell.cstWallType.cstGate; // set multi-gate flat wall type
+                                        xN.wltNorth = cls3DMapCell.cstWallType.cstGate; // set multi-gate flat wall type
                                         gteGateMgr.lstGates.Add(new clsLabGateItem(lngX * 2, 0, lngZ * 2, lngGateIndex));// register left gate
                                         gteGateMgr.lstGates.Add(new clsLabGateItem(lngX * 2 + 1, 0, lngZ * 2, lngGateIndex));// register right gate
 
                                     }
                                     else if (gteGateMgr.IsGateRow(lngZ + 1, out lngGateIndex) && !blnSouthIsWall) // check to see if the room has a gate on the south side
                                     {
-                                        xS.wltSouth = cls3DMapCell.cstWallType.cstLabExteriorNMultiDoor; // set multi-gate flat wall type
-                                        xSE.wltSouth = cls3DMapCell.cstWallType.cstLabExteriorNMultiDoor; // set multi-gate flat wall type
+                                        xS.wltSouth = cls3DMapCell.cstWallType.cstGate; // set multi-gate flat wall type
+                                        xSE.wltSouth = cls3DMapCell.cstWallType.cstGate; // set multi-gate flat wall type
                                     }
 
                                 }
@@ -686,13 +686,13 @@ namespace AgainstTheDead
                                     // start and non-final exits use plain floor and inner walls.
                                     if (lngLocalValue == 101 && blnIsFinalLevel) // finall boss
                                     {
-                                        wltFinalInnerWall = cls3DMapCell.cstWallType.cstBuilding_myNpc;
-                                        wltFinalBossFloor = cls3DMapCell.cstWallType.cstBuilding_myNpcFloor;
+                                        wltFinalInnerWall = cls3DMapCell.cstWallType.cstMuseumOutterWall;
+                                        wltFinalBossFloor = cls3DMapCell.cstWallType.cstHiFloor;
                                     }
                                     else
                                     {
-                                        wltFinalBossFloor = cls3DMapCell.cstWallType.cstGroundFloor;
-                                        wltFinalInnerWall = cls3DMapCell.cstWallType.cstInnerWall;
+                                        wltFinalBossFloor = cls3DMapCell.cstWallType.cstWoodFloor;
+                                        wltFinalInnerWall = cls3DMapCell.cstWallType.cstMuseumInnerWall;
                                     }
 
                                     xNWSE.wltFloor = wltFinalBossFloor;
@@ -700,20 +700,20 @@ namespace AgainstTheDead
                                     xS.wltFloor = wltFinalBossFloor;
                                     xSE.wltFloor = wltFinalBossFloor;
 
-                                    xNWSE.wltCeiling = cls3DMapCell.cstWallType.cstNoFloor;
-                                    xN.wltCeiling = cls3DMapCell.cstWallType.cstNoFloor;
-                                    xS.wltCeiling = cls3DMapCell.cstWallType.cstNoFloor;
-                                    xSE.wltCeiling = cls3DMapCell.cstWallType.cstNoFloor;
+                                    xNWSE.wltCeiling = cls3DMapCell.cstWallType.cstNone;
+                                    xN.wltCeiling = cls3DMapCell.cstWallType.cstNone;
+                                    xS.wltCeiling = cls3DMapCell.cstWallType.cstNone;
+                                    xSE.wltCeiling = cls3DMapCell.cstWallType.cstNone;
 
                                     xNWSE.wltWest = wltFinalInnerWall;
                                     xN.wltEast = wltFinalInnerWall;
                                     xS.wltWest = wltFinalInnerWall;
                                     xSE.wltEast = wltFinalInnerWall;
 
-                                    xN.wltWest = cls3DMapCell.cstWallType.cstCorner;
-                                    xNWSE.wltEast = cls3DMapCell.cstWallType.cstCorner;
-                                    xSE.wltWest = cls3DMapCell.cstWallType.cstCorner;
-                                    xS.wltEast = cls3DMapCell.cstWallType.cstCorner;
+                                    xN.wltWest = cls3DMapCell.cstWallType.cstNone;
+                                    xNWSE.wltEast = cls3DMapCell.cstWallType.cstNone;
+                                    xSE.wltWest = cls3DMapCell.cstWallType.cstNone;
+                                    xS.wltEast = cls3DMapCell.cstWallType.cstNone;
 
                                     xN.wltNorth = wltFinalInnerWall;
                                     xSE.wltSouth = wltFinalInnerWall;
@@ -732,10 +732,10 @@ namespace AgainstTheDead
                                 }
                                 else
                                 {
-                                    xNWSE.wltFloor = cls3DMapCell.cstWallType.cstPlayerStartLabEntryFloor;
-                                    xN.wltFloor = cls3DMapCell.cstWallType.cstPlayerStartLabEntryFloor;
-                                    xS.wltFloor = cls3DMapCell.cstWallType.cstPlayerStartLabEntryFloor;
-                                    xSE.wltFloor = cls3DMapCell.cstWallType.cstPlayerStartLabEntryFloor;
+                                    xNWSE.wltFloor = cls3DMapCell.cstWallType.cstBalk;
+                                    xN.wltFloor = cls3DMapCell.cstWallType.cstBalk;
+                                    xS.wltFloor = cls3DMapCell.cstWallType.cstBalk;
+                                    xSE.wltFloor = cls3DMapCell.cstWallType.cstBalk;
                                 }
 
                                 CellRow1.lstCells.Add(xNWSE);
@@ -812,7 +812,7 @@ namespace AgainstTheDead
         /// </summary>
         private cls3DMapCell.cstWallType IdentifyWallType(int lngValue, ref System.Random rndRandomMgr)
         {
-            cls3DMapCell.cstWallType lngReturn = cls3DMapCell.cstWallType.cstWall;
+            cls3DMapCell.cstWallType lngReturn = cls3DMapCell.cstWallType.cstOfficeWall01;
 
             try
             {
@@ -828,14 +828,14 @@ namespace AgainstTheDead
                         switch (lngValue)
                         {
                             case 0: // cstNoWall
-                                lngReturn = cls3DMapCell.cstWallType.cstNoWall; // ensure the system works on default or unknown values
+                                lngReturn = cls3DMapCell.cstWallType.cstNone; // ensure the system works on default or unknown values
                                 break;
                             case 100: // cstPlayerStartLabDoorWall
-                                lngReturn = cls3DMapCell.cstWallType.cstPlayerStartLabDoorWall;
+                                lngReturn = cls3DMapCell.cstWallType.cstElevatorGate;
                                 break;
                             case 101: // cstlabExitDoorWall
-                                if (blnIsFinalLevel) lngReturn = cls3DMapCell.cstWallType.cstlabExitDoorWall_myNpc; // boss door for final level
-                                else lngReturn = cls3DMapCell.cstWallType.cstPlayerStartLabDoorWall;
+                                if (blnIsFinalLevel) lngReturn = cls3DMapCell.cstWallType.cstLandingWall; // boss door for final level
+                                else lngReturn = cls3DMapCell.cstWallType.cstElevatorGate;
                                 break;
                             default: // anything else
                                 lngValue = rndRandomMgr.Next(0, lstWallTypes.Count);
@@ -864,20 +864,17 @@ namespace AgainstTheDead
 
             switch (lngWallType)
             {
-                case cls3DMapCell.cstWallType.cstWall:
-                    lngReturn = cls3DMapCell.cstWallType.cstWallMirrored; // set the mirror wall type
+                case cls3DMapCell.cstWallType.cstOfficeWall01:
+                    lngReturn = cls3DMapCell.cstWallType.cstOfficeWall01; // set the mirror wall type
                     break;
                 case cls3DMapCell.cstWallType.cstElevatorWall:
-                    lngReturn = cls3DMapCell.cstWallType.cstElevatorWallMirrored;
+                    lngReturn = cls3DMapCell.cstWallType.cstElevatorWall;
                     break;
-                case cls3DMapCell.cstWallType.cstPlayerStartLabDoorWall:
-                    lngReturn = cls3DMapCell.cstWallType.cstNoWall;
+                case cls3DMapCell.cstWallType.cstElevatorGate:
+                    lngReturn = cls3DMapCell.cstWallType.cstNone;
                     break;
-                case cls3DMapCell.cstWallType.cstlabExitDoorWall_myNpc:
-                    lngReturn = cls3DMapCell.cstWallType.cstNoWall;
-                    break;
-                case cls3DMapCell.cstWallType.cstWallMirrored:
-                    // do nothing; the wall type is already mirrored, so to avoid confusion we'll leave it as is
+                case cls3DMapCell.cstWallType.cstLandingWall:
+                    lngReturn = cls3DMapCell.cstWallType.cstNone;
                     break;
 
             } // end of select lngWallType
@@ -886,7 +883,7 @@ namespace AgainstTheDead
 
         }
 
-        public cls3DMapCell.cstWallType wllAsphaltFloor = cls3DMapCell.cstWallType.cstFloor;
+        public cls3DMapCell.cstWallType wllAsphaltFloor = cls3DMapCell.cstWallType.cstAsphalt;
 
         public System.Collections.Generic.List<cls3DMapCell.cstWallType> lstWallTypes = new System.Collections.Generic.List<cls3DMapCell.cstWallType>();
 

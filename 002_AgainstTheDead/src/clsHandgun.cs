@@ -19,7 +19,7 @@ namespace AgainstTheDead
         public int  lngMagazine = 9;
         int         lngLocalAmmo = 9;
         int         lngLocalDamage = 4;
-        clsLevelScriptMgr.cstNPCharType lngLocalPickItemType = clsLevelScriptMgr.cstNPCharType.cstBerettaPickup;
+        clsLevelScriptMgr.cstNPCharType lngLocalPickItemType = clsLevelScriptMgr.cstNPCharType.cstSigSauer;
 
         string      strErrors = "";
 
@@ -149,7 +149,7 @@ namespace AgainstTheDead
                     {
                         case "Beretta":
                             lngLocalDamage = 2;
-                            lngLocalPickItemType = clsLevelScriptMgr.cstNPCharType.cstBerettaLOFFAND;
+                            lngLocalPickItemType = clsLevelScriptMgr.cstNPCharType.cstBeretta;
                             break;
                     }
                 }

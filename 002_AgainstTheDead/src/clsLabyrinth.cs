@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
-using AgainstTheDeadLib;
 
 namespace AgainstTheDead
 {
@@ -347,18 +346,18 @@ namespace AgainstTheDead
                                     oNewCell = arrLocalCells[i, j, k];
                                     if (oNewCell != null)
                                     {
-                                        if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.NORTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.SOUTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.EAST, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.WEST, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.CEILING, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.FLOOR, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
                                         // The floor extension goes back under FLOOR location. The
                                         // pool key is the wall's type only, so the location does
                                         // not matter here.
-                                        if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.FLOOR, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.NORTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.SOUTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
                                     }//end if
                                     // The slot is cleared even when the release above throws
                                     // partway, because the catch sits outside the whole loop.
@@ -451,52 +450,52 @@ namespace AgainstTheDead
                             switch (i)
                             {
                                 case -16:
-                                    lngCellType = cls3DMapCell.cstWallType.cstWallNone;
+                                    lngCellType = cls3DMapCell.cstWallType.cstNone;
                                     break;
                                 case -15:
-                                    lngCellType = cls3DMapCell.cstWallType.cstWallColumn;
+                                    lngCellType = cls3DMapCell.cstWallType.cstBalk;
                                     break;
                                 case -14:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL2000;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk2000;
                                     break;
                                 case -13:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL0200;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0200;
                                     break;
                                 case -12:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL0020;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0020;
                                     break;
                                 case -11:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL0002;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0002;
                                     break;
                                 case -10:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL1010;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk1010;
                                     break;
                                 case -9:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL1001;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk1001;
                                     break;
                                 case -8:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL1000;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk1000;
                                     break;
                                 case -7:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL0110;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0110;
                                     break;
                                 case -6:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALL0101;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0101;
                                     break;
                                 case -5:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALLPZPX;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0100;
                                     break;
                                 case -4:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALLPZ;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0010;
                                     break;
                                 case -3:
-                                    lngCellType = cls3DMapCell.cstWallType.SMALLWALLPX;
+                                    lngCellType = cls3DMapCell.cstWallType.cstSideWalk0001;
                                     break;
                                 case -2:
-                                    lngCellType = cls3DMapCell.cstWallType.cstWallPlainB;
+                                    lngCellType = cls3DMapCell.cstWallType.cstAsphalt02;
                                     break;
                                 case -1:
-                                    lngCellType = cls3DMapCell.cstWallType.cstWallPlain;
+                                    lngCellType = cls3DMapCell.cstWallType.cstAsphalt;
                                     break;
                                 default:
                                     lngCellType = lstWallTypes[i];
@@ -508,7 +507,7 @@ namespace AgainstTheDead
                                 // slot walls into their own pool and takes or creates 32 of the
                                 // new type. That leaves 32 pooled walls for every type and all
                                 // slots null.
-                                GetWall(ref arrGarbageWalls[j], lngCellType, cls3DMapCell.cstWallLocation.NORTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                GetWall(ref arrGarbageWalls[j], lngCellType, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
                             }//next j
                         }//next i
                     }//end if
@@ -546,15 +545,15 @@ namespace AgainstTheDead
                             oNewCell = arrLocalCells[i, 0, k];
                             if (oNewCell != null)
                             {
-                                if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.NORTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.SOUTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.EAST, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.WEST, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.CEILING, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.FLOOR, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.FLOOR, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.NORTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstWallNone, cls3DMapCell.cstWallLocation.SOUTH, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
                             }//end if
                             arrLocalCells[i, 0, k] = null;
                             oNewCell = null;
@@ -574,6 +573,104 @@ namespace AgainstTheDead
             return blnRetVal;
         }//DisposeArray
         //
+        /// <summary>
+        /// Moves the loaded window one row back: the last loaded row is released and the row before
+        /// the window is built in front. Returns false, with nothing changed, at the map start.
+        /// </summary>
+        public bool GoBackOneRow(ref cls3DMap oMap, ref clsCellFXMgrCol lstShaders, ContentManager oMyContentMgr, GraphicsDevice grpGraphics)
+        {
+            return MoveOneRow(-1, oMap, ref lstShaders, oMyContentMgr, grpGraphics);
+        }//GoBackOneRow
+        //
+        /// <summary>
+        /// Moves the loaded window one row forth: the first loaded row is released and the row after
+        /// the window is built at the end. Returns false, with nothing changed, once the window
+        /// stands where ReCreate puts it for a long map, 18 rows before the map's last row.
+        /// </summary>
+        public bool GoForthOneRow(ref cls3DMap oMap, ref clsCellFXMgrCol lstShaders, ContentManager oMyContentMgr, GraphicsDevice grpGraphics)
+        {
+            return MoveOneRow(1, oMap, ref lstShaders, oMyContentMgr, grpGraphics);
+        }//GoForthOneRow
+        //
+        private bool MoveOneRow(int lngStep, cls3DMap oMap, ref clsCellFXMgrCol lstShaders, ContentManager oMyContentMgr, GraphicsDevice grpGraphics)
+        {
+            bool blnRetVal = false;
+            int i = 0;
+            int j = 0;
+            int k = 0;
+            int lngFreeSlot = (lngStep < 0) ? lngArrMaxZ - 1 : 0;
+            int lngNewSlot = (lngStep < 0) ? 0 : lngArrMaxZ - 1;
+            int lngMapZPos = 0;
+            bool blnIsInsideFloor = true;
+            clsCell oNewCell = null;
+            cls3DMapFloor oMyMapFloor = null;
+            cls3DMapRow oMyMapRow = null;
+            if (arrLocalCells == null || oMap == null || lngArrMaxZ <= 0) return false;
+            if (lngStep < 0 && lngMapOffsetZ <= 0) return false;
+            if (0 < lngStep && lngLabMaxZ - 18 <= lngMapOffsetZ) return false;
+            try
+            {
+                // Cells still in the draw lists may be the ones released here.
+                for (i = 0; i < this.lstCellToDrawSet1.Count; i++)
+                { this.lstCellToDrawSet1[i].oMyCell = null; }//next i
+                for (i = 0; i < this.lstCellToDrawSet2.Count; i++)
+                { this.lstCellToDrawSet2[i].oMyCell = null; }//next i
+                for (i = 0; i < this.lstCellToDrawSide.Count; i++)
+                { this.lstCellToDrawSide[i].oMyCell = null; }//next i
+                lngMapOffsetZ += lngStep;
+                lngMapZPos = lngMapOffsetZ + lngNewSlot;
+                for (j = 0; j < lngMaxY; j++)
+                {
+                    oMyMapFloor = oMap.lstFloors[j];
+                    for (i = 0; i < lngMaxX; i++)
+                    {
+                        oNewCell = arrLocalCells[i, j, lngFreeSlot];
+                        if (oNewCell != null)
+                        {
+                            if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllEastExt != null) GetWall(ref oNewCell.wllEastExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            if (oNewCell.wllWestExt != null) GetWall(ref oNewCell.wllWestExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                        }//end if
+                        // The other rows slide one slot towards the released one.
+                        for (k = lngFreeSlot; k != lngNewSlot; k += lngStep)
+                        { arrLocalCells[i, j, k] = arrLocalCells[i, j, k + lngStep]; }//next k
+                        // The row that enters is built as ReCreate builds it.
+                        oNewCell = new clsCell();
+                        oNewCell.vecPosition = 1300f * new Vector3(i, j, lngMapZPos);
+                        // A row past the floor's end borrows the row at the offset and is not drawn.
+                        blnIsInsideFloor = (lngMapZPos < oMyMapFloor.lstRows.Count && 0 <= lngMapZPos);
+                        oMyMapRow = oMyMapFloor.lstRows[blnIsInsideFloor ? lngMapZPos : lngMapOffsetZ];
+                        if (i < oMyMapRow.lstCells.Count)
+                        {
+                            SetCellWalls(ref oNewCell, oMyMapRow.lstCells[i], oNewCell.vecPosition, ref lstShaders, oMyContentMgr, grpGraphics);
+                            oNewCell.blnOKToDraw = blnIsInsideFloor;
+                        }
+                        else
+                        {
+                            oNewCell.blnOKToDraw = false;
+                        }//end if
+                        oNewCell.dblLightPercent = dblDefaultLightPercent;
+                        arrLocalCells[i, j, lngNewSlot] = oNewCell;
+                        oNewCell = null;
+                    }//next i
+                }//next j
+                blnRetVal = true;
+            }
+            catch (Exception ex)
+            {
+                strErrors = ex.Message;
+            }//end try
+            return blnRetVal;
+        }//MoveOneRow
+        //
         // Object Methods
         private bool SetCellWalls(ref clsCell oMyCell, cls3DMapCell oMyMapCell, Vector3 vecCellPosition,
             ref clsCellFXMgrCol lstShaders, ContentManager oMyContentMgr, GraphicsDevice grpGraphics)
@@ -582,36 +679,36 @@ namespace AgainstTheDead
             // The position is set before the walls because Update derives all wall matrices from
             // it.
             oMyCell.vecPosition = vecCellPosition;
-            GetWall(ref oMyCell.wllNorth, oMyMapCell.wltNorth, cls3DMapCell.cstWallLocation.NORTH, oMyMapCell.lngNorthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
-            GetWall(ref oMyCell.wllSouth, oMyMapCell.wltSouth, cls3DMapCell.cstWallLocation.SOUTH, oMyMapCell.lngSouthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
-            GetWall(ref oMyCell.wllEast, oMyMapCell.wltEast, cls3DMapCell.cstWallLocation.EAST, oMyMapCell.lngEastVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
-            GetWall(ref oMyCell.wllWest, oMyMapCell.wltWest, cls3DMapCell.cstWallLocation.WEST, oMyMapCell.lngWestVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
-            GetWall(ref oMyCell.wllCeiling, oMyMapCell.wltCeiling, cls3DMapCell.cstWallLocation.CEILING, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-            GetWall(ref oMyCell.wllFloor, oMyMapCell.wltFloor, cls3DMapCell.cstWallLocation.FLOOR, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllNorth, oMyMapCell.wltNorth, cls3DMapCell.cstWallLocation.cstNorth, oMyMapCell.lngNorthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllSouth, oMyMapCell.wltSouth, cls3DMapCell.cstWallLocation.cstSouth, oMyMapCell.lngSouthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllEast, oMyMapCell.wltEast, cls3DMapCell.cstWallLocation.cstEast, oMyMapCell.lngEastVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllWest, oMyMapCell.wltWest, cls3DMapCell.cstWallLocation.cstWest, oMyMapCell.lngWestVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllCeiling, oMyMapCell.wltCeiling, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllFloor, oMyMapCell.wltFloor, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
             // The floor extension is a second floor surface drawn with the same matrix as the
             // floor.
-            GetWall(ref oMyCell.wllFlrExt1, oMyMapCell.wltFlrExt1, cls3DMapCell.cstWallLocation.FLOOR, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            GetWall(ref oMyCell.wllFlrExt1, oMyMapCell.wltFlrExt1, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
             //
             //Custom cases
             if (blnReplaceWallsWithWindows)
             {
                 // Window and 14D sides get a DGrey1 overlay in the matching Ext slot. Update
                 // places it with the same matrix as the base wall.
-                if (oMyMapCell.wltNorth == cls3DMapCell.cstWallType.cstWallWindowA || oMyMapCell.wltNorth == cls3DMapCell.cstWallType.cstWall14D)
+                if (oMyMapCell.wltNorth == cls3DMapCell.cstWallType.cstOfficeWall01 || oMyMapCell.wltNorth == cls3DMapCell.cstWallType.cstMuseumInnerWall)
                 {
-                    GetWall(ref oMyCell.wllNorthExt, cls3DMapCell.cstWallType.cstWallDGrey1, cls3DMapCell.cstWallLocation.NORTH, oMyMapCell.lngNorthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+                    GetWall(ref oMyCell.wllNorthExt, cls3DMapCell.cstWallType.cstDarkGreyWall01, cls3DMapCell.cstWallLocation.cstNorth, oMyMapCell.lngNorthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
                 }
-                if (oMyMapCell.wltSouth == cls3DMapCell.cstWallType.cstWallWindowA || oMyMapCell.wltSouth == cls3DMapCell.cstWallType.cstWall14D)
+                if (oMyMapCell.wltSouth == cls3DMapCell.cstWallType.cstOfficeWall01 || oMyMapCell.wltSouth == cls3DMapCell.cstWallType.cstMuseumInnerWall)
                 {
-                    GetWall(ref oMyCell.wllSouthExt, cls3DMapCell.cstWallType.cstWallDGrey1, cls3DMapCell.cstWallLocation.SOUTH, oMyMapCell.lngSouthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+                    GetWall(ref oMyCell.wllSouthExt, cls3DMapCell.cstWallType.cstDarkGreyWall01, cls3DMapCell.cstWallLocation.cstSouth, oMyMapCell.lngSouthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
                 }
-                if (oMyMapCell.wltEast == cls3DMapCell.cstWallType.cstWallWindowA || oMyMapCell.wltEast == cls3DMapCell.cstWallType.cstWall14D)
+                if (oMyMapCell.wltEast == cls3DMapCell.cstWallType.cstOfficeWall01 || oMyMapCell.wltEast == cls3DMapCell.cstWallType.cstMuseumInnerWall)
                 {
-                    GetWall(ref oMyCell.wllEastExt, cls3DMapCell.cstWallType.cstWallDGrey1, cls3DMapCell.cstWallLocation.EAST, oMyMapCell.lngEastVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+                    GetWall(ref oMyCell.wllEastExt, cls3DMapCell.cstWallType.cstDarkGreyWall01, cls3DMapCell.cstWallLocation.cstEast, oMyMapCell.lngEastVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
                 }
-                if (oMyMapCell.wltWest == cls3DMapCell.cstWallType.cstWallWindowA || oMyMapCell.wltWest == cls3DMapCell.cstWallType.cstWall14D)
+                if (oMyMapCell.wltWest == cls3DMapCell.cstWallType.cstOfficeWall01 || oMyMapCell.wltWest == cls3DMapCell.cstWallType.cstMuseumInnerWall)
                 {
-                    GetWall(ref oMyCell.wllWestExt, cls3DMapCell.cstWallType.cstWallDGrey1, cls3DMapCell.cstWallLocation.WEST, oMyMapCell.lngWestVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
+                    GetWall(ref oMyCell.wllWestExt, cls3DMapCell.cstWallType.cstDarkGreyWall01, cls3DMapCell.cstWallLocation.cstWest, oMyMapCell.lngWestVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
                 }
             }//end if
             //
@@ -620,7 +717,7 @@ namespace AgainstTheDead
             oMyCell.lngBuildingHeight = oMyMapCell.lngBuildingHeight;
             // A missing floor or a column floor marks the cell as not walkable floor. AddCellSide
             // then looks at its walls instead of echoing into it.
-            if (oMyMapCell.wltFloor == cls3DMapCell.cstWallType.cstWallNone || oMyMapCell.wltFloor == cls3DMapCell.cstWallType.cstWallColumn)
+            if (oMyMapCell.wltFloor == cls3DMapCell.cstWallType.cstNone || oMyMapCell.wltFloor == cls3DMapCell.cstWallType.cstBalk)
             {
                 oMyCell.blnIsFloor = false;
             }
@@ -707,150 +804,150 @@ namespace AgainstTheDead
                 {
                     switch (lngWallType)
                     {
-                        case cls3DMapCell.cstWallType.cstWallPlain:
+                        case cls3DMapCell.cstWallType.cstAsphalt:
                             wllWall=new clsCellWall("PlainWall", "Asphalt", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallPlainB:
+                        case cls3DMapCell.cstWallType.cstAsphalt02:
                             wllWall = new clsCellWall("PlainWall", "Asphalt02", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallWood:
+                        case cls3DMapCell.cstWallType.cstWoodFloor:
                             wllWall = new clsCellWall("PlainWall", "Wood03", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallColumn:
+                        case cls3DMapCell.cstWallType.cstBalk:
                             wllWall = new clsCellWall("BalkA", "BlackWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallWindowA:
+                        case cls3DMapCell.cstWallType.cstOfficeWall01:
                             wllWall = new clsCellWall("WallWithColumn", "OfficeWall01", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall7:
+                        case cls3DMapCell.cstWallType.cstPoliceWall01:
                             wllWall = new clsCellWall("WallStd", "PoliceWall01", true, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall5:
+                        case cls3DMapCell.cstWallType.cstOfficeCeiling:
                             wllWall = new clsCellWall("LowCeiling", "OfficeCeiling", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall8:
+                        case cls3DMapCell.cstWallType.cstYellowWall01:
                             wllWall = new clsCellWall("WallWithWindowA", "YellowWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallColumnA:
+                        case cls3DMapCell.cstWallType.cstBrownWall01:
                             wllWall = new clsCellWall("WallWithColumnWindowA", "BrownWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallColumnB:
+                        case cls3DMapCell.cstWallType.cstBrownWall02:
                             wllWall = new clsCellWall("WallWithColumnWindowB", "BrownWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWallColumnC:
+                        case cls3DMapCell.cstWallType.cstRedWall01:
                             wllWall = new clsCellWall("WallWithColumnWindowA", "RedWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallColumnD:
+                        case cls3DMapCell.cstWallType.cstRedWall02:
                             wllWall = new clsCellWall("WallWithColumnWindowB", "RedWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallWindowBplus:
+                        case cls3DMapCell.cstWallType.cstBrickWall01:
                             wllWall = new clsCellWall("WallWithWindowA", "BrickWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWallGrey:
+                        case cls3DMapCell.cstWallType.cstGreyWall01:
                             wllWall = new clsCellWall("WallWithWindowA", "GreyWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallCyan:
+                        case cls3DMapCell.cstWallType.cstCyanWall01:
                             wllWall = new clsCellWall("WallWithWindowA", "CyanWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallDGrey1:
+                        case cls3DMapCell.cstWallType.cstDarkGreyWall01:
                             wllWall = new clsCellWall("WallWithWindowA", "DarkGreyWall1", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallDGrey2:
+                        case cls3DMapCell.cstWallType.cstDarkGreyWall02:
                             wllWall = new clsCellWall("WallWithWindowA", "DarkGreyWall2", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWallGate:
+                        case cls3DMapCell.cstWallType.cstGate:
                             wllWall = new clsCellWall("Gate", "Gate", true, true, clsAgainstTheDeadGame.cstWallShaderType.cstGate, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWallTable:
+                        case cls3DMapCell.cstWallType.cstCounterTable:
                             wllWall = new clsCellWall("CounterTable", "CounterTable", true, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWall14AA:
+                        case cls3DMapCell.cstWallType.cstHiFloor:
                             wllWall = new clsCellWall("PlainHiWall", "HiFloor", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14AB:
+                        case cls3DMapCell.cstWallType.cstHiWoodFloor:
                             wllWall = new clsCellWall("PlainHiWall", "Wood03", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14AC:
+                        case cls3DMapCell.cstWallType.cstHiOfficeCeiling:
                             wllWall = new clsCellWall("HiCeiling", "OfficeCeiling", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWall14AI:
+                        case cls3DMapCell.cstWallType.cstLandingWall:
                             wllWall = new clsCellWall("WallSlimWindowA", "DarkGreyWall1", true, false, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14AII:
+                        case cls3DMapCell.cstWallType.cstElevatorGate:
                             wllWall = new clsCellWall("WallWithColumn", "DarkGreyWall1", true, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWall14B:
+                        case cls3DMapCell.cstWallType.cstElevatorWall:
                             wllWall = new clsCellWall("WallStd", "ElevatorWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14C:
+                        case cls3DMapCell.cstWallType.cstElevatorCeiling:
                             wllWall = new clsCellWall("LowCeiling", "Lamp", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14D:
+                        case cls3DMapCell.cstWallType.cstMuseumInnerWall:
                             wllWall = new clsCellWall("WallStd", "MuseumInnerWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14E:
+                        case cls3DMapCell.cstWallType.cstMuseumOutterWall:
                             wllWall = new clsCellWall("WallStd", "MuseumOutterWall", true, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWall14A:
+                        case cls3DMapCell.cstWallType.cstClipBlackCeiling01:
                             wllWall = new clsCellWall("LowCeiling", "BlackWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14A1:
+                        case cls3DMapCell.cstWallType.cstClipBlackWall02:
                             wllWall = new clsCellWall("PlainWall", "DarkWood01", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
                         //
-                        case cls3DMapCell.cstWallType.cstWall14F:
+                        case cls3DMapCell.cstWallType.cstClipBlackWall01:
                             wllWall = new clsCellWall("WallStd", "DarkWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.cstWall14F1:
+                        case cls3DMapCell.cstWallType.cstClipBlackFloor01:
                             wllWall = new clsCellWall("PlainWall", "BlackWall", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.SMALLWALLPX:
+                        case cls3DMapCell.cstWallType.cstSideWalk0001:
                             wllWall = new clsCellWall("SideWalk0001", "SideWalk0001", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALLPZ:
+                        case cls3DMapCell.cstWallType.cstSideWalk0010:
                             wllWall = new clsCellWall("SideWalk0010", "SideWalk0010", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALLPZPX:
+                        case cls3DMapCell.cstWallType.cstSideWalk0100:
                             wllWall = new clsCellWall("SideWalk0100", "SideWalk0100", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL0101:
+                        case cls3DMapCell.cstWallType.cstSideWalk0101:
                             wllWall = new clsCellWall("SideWalk0101", "SideWalk0101", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL0110:
+                        case cls3DMapCell.cstWallType.cstSideWalk0110:
                             wllWall = new clsCellWall("SideWalk0110", "SideWalk0110", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL1000:
+                        case cls3DMapCell.cstWallType.cstSideWalk1000:
                             wllWall = new clsCellWall("SideWalk1000", "SideWalk1000", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL1001:
+                        case cls3DMapCell.cstWallType.cstSideWalk1001:
                             wllWall = new clsCellWall("SideWalk1001", "SideWalk1001", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL1010:
+                        case cls3DMapCell.cstWallType.cstSideWalk1010:
                             wllWall = new clsCellWall("SideWalk1010", "SideWalk1010", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL0002:
+                        case cls3DMapCell.cstWallType.cstSideWalk0002:
                             wllWall = new clsCellWall("SideWalk0002", "SideWalk0001", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL0020:
+                        case cls3DMapCell.cstWallType.cstSideWalk0020:
                             wllWall = new clsCellWall("SideWalk0020", "SideWalk0010", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL0200:
+                        case cls3DMapCell.cstWallType.cstSideWalk0200:
                             wllWall = new clsCellWall("SideWalk0200", "SideWalk0100", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
-                        case cls3DMapCell.cstWallType.SMALLWALL2000:
+                        case cls3DMapCell.cstWallType.cstSideWalk2000:
                             wllWall = new clsCellWall("SideWalk2000", "SideWalk1000", false, true, clsAgainstTheDeadGame.cstWallShaderType.cstGradient, lstShaders, oMyContentMgr);
                             break;
                         //
-                        case cls3DMapCell.cstWallType.cstWallNone:
+                        case cls3DMapCell.cstWallType.cstNone:
                             wllWall = null;
                             break;
                     }//endSwitch
@@ -869,10 +966,10 @@ namespace AgainstTheDead
                 // WindowA lets the visibility pass see through it only on north and south faces.
                 // East, west and other locations are solid. Other types keep whatever blnIsAHole
                 // their constructor set.
-                if (wllWall.lngWallType == cls3DMapCell.cstWallType.cstWallWindowA)
+                if (wllWall.lngWallType == cls3DMapCell.cstWallType.cstOfficeWall01)
                 {
                     wllWall.blnIsAHole = false;
-                    if (lngWallLocation == cls3DMapCell.cstWallLocation.NORTH || lngWallLocation == cls3DMapCell.cstWallLocation.SOUTH)
+                    if (lngWallLocation == cls3DMapCell.cstWallLocation.cstNorth || lngWallLocation == cls3DMapCell.cstWallLocation.cstSouth)
                     {
                         wllWall.blnIsAHole = true;
                     }//end if
@@ -1153,7 +1250,7 @@ namespace AgainstTheDead
                         {
                             if (oMyCell.wllNorth != null)
                             {
-                                if (oMyCell.wllNorth.lngWallType == cls3DMapCell.cstWallType.cstWallGate)
+                                if (oMyCell.wllNorth.lngWallType == cls3DMapCell.cstWallType.cstGate)
                                 {
                                     oMyGateItem = gteLabGateMgr.GateItem(oMyCell.wllNorth.lngSpecialIndex);
                                     if (oMyGateItem == null)
@@ -1170,7 +1267,7 @@ namespace AgainstTheDead
                             //
                             if (oMyCell.wllSouth != null)
                             {
-                                if (oMyCell.wllSouth.lngWallType == cls3DMapCell.cstWallType.cstWallGate)
+                                if (oMyCell.wllSouth.lngWallType == cls3DMapCell.cstWallType.cstGate)
                                 {
                                     oMyGateItem = gteLabGateMgr.GateItem(oMyCell.wllSouth.lngSpecialIndex);
                                     if (oMyGateItem == null)
@@ -1658,7 +1755,7 @@ namespace AgainstTheDead
             bool blnSide = true;
             clsCell oMyAdjCell = null;
             clsCellPtr oMyAdjPtr = null;
-            cls3DMapCell.cstWallLocation lngWallLoc = cls3DMapCell.cstWallLocation.NORTH;
+            cls3DMapCell.cstWallLocation lngWallLoc = cls3DMapCell.cstWallLocation.cstNorth;
             //
             if (0 <= lngLevel)
             {
@@ -1668,16 +1765,16 @@ namespace AgainstTheDead
                     case clsAgainstTheDeadGame.cstEchoAdjOrnt.cstAdjX:
                         if (lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ ||
                             lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXNZ)
-                        { lngIndexX -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.EAST; blnSwitch = false; }
+                        { lngIndexX -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstEast; blnSwitch = false; }
                         else
-                        { lngIndexX += 1; lngWallLoc = cls3DMapCell.cstWallLocation.WEST; blnNextRest = false; }
+                        { lngIndexX += 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstWest; blnNextRest = false; }
                         break;
                     case clsAgainstTheDeadGame.cstEchoAdjOrnt.cstAdjZ:
                         if (lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ ||
                             lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXPZ)
-                        { lngIndexZ -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.SOUTH; blnNext = false; }
+                        { lngIndexZ -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstSouth; blnNext = false; }
                         else
-                        { lngIndexZ += 1; lngWallLoc = cls3DMapCell.cstWallLocation.NORTH; blnForthRest = false; }
+                        { lngIndexZ += 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstNorth; blnForthRest = false; }
                         break;
                 }//endSwitch
                 switch (lngEchoProcEchoMode)
@@ -1721,7 +1818,7 @@ namespace AgainstTheDead
                         {
                             switch (lngWallLoc)
                             {
-                                case cls3DMapCell.cstWallLocation.NORTH:
+                                case cls3DMapCell.cstWallLocation.cstNorth:
                                     if (oMyAdjCell.wllNorth != null)
                                     {
                                         // Only walls that rise above the cell's building height
@@ -1737,7 +1834,7 @@ namespace AgainstTheDead
                                         }//end if
                                     }//end if
                                     break;
-                                case cls3DMapCell.cstWallLocation.SOUTH:
+                                case cls3DMapCell.cstWallLocation.cstSouth:
                                     if (oMyAdjCell.wllSouth != null)
                                     {
                                         if (oMyAdjCell.lngBuildingHeight < oMyAdjCell.wllSouth.lngVertIterations)
@@ -1751,7 +1848,7 @@ namespace AgainstTheDead
                                         }//end if
                                     }//end if
                                     break;
-                                case cls3DMapCell.cstWallLocation.EAST:
+                                case cls3DMapCell.cstWallLocation.cstEast:
                                     if (oMyAdjCell.wllEast != null)
                                     {
                                         if (oMyAdjCell.lngBuildingHeight < oMyAdjCell.wllEast.lngVertIterations)
@@ -1765,7 +1862,7 @@ namespace AgainstTheDead
                                         }//end if
                                     }//end if
                                     break;
-                                case cls3DMapCell.cstWallLocation.WEST:
+                                case cls3DMapCell.cstWallLocation.cstWest:
                                     if (oMyAdjCell.wllWest != null)
                                     {
                                         if (oMyAdjCell.lngBuildingHeight < oMyAdjCell.wllWest.lngVertIterations)

@@ -94,7 +94,7 @@ namespace AgainstTheDead
                 {
                     switch (lngNPCharType)
                     {
-                        case clsLevelScriptMgr.cstNPCharType.cstAcidZombie: //7
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02D: //7
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie02D", .52F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -127,7 +127,7 @@ namespace AgainstTheDead
                             wpnWhip.pptWeapon.blnIsVisibleToPlayer = true;
                             npcCharacter.wpnWeapon = wpnWhip;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstBoss: //8
+                        case clsLevelScriptMgr.cstNPCharType.cstThalia: //8
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Thalia", .475F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -144,7 +144,7 @@ namespace AgainstTheDead
                             npcCharacter.lngHealth = 10;
                             npcCharacter.lngKillPoints = 10;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstZombie2: //4
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie01C: //4
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie01C", .55F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -162,7 +162,7 @@ namespace AgainstTheDead
                             npcCharacter.lngHealth = 10;
                             npcCharacter.lngKillPoints = 10;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstZombie3: //5
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie01D: //5
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie01D", .575F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -180,7 +180,7 @@ namespace AgainstTheDead
                             npcCharacter.lngHealth = 100;
                             npcCharacter.lngKillPoints = 100;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstZombie4: //6
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02A: //6
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie02A", .52F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -271,7 +271,7 @@ namespace AgainstTheDead
                 {
                     switch (chrNPC.lngNPCharType)
                     {
-                        case clsLevelScriptMgr.cstNPCharType.cstAcidZombie: //7
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02D: //7
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie02D", .52F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -301,7 +301,7 @@ namespace AgainstTheDead
                             wpnWhip.pptWeapon.blnIsVisibleToPlayer = true;
                             npcCharacter.wpnWeapon = wpnWhip;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstBoss: //8
+                        case clsLevelScriptMgr.cstNPCharType.cstThalia: //8
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Thalia", .475F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -319,7 +319,7 @@ namespace AgainstTheDead
                             npcCharacter.lngHealth = 10;
                             npcCharacter.lngKillPoints = 10;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstZombie2: //4
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie01C: //4
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie01C", .55F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -336,7 +336,7 @@ namespace AgainstTheDead
                             npcCharacter.lngHealth = 10;
                             npcCharacter.lngKillPoints = 10;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstZombie3: //5
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie01D: //5
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie01D", .575F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -354,7 +354,7 @@ namespace AgainstTheDead
                             npcCharacter.lngHealth = 100;
                             npcCharacter.lngKillPoints = 100;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstZombie4: //6
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02A: //6
                             pptCharacter = new clsPuppet();
                             blnLoaded = pptCharacter.LoadModel("Zombie02A", .52F,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
@@ -588,7 +588,7 @@ namespace AgainstTheDead
                             // copies can be matched to the same strike.
                             lngHitID = GetHitID();
                             ipt2Point = new clsImpactPoint2(ipt1Point,
-                                                            npcCharacter.pptNPChar, npcCharacter as IPuppeteer,
+                                                            npcCharacter.pptNPChar, npcCharacter,
                                                             npcCharacter.lngHitDamage, 1,
                                                             lngHitID, true);
                             lstImpactPoints.Add(ipt2Point);
@@ -602,15 +602,15 @@ namespace AgainstTheDead
                                 (ipt2Point.lngImpactType != clsAgainstTheDeadGame.cstImpactType.cstUnfoldWeaponSnd))
                             {
                                 lstImpactPoints.Add(new clsImpactPoint2(ipt1Point,
-                                                                        npcCharacter.pptNPChar, npcCharacter as IPuppeteer,
+                                                                        npcCharacter.pptNPChar, npcCharacter,
                                                                         npcCharacter.lngHitDamage, .7F,
                                                                         lngHitID, false));
                                 lstImpactPoints.Add(new clsImpactPoint2(ipt1Point,
-                                                                        npcCharacter.pptNPChar, npcCharacter as IPuppeteer,
+                                                                        npcCharacter.pptNPChar, npcCharacter,
                                                                         npcCharacter.lngHitDamage, .4F,
                                                                         lngHitID, false));
                                 lstImpactPoints.Add(new clsImpactPoint2(ipt1Point,
-                                                                        npcCharacter.pptNPChar, npcCharacter as IPuppeteer,
+                                                                        npcCharacter.pptNPChar, npcCharacter,
                                                                         npcCharacter.lngHitDamage, .1F,
                                                                         lngHitID, false));
                             }
@@ -709,7 +709,7 @@ namespace AgainstTheDead
                         {
                             lngHitID = GetHitID();
                             ipt2Point = new clsImpactPoint2(npcCharacter.pptNPChar.lstImpactPoints[lngPointIndex2],
-                                                            npcCharacter.pptNPChar, npcCharacter as IPuppeteer,
+                                                            npcCharacter.pptNPChar, npcCharacter,
                                                             npcCharacter.lngHitDamage, 1,
                                                             lngHitID, true);
                             lstImpactPoints.Add(ipt2Point);
@@ -1117,17 +1117,17 @@ namespace AgainstTheDead
                     }
                     switch (npcCharacter.lngAfterDeathPickup)
                     {
-                        case clsLevelScriptMgr.cstNPCharType.cstChicken:
-                        case clsLevelScriptMgr.cstNPCharType.cstShotgunPickup:
-                        case clsLevelScriptMgr.cstNPCharType.cstBackStabber:
-                        case clsLevelScriptMgr.cstNPCharType.cstTheMoon:
+                        case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
+                        case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
+                        case clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm:
+                        case clsLevelScriptMgr.cstNPCharType.cstGateKey:
                             pitPickItems.AddPickItem(new clsNPCDistItem(
                                                             npcCharacter.lngAfterDeathPickup,
                                                             npcCharacter.pptNPChar.vecPosition,
                                                             npcCharacter.pptNPChar.lngLabPositionX,
                                                             npcCharacter.pptNPChar.lngLabPositionY,
                                                             npcCharacter.pptNPChar.lngLabPositionZ,
-                                                            0), ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
+                                                            0, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
                             break;
                     }//End: switch (npcCharacter.lngAfterDeathPickup)
                 }//End: for (lngCollectionIndex = lstCharsToPass.Count - 1; lngCollectionIndex >= 0; lngCollectionIndex--)

@@ -1,6 +1,5 @@
 namespace AgainstTheDead
 {
-    using AgainstTheDeadLib;
 
     /// <summary>
     /// A scripted camera move that exposes its targets through the generic theatre-event slots.

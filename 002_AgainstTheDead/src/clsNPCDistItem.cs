@@ -4,7 +4,7 @@ namespace AgainstTheDead
 {
     internal class clsNPCDistItem
     {
-        public clsLevelScriptMgr.cstNPCharType lngNPCharType = clsLevelScriptMgr.cstNPCharType.cstZombie;
+        public clsLevelScriptMgr.cstNPCharType lngNPCharType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
         public int lngLabPositionX = 0;
         public int lngLabPositionY = 0;
         public int lngLabPositionZ = 0;

@@ -10,7 +10,7 @@ namespace AgainstTheDead
 {
     class clsNPChar
     {
-        public clsLevelScriptMgr.cstNPCharType lngNPCharType = clsLevelScriptMgr.cstNPCharType.cstZ1PlainZomb;
+        public clsLevelScriptMgr.cstNPCharType lngNPCharType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
         public clsAgainstTheDeadGame.cstNPCharStatus lngNPCStatus = clsAgainstTheDeadGame.cstNPCharStatus.cstAttacking;
         public clsPuppet pptNPChar = null;
         public IWeapon wpnWeapon = null;
@@ -41,7 +41,7 @@ namespace AgainstTheDead
         public bool blnRotateToAim = true;
         public bool blnSelectedHold = false;
         public int lngShowHealth = 0;
-        public clsLevelScriptMgr.cstNPCharType lngAfterDeathPickup = clsLevelScriptMgr.cstNPCharType.cstNoNPChar;
+        public clsLevelScriptMgr.cstNPCharType lngAfterDeathPickup = clsLevelScriptMgr.cstNPCharType.cstNone;
         public int lngWallBumpCounter = 0;
         public bool blnPlayerQuadrantX = true;
         public bool blnPlayerQuadrantZ = true;
@@ -268,7 +268,7 @@ namespace AgainstTheDead
                 {
                     // Running zombies never switch to a separate attack animation; the loop flag
                     // alone marks being in attack range while they keep walking.
-                    if (lngNPCharType == clsLevelScriptMgr.cstNPCharType.cstZ3DWRunning)
+                    if (lngNPCharType == clsLevelScriptMgr.cstNPCharType.cstZombie02D)
                     {
                         if (dblTargetDistanceSq < dblNextAttackDistanceSq)
                             pptNPChar.lngCurrentLoop = 1;
@@ -337,7 +337,7 @@ namespace AgainstTheDead
                 {
                     switch (lngNPCharType)
                     {
-                        case clsLevelScriptMgr.cstNPCharType.cstDog:
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02A:
                             // Dogs use their own squared reach and animation set. The second
                             // number is the animation frame count used to time the lunge (4 or
                             // 10).
@@ -491,7 +491,7 @@ namespace AgainstTheDead
                 {
                     switch (lngNPCharType)
                     {
-                        case clsLevelScriptMgr.cstNPCharType.cstZ3DWRunning:
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02D:
                             //Slighty quicker walk for our fast zombies  
                             //NB we're using the speed up to create theme the animation directly
                             //so the values might be quite different than one would originally think.
@@ -504,7 +504,7 @@ namespace AgainstTheDead
                             lngNextAttackType = clsAgainstTheDeadGame.cstNPCharAttackType.cstMelee01;
                             dblNextAttackDistanceSq = pptNPChar.dblPuppetScale * pptNPChar.dblPuppetScale * (1570 * 1570);
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.cstDog:
+                        case clsLevelScriptMgr.cstNPCharType.cstZombie02A:
                             strM1M2 = "02";
                             break;
                     }
@@ -570,7 +570,7 @@ namespace AgainstTheDead
                 if (0 < lngHealth)
                 {
                     pptNPChar.pptComplement.SetNextAnimation("HurtZombieMild" + strSide + "01", 10);
-                    pptNPChar.SetNextExpression(clsAgainstTheDeadGame.cstCharExpression.cstCharStrained, 10);
+                    pptNPChar.SetNextExpression(clsAgainstTheDeadGame.cstFacialExpression.cstWink, 10);
                     // Keeps the health display up for 150 updates; Update counts it down.
                     lngShowHealth = 150;
                 }

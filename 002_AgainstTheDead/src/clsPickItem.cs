@@ -17,7 +17,7 @@ namespace AgainstTheDead
     class clsPickItem
     {
         public clsPuppet pptPickItem = null;
-        public clsLevelScriptMgr.cstNPCharType lngPickItemType = clsLevelScriptMgr.cstNPCharType.cstPickItem;
+        public clsLevelScriptMgr.cstNPCharType lngPickItemType = clsLevelScriptMgr.cstNPCharType.cstNone;
         public clsMessage msgName = null;
         public int lngPrice = 0;
 

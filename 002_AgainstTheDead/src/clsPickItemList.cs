@@ -64,7 +64,7 @@ namespace AgainstTheDead
                 {
                     switch (chrPickItem.lngNPCharType)
                     {
-                        case clsLevelScriptMgr.cstNPCharType.ssGateKey:
+                        case clsLevelScriptMgr.cstNPCharType.cstGateKey:
                             pptPickItem = new clsPuppet();
                             blnResult = pptPickItem.LoadModel("GateKey01", 2.0f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppetNoTxt, ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
                             pptPickItem.SetNextAnimation("Setup", 1);
@@ -73,7 +73,7 @@ namespace AgainstTheDead
                             oPickItem.lngPickItemType = chrPickItem.lngNPCharType;
                             oPickItem.lngEffect01 = 1;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.sg9mmBullets:
+                        case clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm:
                             pptPickItem = new clsPuppet();
                             blnResult = pptPickItem.LoadModel("BulletCase09mm", 2.0f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppetNoTxt, ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
                             pptPickItem.dblPuppetHeight = 130;
@@ -81,7 +81,7 @@ namespace AgainstTheDead
                             oPickItem.lngPickItemType = chrPickItem.lngNPCharType;
                             oPickItem.lngEffect01 = 25;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.sg12gaBullets:
+                        case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
                             pptPickItem = new clsPuppet();
                             blnResult = pptPickItem.LoadModel("BulletCase12ga", 2.0f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppetNoTxt, ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
                             pptPickItem.dblPuppetHeight = 130;
@@ -89,7 +89,7 @@ namespace AgainstTheDead
                             oPickItem.lngPickItemType = chrPickItem.lngNPCharType;
                             oPickItem.lngEffect01 = 10;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.ssHealthPack:
+                        case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
                             pptPickItem = new clsPuppet();
                             blnResult = pptPickItem.LoadModel("HealthPack01",1.6f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppetNoTxt, ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
                             pptPickItem.dblPuppetHeight = 130;
@@ -97,7 +97,7 @@ namespace AgainstTheDead
                             oPickItem.lngPickItemType = chrPickItem.lngNPCharType;
                             oPickItem.lngEffect01 = 10;
                             break;
-                        case clsLevelScriptMgr.cstNPCharType.sgWpn3ShotGun:
+                        case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
                             pptPickItem = new clsPuppet();
                             blnResult = pptPickItem.LoadModel("RemingtonShotgun",0.05f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppetNoTxt, ref dirMgrHelper, ref libAnimations, oMyContentMgr, grpGraphics);
                             pptPickItem.SetNextAnimation("WeaponBeltSetup", 1);
@@ -269,8 +269,8 @@ namespace AgainstTheDead
                     {
                         // Weapons not from the armory are shrunk to 0.45 and lowered by 8 units
                         // after rotating.
-                        if (oPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.sgWpn3ShotGun ||
-                                              oPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.sgWpnWhip)
+                        if (oPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun ||
+                                              oPickItem.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun)
                         {
                             oPickItem.pptPickItem.mtxMainHorzRotation = Matrix.CreateScale(0.45f) * mtxHorzRotation * Matrix.CreateTranslation(new Vector3(0, -8, 0));
                         }

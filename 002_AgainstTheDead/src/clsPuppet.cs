@@ -770,7 +770,7 @@ namespace AgainstTheDead
                                 // Delta moves add to what earlier frames built up since the last
                                 // reset at frame 0. The sequence must start at frame 0, or the
                                 // pose drifts.
-                                case clsAnimMove.cstRotationType.cstDelta: // Acumulates 
+                                case clsAnimMove.cstRotationType.cstRelative: // Acumulates 
                                     mtxTrxnfrmAxis[aniMoveAct.lngBoneIndex] = mtxTrxnfrmAxis[aniMoveAct.lngBoneIndex] * aniMoveAct.mtxTrxnfrmAxis;
                                     vecTrfrmPosClone[aniMoveAct.lngBoneIndex] = 
                                         vecTrfrmPosClone[aniMoveAct.lngBoneIndex] + aniMoveAct.vecTrfrmPos;

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
-using MyMeshCollider;
 
 namespace AgainstTheDead
 {
@@ -59,7 +58,7 @@ namespace AgainstTheDead
         // *************************************************************************************
         private int lngLocalDamage = 15;
         private clsLevelScriptMgr.cstNPCharType lngLocalPickItemType = 
-            clsLevelScriptMgr.cstNPCharType.cstPYSRWpn;
+            clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun;
         public clsLevelScriptMgr.cstNPCharType lngPickItemType { get { return lngLocalPickItemType; } }
 
         // *************************************************************************************
@@ -105,7 +104,7 @@ namespace AgainstTheDead
                         case "MossbergShotgun":
                             lngLocalDamage = 30;
                             lngLocalPickItemType = 
-                                clsLevelScriptMgr.cstNPCharType.cstPYSRWpnMossBerg;
+                                clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun;
                             break;
                     } //switch
                 } //if

@@ -5,7 +5,7 @@ namespace AgainstTheDead
     /// </summary>
     internal class clsSpawnProbItem
     {
-        public clsLevelScriptMgr.cstNPCharType lngNPCCharType = clsLevelScriptMgr.cstNPCharType.lngAggressor;
+        public clsLevelScriptMgr.cstNPCharType lngNPCCharType = clsLevelScriptMgr.cstNPCharType.cstZombie01A;
         public int lngOdds = 100;
 
         public clsSpawnProbItem(clsLevelScriptMgr.cstNPCharType NPCCharType, int Odds)

@@ -1,4 +1,4 @@
-using clsAgainstTheDeadGame;
+using static AgainstTheDead.clsAgainstTheDeadGame;
 
 namespace AgainstTheDead
 {

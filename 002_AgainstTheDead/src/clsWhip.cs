@@ -1,6 +1,6 @@
 using System;
 
-using clsAgainstTheDeadGame;
+using static AgainstTheDead.clsAgainstTheDeadGame;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -129,7 +129,7 @@ namespace AgainstTheDead
                         // a pistol pickup.
                         case "Beretta":
                             lngLocalDamage = 2;
-                            lngLocalPickItemType = clsLevelScriptMgr.cstNPCharType.cstPistol;
+                            lngLocalPickItemType = clsLevelScriptMgr.cstNPCharType.cstBeretta;
                             break;
                         default:
                             break;
