@@ -34,6 +34,9 @@ namespace AgainstTheDead
         {
             // Any exception in a phase update is kept in strErrors, and the frame goes on to the
             // trial check and base.Update.
+            // With no pad connected for the controlling player, the keyboard and mouse handlers
+            // read the input instead of the pad handlers.
+            bool blnPadConnected = GamePad.GetState(lngControllingPlayer).IsConnected;
             try
             {
                 // No window open means the game-phase switch drives the frame. An open window
@@ -46,6 +49,7 @@ namespace AgainstTheDead
                     {
                         case cstGamePhase.cstGraphicIntro:  //simple animated intro
                             UpdateGraphicIntroGamePadInput();
+                            UpdateGraphicIntroKeyboardInput();
                             UpdateCurtain(lngGamePhase);
                             break;
                         case cstGamePhase.cstMainMenu:
@@ -58,16 +62,16 @@ namespace AgainstTheDead
                             UpdateCurtain(lngCloseCurtainsNextPhase);
                             break;
                         case cstGamePhase.cstGameAttackPlay:
-                            UpdateGameAttackGamePadInput();
+                            if (blnPadConnected) UpdateGameAttackGamePadInput(); else UpdateGameAttackKeyboardInput();
                             UpdateGamePlay(tmrGameTime, ref lstBackgroundItemsDay01);
                             UpdateCurtain(lngGamePhase);
                             break;
                         case cstGamePhase.cstGameHoldPlay:
-                            UpdateGameHoldGamePadInput();
+                            if (blnPadConnected) UpdateGameHoldGamePadInput(); else UpdateGameHoldKeyboardInput();
                             UpdateGamePlay(tmrGameTime, ref lstBackgroundItemsDay01);
                             break;
                         case cstGamePhase.cstGameVictorEntrance:
-                            UpdateGameTheatreGamePadInput();
+                            if (blnPadConnected) UpdateGameTheatreGamePadInput(); else UpdateGameTheatreKeyboardInput();
 
                             //final victory
 
@@ -90,7 +94,7 @@ namespace AgainstTheDead
                             UpdateOnMarks(ref lbrWorldMap);
                             break;
                         case cstGamePhase.cstGameTheatre:
-                            UpdateGameTheatreGamePadInput();
+                            if (blnPadConnected) UpdateGameTheatreGamePadInput(); else UpdateGameTheatreKeyboardInput();
                             UpdateGameTheatre(tmrGameTime, ref lstBackgroundItemsDay01);
                             UpdateCurtain(lngGamePhase);
                             break;
@@ -111,7 +115,7 @@ namespace AgainstTheDead
                             LoadMovieClip();
                             break;
                         case cstGamePhase.cstCredits:
-                            UpdateCreditsGamePadInput();
+                            if (blnPadConnected) UpdateCreditsGamePadInput(); else UpdateCreditsKeyboardInput();
                             UpdateCredits();
                             UpdateCurtain(cstGamePhase.cstMainMenu);
                             break;
@@ -122,18 +126,18 @@ namespace AgainstTheDead
                     //menu mode ( rather sophisticated)
                     if (lngMenuPhase == cstMenuPhase.cstSoundCtrl)
                     {
-                        UpdateSoundCtrlGamePadInput();
+                        if (blnPadConnected) UpdateSoundCtrlGamePadInput(); else UpdateSoundCtrlKeyboardInput();
                     }
                     else
                     {
                         if ((lngMenuPhase == cstMenuPhase.cstTurnDegreesGamePlay) ||
                             (lngMenuPhase == cstMenuPhase.cstTurnDegreesMainMenu))
                         {
-                            UpdateTurnCtrlGamePadInput();
+                            if (blnPadConnected) UpdateTurnCtrlGamePadInput(); else UpdateTurnCtrlKeyboardInput();
                         }
                         else
                         {
-                            UpdateMenuGamePadInput();
+                            if (blnPadConnected) UpdateMenuGamePadInput(); else UpdateMenuKeyboardInput();
 
                             if (lngGamePhase == cstGamePhase.cstMainMenu)
                             {
@@ -648,6 +652,8 @@ namespace AgainstTheDead
                 strControl180Turn = oMsgMgr.GetMsg(83).strMessage;
                 strControlReload = oMsgMgr.GetMsg(84).strMessage;
                 strControlGameMenu = oMsgMgr.GetMsg(86).strMessage;
+                msgBack = oMsgMgr.GetMsg(18);
+                msgNext = oMsgMgr.GetMsg(21);
 
                 // This is set only after every lookup succeeds. If any GetMsg call throws, the
                 // flag stays false and UpdateOnMarks retries the whole cache on its next run.
