@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Xunit;
 
 namespace AgainstTheDead.Tests
 {
@@ -33,6 +34,30 @@ namespace AgainstTheDead.Tests
         public T Get<T>(string name) => (T)typeof(clsAgainstTheDeadGame).GetField(name, Hidden).GetValue(Game);
         public void Set(string name, object value) => typeof(clsAgainstTheDeadGame).GetField(name, Hidden).SetValue(Game, value);
         public string Phase => Get<object>("lngGamePhase").ToString();
+        public string MenuPhase => Get<object>("lngMenuPhase").ToString();
+        internal clsMenu Menu => Get<object>("oMyCurrentWnd") as clsMenu;
+        public string[] MenuItems => Menu.lstChoices.Select(c => c.oChoice.strMessage).ToArray();
+
+        // Game.Exit asks the platform to stop; the run loop, which tests do not use, then ends.
+        public bool ExitAsked
+        {
+            get
+            {
+                var platform = typeof(Game).GetField("Platform", Hidden).GetValue(Game);
+                var exiting = platform.GetType().GetField("_isExiting", Hidden);
+                return (bool)typeof(Game).GetField("_shouldExit", Hidden).GetValue(Game) || (exiting != null && (int)exiting.GetValue(platform) > 0);
+            }
+        }
+
+        // Moves the open menu's cursor to the item with this text, as Up/Down would, then accepts it.
+        public void Choose(string item)
+        {
+            int target = Array.IndexOf(MenuItems, item);
+            Assert.True(target >= 0, "no menu item " + item);
+            for (int guard = 0; Menu.lngSelectedChoice != target && guard < 20; guard++)
+                Press(Menu.lngSelectedChoice < target ? Keys.Down : Keys.Up);
+            Press(Keys.Enter);
+        }
 
         public void Step(int frames = 1) => GameThread.Run(() => { for (int i = 0; i < frames; i++) { pollSdl(); Game.Tick(); } return 0; });
 
