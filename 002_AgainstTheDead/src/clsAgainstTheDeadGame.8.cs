@@ -901,8 +901,8 @@ namespace AgainstTheDead
             return blnMenuProcessed;
         }
         /// <summary>
-        /// This always returns false. Yes hands control to the curtain phase with the main menu
-        /// queued. No either goes back to the death menu or simply closes the window.
+        /// Yes hands control to the curtain phase with the main menu queued. No either goes back to
+        /// the death menu, returning true so that menu is built again, or simply closes the window.
         /// </summary>
         private bool ProcessEndLevelMenu()
         {
@@ -944,6 +944,7 @@ namespace AgainstTheDead
                             if (lngGamePhase == cstGamePhase.cstGamePlayerDeath)
                             {
                                 lngMenuPhase = cstMenuPhase.cstPlayerDeath;
+                                blnMenuProcessed = true;
                             }
                             else
                             {

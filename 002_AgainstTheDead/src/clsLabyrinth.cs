@@ -610,13 +610,14 @@ namespace AgainstTheDead
             if (0 < lngStep && lngLabMaxZ - 18 <= lngMapOffsetZ) return false;
             try
             {
-                // Cells still in the draw lists may be the ones released here.
+                // Cells of the row released here may still be in the draw lists. The other rows keep
+                // their cells, so their pointers stay and the maze goes on being drawn.
                 for (i = 0; i < this.lstCellToDrawSet1.Count; i++)
-                { this.lstCellToDrawSet1[i].oMyCell = null; }//next i
+                { if (this.lstCellToDrawSet1[i].lngLabIndexZ == lngMapOffsetZ + lngFreeSlot) this.lstCellToDrawSet1[i].oMyCell = null; }//next i
                 for (i = 0; i < this.lstCellToDrawSet2.Count; i++)
-                { this.lstCellToDrawSet2[i].oMyCell = null; }//next i
+                { if (this.lstCellToDrawSet2[i].lngLabIndexZ == lngMapOffsetZ + lngFreeSlot) this.lstCellToDrawSet2[i].oMyCell = null; }//next i
                 for (i = 0; i < this.lstCellToDrawSide.Count; i++)
-                { this.lstCellToDrawSide[i].oMyCell = null; }//next i
+                { if (this.lstCellToDrawSide[i].lngLabIndexZ == lngMapOffsetZ + lngFreeSlot) this.lstCellToDrawSide[i].oMyCell = null; }//next i
                 lngMapOffsetZ += lngStep;
                 lngMapZPos = lngMapOffsetZ + lngNewSlot;
                 for (j = 0; j < lngMaxY; j++)

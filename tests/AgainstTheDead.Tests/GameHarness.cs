@@ -69,6 +69,18 @@ namespace AgainstTheDead.Tests
             Step(frames);
         }
 
+        // Steps frames without drawing them, for long stretches of play.
+        public void Run(int frames = 1) => GameThread.Run(() => { for (int i = 0; i < frames; i++) { pollSdl(); Game.SuppressDraw(); Game.Tick(); } return 0; });
+
+        // Holds a key down over this many undrawn frames, then lets it go.
+        public void Hold(Keys key, int frames)
+        {
+            GameThread.PushKey(Game, key, true);
+            Run(frames);
+            GameThread.PushKey(Game, key, false);
+            Run(2);
+        }
+
         public void Dispose() => GameThread.Run(() => { Game.Dispose(); GameThread.DeadContexts.Clear(); return 0; });
     }
 
