@@ -864,12 +864,7 @@ namespace AgainstTheDead
 
             switch (lngWallType)
             {
-                case cls3DMapCell.cstWallType.cstOfficeWall01:
-                    lngReturn = cls3DMapCell.cstWallType.cstOfficeWall01; // set the mirror wall type
-                    break;
-                case cls3DMapCell.cstWallType.cstElevatorWall:
-                    lngReturn = cls3DMapCell.cstWallType.cstElevatorWall;
-                    break;
+                // Plain walls have no mirrored form: they come back unchanged.
                 case cls3DMapCell.cstWallType.cstElevatorGate:
                     lngReturn = cls3DMapCell.cstWallType.cstNone;
                     break;

@@ -34,6 +34,15 @@ namespace AgainstTheDead.Tests
         public T Get<T>(string name) => (T)typeof(clsAgainstTheDeadGame).GetField(name, Hidden).GetValue(Game);
         public void Set(string name, object value) => typeof(clsAgainstTheDeadGame).GetField(name, Hidden).SetValue(Game, value);
         public string Phase => Get<object>("lngGamePhase").ToString();
+        public string SaveFile => Path.Combine(StorageRoot, "Battle For Demon City", "B4DCData.sav");
+
+        // Enter on the title, as a player starts: the main menu opens and the settings are read.
+        public void ToMainMenu()
+        {
+            Step(2);
+            Press(Keys.Enter);
+            Step(2);
+        }
         public string MenuPhase => Get<object>("lngMenuPhase").ToString();
         internal clsMenu Menu => Get<object>("oMyCurrentWnd") as clsMenu;
         public string[] MenuItems => Menu.lstChoices.Select(c => c.oChoice.strMessage).ToArray();

@@ -9,9 +9,7 @@ namespace AgainstTheDead.Tests
         static GameHarness AtMainMenu()
         {
             var harness = new GameHarness();
-            harness.Step(2);
-            harness.Press(Keys.Enter);
-            harness.Step(2);
+            harness.ToMainMenu();
             return harness;
         }
 
@@ -38,7 +36,7 @@ namespace AgainstTheDead.Tests
         }
 
         [Fact]
-        public void TheSoundWindowSetsTheMusicVolumeOnAcceptOnly()
+        public void TheSoundWindowPlaysTheBarsVolumeAndBackKeepsTheSetOne()
         {
             using var harness = AtMainMenu();
             harness.Choose("Sound");
@@ -47,16 +45,8 @@ namespace AgainstTheDead.Tests
             harness.Press(Keys.Left);
             Assert.Equal(0.5f, Microsoft.Xna.Framework.Media.MediaPlayer.Volume, 3);
             harness.Press(Keys.Escape);
-            Assert.Equal(0.7f, harness.Get<float>("dblMusicVolume"), 3);
-
-            harness.Choose("Sound");
-            harness.Press(Keys.Left);
-            harness.Press(Keys.Enter);
             Assert.Equal("cstMain", harness.MenuPhase);
-            Assert.Equal(0.6f, harness.Get<float>("dblMusicVolume"), 3);
-            string saved = File.ReadAllText(Path.Combine(harness.StorageRoot, "Battle For Demon City", "B4DCData.sav"));
-            int lngSaved = int.Parse(saved.Split('\n')[0].Split('=')[1]);
-            Assert.InRange(lngSaved, 599, 600);
+            Assert.Equal(0.7f, harness.Get<float>("dblMusicVolume"), 3);
         }
 
         [Fact]

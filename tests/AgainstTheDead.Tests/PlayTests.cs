@@ -21,9 +21,7 @@ namespace AgainstTheDead.Tests
         {
             var h = new GameHarness();
             GameThread.Run(() => { h.Game.IsFixedTimeStep = false; return 0; });
-            h.Step(2);
-            h.Press(Keys.Enter);
-            h.Step(2);
+            h.ToMainMenu();
             h.Set("lngMaxLevel", 1);
             h.Set("rndRandomMgr", new Random(1));
             h.Choose("Play");

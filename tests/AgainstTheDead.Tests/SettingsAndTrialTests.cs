@@ -7,15 +7,6 @@ namespace AgainstTheDead.Tests
     // Settings and progress go through the storage stand-in's files; the trial stays in force.
     public class SettingsAndTrialTests
     {
-        static void ToMainMenu(GameHarness harness)
-        {
-            harness.Step(2);
-            harness.Press(Keys.Enter);
-            harness.Step(2);
-        }
-
-        static string SaveFile(string root) => Path.Combine(root, "Battle For Demon City", "B4DCData.sav");
-
         [Fact]
         public void TheMusicVolumeSetInOneRunIsReadBackInTheNext()
         {
@@ -23,16 +14,20 @@ namespace AgainstTheDead.Tests
             using (var first = new GameHarness())
             {
                 root = first.StorageRoot;
-                ToMainMenu(first);
+                first.ToMainMenu();
                 first.Choose("Sound");
                 first.Press(Keys.Left);
                 first.Press(Keys.Left);
                 first.Press(Keys.Left);
                 first.Press(Keys.Enter);
+                Assert.Equal("cstMain", first.MenuPhase);
+                Assert.Equal(0.4f, first.Get<float>("dblMusicVolume"), 3);
+                int lngSaved = int.Parse(File.ReadAllText(first.SaveFile).Split('\n')[0].Split('=')[1]);
+                Assert.InRange(lngSaved, 399, 400);
             }
             using var second = new GameHarness(root);
             Assert.Equal(0.7f, second.Get<float>("dblMusicVolume"), 3);
-            ToMainMenu(second);
+            second.ToMainMenu();
             Assert.Equal(0.4f, second.Get<float>("dblMusicVolume"), 2);
         }
 
@@ -40,9 +35,9 @@ namespace AgainstTheDead.Tests
         public void SavedProgressListsTheLevelsReachedAndADamagedFileKeepsTheDefaults()
         {
             using var harness = new GameHarness();
-            Directory.CreateDirectory(Path.GetDirectoryName(SaveFile(harness.StorageRoot)));
-            File.WriteAllText(SaveFile(harness.StorageRoot), "MusicVolume = 5000\nTurnDegrees = x\nMaxLevel = 2\nLvl02Cash = 120\nLvl02Weapon00 = SigSauer\nEOF = Y\nMaxLevel = 6\n");
-            ToMainMenu(harness);
+            Directory.CreateDirectory(Path.GetDirectoryName(harness.SaveFile));
+            File.WriteAllText(harness.SaveFile, "MusicVolume = 5000\nTurnDegrees = x\nMaxLevel = 2\nLvl02Cash = 120\nLvl02Weapon00 = SigSauer\nEOF = Y\nMaxLevel = 6\n");
+            harness.ToMainMenu();
             Assert.Equal(1f, harness.Get<float>("dblMusicVolume"));
             Assert.Equal(16, harness.Get<int>("lngTurnDegrees"));
             var level2 = harness.Get<clsLevelIniMgr>("oLevelIniMgr").LevelItem(2);
@@ -56,7 +51,7 @@ namespace AgainstTheDead.Tests
         public void TheTrialLocksLaterLevelsAndOnlyATestCanEndIt()
         {
             using var harness = new GameHarness();
-            ToMainMenu(harness);
+            harness.ToMainMenu();
             harness.Choose("Buy Full Version");
             Assert.Equal("cstMain", harness.MenuPhase);
             Assert.True(harness.Get<bool>("blnIsTrialMode"));

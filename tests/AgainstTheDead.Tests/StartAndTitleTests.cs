@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace AgainstTheDead.Tests
@@ -24,9 +23,7 @@ namespace AgainstTheDead.Tests
         public void EnterOnTheTitleOpensTheMainMenu()
         {
             using var harness = new GameHarness();
-            harness.Step(2);
-            harness.Press(Keys.Enter);
-            harness.Step(2);
+            harness.ToMainMenu();
             Assert.Equal("cstMainMenu", harness.Phase);
             Assert.IsType<clsMenu>(harness.Get<object>("oMyCurrentWnd"));
         }

@@ -17,18 +17,14 @@ namespace AgainstTheDead.Tests
             var harness = new GameHarness();
             if (saveFile != null)
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(SaveFile(harness)));
-                File.WriteAllText(SaveFile(harness), saveFile);
+                Directory.CreateDirectory(Path.GetDirectoryName(harness.SaveFile));
+                File.WriteAllText(harness.SaveFile, saveFile);
             }
             harness.Game.IsFixedTimeStep = false;
             harness.Set("rndRandomMgr", new Random(8));
-            harness.Step(2);
-            harness.Press(Keys.Enter);
-            harness.Step(2);
+            harness.ToMainMenu();
             return harness;
         }
-
-        static string SaveFile(GameHarness harness) => Path.Combine(harness.StorageRoot, "Battle For Demon City", "B4DCData.sav");
 
         static void StepUntil(GameHarness harness, Func<bool> done, int frames = 3000)
         {
@@ -174,7 +170,7 @@ namespace AgainstTheDead.Tests
             Assert.Equal(new[] { "Beretta" }, level2.lstWeapons);
 
             harness.Press(Keys.Enter);
-            var saved = File.ReadAllLines(SaveFile(harness));
+            var saved = File.ReadAllLines(harness.SaveFile);
             Assert.Equal(new[] { "MaxLevel = 2", "Lvl02Cash = 140", "Lvl02Ammo09mm = " + player.lngAmmo09mm,
                                  "Lvl02Upgrades = " + level2.lngUpgrades, "Lvl02Weapon00 = Beretta", "EOF = Y" },
                 saved.Where(l => l.StartsWith("MaxLevel") || l.StartsWith("Lvl02Cash") || l.StartsWith("Lvl02Ammo09") ||
