@@ -223,7 +223,7 @@ blnReleaseHoldKeyPressed = false;
         /// <summary>
         /// During a cutscene, the confirm key moves to the scene given by thrInput.lngNextOk.
         /// Nothing happens while thrInput is null. The key must be released before it can advance
-        /// again.
+        /// again, and before a menu that opens meanwhile reads it.
         /// </summary>
         private void UpdateGameTheatreKeyboardInput()  {
             KeyboardState kbdKeyState = Keyboard.GetState();
@@ -233,6 +233,7 @@ blnReleaseHoldKeyPressed = false;
                     if ((!(oTheatreMgr.thrInput == null))) {
                         TheatreSubPlay(oTheatreMgr.thrInput.lngNextOk, true);
                         blnActionPressed = true;
+                        blnKeyPressed = true;
                     }
             }
             else  if ((!((kbdKeyState.IsKeyDown(((Keys)(13))))))) {
@@ -835,6 +836,7 @@ blnReleaseHoldKeyPressed = false;
                     if ((!(oTheatreMgr.thrInput == null))) {
                         TheatreSubPlay(oTheatreMgr.thrInput.lngNextOk, true);
                         blnActionPressed = true;
+                        blnKeyPressed = true;
                     } 
                 }
             }

@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -90,7 +91,7 @@ namespace AgainstTheDead.Tests
             Run(2);
         }
 
-        public void Dispose() => GameThread.Run(() => { Game.Dispose(); GameThread.DeadContexts.Clear(); return 0; });
+        public void Dispose() => GameThread.Run(() => { Game.Dispose(); GameThread.DeadContexts.Clear(); Guide.blnTestFullVersion = false; return 0; });
     }
 
     // MonoGame binds to the first thread that touches it: every game of the process runs on this one.

@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -59,7 +60,10 @@ namespace AgainstTheDead.Tests
         {
             harness.Set("lngMaxLevel", Math.Max(level, harness.Get<int>("lngMaxLevel")));
             if (level >= 2)
-                harness.Set("blnIsTrialMode", false);
+            {
+                Guide.blnTestFullVersion = true;    // the paid game, picked up by the next frame's trial check
+                harness.Step();
+            }
             harness.Choose("Play");
             harness.Choose("Level " + level);
             if (level >= 2)
@@ -260,11 +264,15 @@ namespace AgainstTheDead.Tests
             harness.Step();
             Assert.Equal("SitOhMy01", Cast(harness)[1].CurrentAnimation());
 
-            // 200102 follows by itself; Enter on its wait closes the curtain on the next level's store.
-            Advance(harness, 200103);
-            StepUntil(harness, () => harness.Menu != null);
+            // 200102 follows by itself; Enter on its wait closes the curtain on the next level's store,
+            // which waits for the key to be released even when it is held over several frames.
+            StepUntil(harness, () => Theatre(harness).thrInput?.lngNextOk == 200103);
+            harness.Press(Keys.Enter, 10);
             Assert.Equal("cstStoreMain", harness.MenuPhase);
             Assert.Equal(3, harness.Get<int>("lngGameLevel"));
+            harness.Choose("Leave");
+            harness.Choose("Leave anyway");
+            Assert.Null(harness.Menu);
         }
 
         [Fact]
