@@ -331,7 +331,7 @@ namespace AgainstTheDead
             //
             if (0 < lngMaxX && 0 < lngMaxY && 0 < lngArrMaxZ)
             {
-                // Passing cstWallNone returns each held wall to its pool and leaves the field
+                // ReleaseCellWalls returns each held wall to its pool and leaves the field
                 // null.
                 if (arrLocalCells != null && 0 < lngOldMaxX && 0 < lngOldMaxY && 0 < lngOldMaxZ)
                 {
@@ -346,18 +346,7 @@ namespace AgainstTheDead
                                     oNewCell = arrLocalCells[i, j, k];
                                     if (oNewCell != null)
                                     {
-                                        if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        // The floor extension goes back under FLOOR location. The
-                                        // pool key is the wall's type only, so the location does
-                                        // not matter here.
-                                        if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                        if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                        ReleaseCellWalls(oNewCell, ref lstShaders, oMyContentMgr, grpGraphics);
                                     }//end if
                                     // The slot is cleared even when the release above throws
                                     // partway, because the catch sits outside the whole loop.
@@ -545,15 +534,7 @@ namespace AgainstTheDead
                             oNewCell = arrLocalCells[i, 0, k];
                             if (oNewCell != null)
                             {
-                                if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                                if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                                ReleaseCellWalls(oNewCell, ref lstShaders, oMyContentMgr, grpGraphics);
                             }//end if
                             arrLocalCells[i, 0, k] = null;
                             oNewCell = null;
@@ -628,15 +609,7 @@ namespace AgainstTheDead
                         oNewCell = arrLocalCells[i, j, lngFreeSlot];
                         if (oNewCell != null)
                         {
-                            if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-                            if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+                            ReleaseCellWalls(oNewCell, ref lstShaders, oMyContentMgr, grpGraphics);
                             if (oNewCell.wllEastExt != null) GetWall(ref oNewCell.wllEastExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
                             if (oNewCell.wllWestExt != null) GetWall(ref oNewCell.wllWestExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
                         }//end if
@@ -671,6 +644,24 @@ namespace AgainstTheDead
             }//end try
             return blnRetVal;
         }//MoveOneRow
+        //
+        /// <summary>
+        /// Passing cstNone returns each wall the cell holds to its pool and leaves the field null.
+        /// </summary>
+        private void ReleaseCellWalls(clsCell oNewCell, ref clsCellFXMgrCol lstShaders, ContentManager oMyContentMgr, GraphicsDevice grpGraphics)
+        {
+            if (oNewCell.wllNorth != null) GetWall(ref oNewCell.wllNorth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllSouth != null) GetWall(ref oNewCell.wllSouth, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllEast != null) GetWall(ref oNewCell.wllEast, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstEast, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            // The floor extension goes back under FLOOR location. The pool key is the wall's type
+            // only, so the location does not matter here.
+            if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+            if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
+        }//ReleaseCellWalls
         //
         // Object Methods
         private bool SetCellWalls(ref clsCell oMyCell, cls3DMapCell oMyMapCell, Vector3 vecCellPosition,

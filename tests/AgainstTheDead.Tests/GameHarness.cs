@@ -44,6 +44,24 @@ namespace AgainstTheDead.Tests
             Press(Keys.Enter);
             Step(2);
         }
+        // Puts Alicia at a point of the maze, the way the level start puts her on her born cell; it
+        // stands for the walk there.
+        public void Place(float dblX, float dblZ)
+        {
+            var p = Get<clsPlayer>("pyrPlayer1").pptPlayer;
+            p.vecPosition.X = dblX;
+            p.vecPosition.Z = dblZ;
+            Get<clsLabyrinth>("lbrWorldMap").IdentifyCellPosition(p.vecPosition, out p.lngLabPositionX, out p.lngLabPositionY, out p.lngLabPositionZ);
+        }
+
+        // The centre of the first floor cell of a row of the generated map.
+        public void PlaceOnRow(int lngRow)
+        {
+            var cells = Get<cls3DMap>("mapWorldMap").lstFloors[0].lstRows[lngRow].lstCells;
+            int x = cells.FindIndex(c => c.wltFloor != cls3DMapCell.cstWallType.cstNone && c.wltFloor != cls3DMapCell.cstWallType.cstBalk);
+            Place(1300f * (x + 0.5f), 1300f * (lngRow + 0.5f));
+        }
+
         public string MenuPhase => Get<object>("lngMenuPhase").ToString();
         internal clsMenu Menu => Get<object>("oMyCurrentWnd") as clsMenu;
         public string[] MenuItems => Menu.lstChoices.Select(c => c.oChoice.strMessage).ToArray();

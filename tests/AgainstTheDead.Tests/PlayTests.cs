@@ -41,24 +41,6 @@ namespace AgainstTheDead.Tests
             return 0;
         });
 
-        // Puts the player at the centre of the first floor cell of a row of the generated map, the way
-        // the level start puts it on its born cell; it stands for the walk through the maze.
-        static void PlaceOnRow(GameHarness h, int lngRow)
-        {
-            var cells = h.Get<cls3DMap>("mapWorldMap").lstFloors[0].lstRows[lngRow].lstCells;
-            int x = 0;
-            while (cells[x].wltFloor == cls3DMapCell.cstWallType.cstNone || cells[x].wltFloor == cls3DMapCell.cstWallType.cstBalk) x++;
-            Place(h, 1300f * (x + 0.5f), 1300f * (lngRow + 0.5f));
-        }
-
-        static void Place(GameHarness h, float dblX, float dblZ)
-        {
-            var p = Player(h).pptPlayer;
-            p.vecPosition.X = dblX;
-            p.vecPosition.Z = dblZ;
-            Lab(h).IdentifyCellPosition(p.vecPosition, out p.lngLabPositionX, out p.lngLabPositionY, out p.lngLabPositionZ);
-        }
-
         // Left and right mouse buttons cannot be pressed offscreen (SDL ignores pushed button
         // events); on a left click the attack input calls pyrPlayer1.Fire(ref libAnimations), and on a
         // right click pyrPlayer1.Turn180(), so the tests make those same calls on the game thread.
@@ -146,11 +128,11 @@ namespace AgainstTheDead.Tests
 
             // Three rows into the maze the level script's first band starts wave 1 and enemies come;
             // past its sixth row the second band starts wave 2.
-            PlaceOnRow(h, 33);
+            h.PlaceOnRow(33);
             h.Run(120);
             Assert.Equal("  1-01", WaveText(h));
             Assert.NotEmpty(Enemies(h).lstNPChars);
-            PlaceOnRow(h, 27);
+            h.PlaceOnRow(27);
             h.Run(2);
             Assert.Equal("  1-02", WaveText(h));
         }
@@ -254,7 +236,7 @@ namespace AgainstTheDead.Tests
             Assert.Equal(0, player.lngDrawnWeaponIndex);
 
             // Turned towards an enemy coming up, a shot hits it.
-            PlaceOnRow(h, 32);
+            h.PlaceOnRow(32);
             for (int i = 0; i < 1000 && !Enemies(h).lstNPChars.Any(e => e.pptNPChar.CurrentAnimation().Contains("Walk")); i++) h.Run();
             var enemy = Enemies(h).lstNPChars.First(e => e.pptNPChar.CurrentAnimation().Contains("Walk"));
             Assert.True(FaceTowards(h, enemy.pptNPChar.vecPosition, 500));
@@ -311,7 +293,7 @@ namespace AgainstTheDead.Tests
 
             // Without a key the gate nearest the start refuses: "I need a key."
             var gate = gates.lstGates.OrderByDescending(g => g.lngLabZ).First();
-            Place(h, 1300f * (gate.lngLabX + 0.5f), 1300f * (gate.lngLabZ + 0.5f));
+            h.Place(1300f * (gate.lngLabX + 0.5f), 1300f * (gate.lngLabZ + 0.5f));
             h.Hold(Keys.Up, 60);
             h.Press(Keys.Enter);
             h.Run(30);
@@ -321,14 +303,14 @@ namespace AgainstTheDead.Tests
 
             // The key lies on the generator's key cell.
             var key = items.lstPickItems.Single(i => i.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstGateKey);
-            Place(h, key.pptPickItem.vecPosition.X, key.pptPickItem.vecPosition.Z);
+            h.Place(key.pptPickItem.vecPosition.X, key.pptPickItem.vecPosition.Z);
             h.Press(Keys.Enter);
             h.Run(30);
             Assert.Equal(1, player.lngKeyCount);
             Assert.DoesNotContain(key, items.lstPickItems);
 
             // With the key the gate swings open and the player walks through.
-            Place(h, 1300f * (gate.lngLabX + 0.5f), 1300f * (gate.lngLabZ + 0.5f));
+            h.Place(1300f * (gate.lngLabX + 0.5f), 1300f * (gate.lngLabZ + 0.5f));
             h.Hold(Keys.Up, 60);
             h.Press(Keys.Enter);
             h.Run(30);
@@ -346,7 +328,7 @@ namespace AgainstTheDead.Tests
             var player = Player(h);
             var p = player.pptPlayer;
             h.Press(Keys.RightShift);
-            PlaceOnRow(h, 32);
+            h.PlaceOnRow(32);
 
             // Enemies dig out of the asphalt and walk up to the player; every third (the script's
             // back-stabber rate) comes up behind.
@@ -398,7 +380,7 @@ namespace AgainstTheDead.Tests
             using var h = AtLevel1();
             var map = h.Get<cls3DMap>("mapWorldMap");
             // The script's third band (row 13 of the player's progress) brings boss group 0.
-            PlaceOnRow(h, 12);
+            h.PlaceOnRow(12);
             h.Run(3);
             Assert.Equal("cstGameTheatre", h.Phase);
             var boss = Enemies(h).lstNPChars.Single(e => e.lngNPCharType == clsLevelScriptMgr.cstNPCharType.cstZombie01C);
@@ -427,7 +409,7 @@ namespace AgainstTheDead.Tests
         {
             using var h = AtLevel1();
             var player = Player(h);
-            PlaceOnRow(h, 32);
+            h.PlaceOnRow(32);
             for (int i = 0; i < 20000 && h.Phase != "cstGameHoldPlay"; i++)
             {
                 h.Run();
@@ -497,7 +479,7 @@ namespace AgainstTheDead.Tests
         {
             using var h = AtLevel1();
             var player = Player(h);
-            PlaceOnRow(h, 32);
+            h.PlaceOnRow(32);
             PlayUntilDeathMenu(h);
             Assert.Equal("cstGamePlayerDeath", h.Phase);
             Assert.True(player.lngHealth <= 0);
@@ -521,7 +503,7 @@ namespace AgainstTheDead.Tests
             Assert.Empty(Enemies(h).lstNPChars);
 
             // Quit asks first; No returns to the death menu, Yes to the main menu.
-            PlaceOnRow(h, 32);
+            h.PlaceOnRow(32);
             PlayUntilDeathMenu(h);
             h.Choose("Quit");
             Assert.Equal("cstEndLevel", h.MenuPhase);

@@ -54,14 +54,13 @@ namespace AgainstTheDead.Tests
         }
 
         // Choose Level. From level 2 on the store opens first; it is left at once, past the short-on-ammo
-        // prompt. Levels from 2 on are outside the trial, so the flag is cleared as Update clears it
-        // once the game is paid.
+        // prompt. Levels from 2 on are outside the trial, so the test buys the game first.
         static void PlayLevel(GameHarness harness, int level)
         {
             harness.Set("lngMaxLevel", Math.Max(level, harness.Get<int>("lngMaxLevel")));
             if (level >= 2)
             {
-                Guide.blnTestFullVersion = true;    // the paid game, picked up by the next frame's trial check
+                Guide.blnTestFullVersion = true;    // picked up by the next frame's trial check
                 harness.Step();
             }
             harness.Choose("Play");
@@ -74,26 +73,14 @@ namespace AgainstTheDead.Tests
             StepUntil(harness, () => harness.Phase == "cstGameAttackPlay");
         }
 
-        static void PlaceAlicia(GameHarness harness, int x, int z)
-        {
-            var alicia = harness.Get<clsPlayer>("pyrPlayer1").pptPlayer;
-            alicia.vecPosition = 1300.0f * new Vector3(x + 0.5f, 0, z + 0.5f) + new Vector3(0, alicia.dblPuppetHeight, 0);
-            harness.Get<clsLabyrinth>("lbrWorldMap").IdentifyCellPosition(alicia.vecPosition,
-                out alicia.lngLabPositionX, out alicia.lngLabPositionY, out alicia.lngLabPositionZ);
-        }
-
         // A floor cell on the map row where the level script's row lngStartRow begins.
-        static void PlaceAliciaOnScriptRow(GameHarness harness, int startRow)
-        {
-            int z = harness.Get<clsLabyrinth>("lbrWorldMap").lngLabMaxZ - 1 - 2 * startRow;
-            var row = harness.Get<cls3DMap>("mapWorldMap").lstFloors[0].lstRows[z].lstCells;
-            PlaceAlicia(harness, row.FindIndex(c => c.wltFloor != cls3DMapCell.cstWallType.cstNone && c.wltFloor != cls3DMapCell.cstWallType.cstBalk), z);
-        }
+        static void PlaceAliciaOnScriptRow(GameHarness harness, int startRow) =>
+            harness.PlaceOnRow(harness.Get<clsLabyrinth>("lbrWorldMap").lngLabMaxZ - 1 - 2 * startRow);
 
         static void PlaceAliciaOnTheEndCell(GameHarness harness)
         {
             var end = harness.Get<cls3DMapSpecialCell>("mclEndCell");
-            PlaceAlicia(harness, end.lngIndexX, end.lngIndexZ);
+            harness.Place(1300f * (end.lngIndexX + 0.5f), 1300f * (end.lngIndexZ + 0.5f));
         }
 
         [Fact]
