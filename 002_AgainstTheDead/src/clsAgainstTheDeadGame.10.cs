@@ -249,6 +249,7 @@ namespace AgainstTheDead
                                     // A current damage of 0 is taken to mean there is nothing to
                                     // compare with, so only the item's own damage is shown, with
                                     // no "(+n)" suffix.
+                                    strDescription1 = "";
                                     if (!(0 == lngDamage))
                                     {
                                         // The suffix is the item's damage less the player's
