@@ -69,8 +69,8 @@ namespace AgainstTheDead
             cls3DMapSpecialCell specLabExit = null;
             System.Collections.Generic.List<cls3DMapSpecialCell> lstBombs = new System.Collections.Generic.List<cls3DMapSpecialCell>();
 
-            // If any guard fails nothing gets built, yet specLabExit is still doubled after the
-            // block and throws because it is still null.
+            // If any guard fails nothing gets built and specLabExit stays null, so no exit is
+            // reported.
             if (0 < lngMaxX)
             {
                 if (lngBossGroundZ < lngMaxZ)
@@ -190,10 +190,12 @@ namespace AgainstTheDead
                                     {
                                         // On the last two rows the walker only goes sideways or
                                         // stays put, bouncing off the section edges. Forward moves
-                                        // come only from the last-row check above.
+                                        // come only from the last-row check above, or here when the
+                                        // section is one column wide.
                                         if (lngZ >= lngMaxZ - 2)
                                         {
-                                            if (lngX >= lngLocalMaxX - 1) lngCurrentDirection = 0;
+                                            if (lngLocalMaxX <= 1) lngCurrentDirection = 2;
+                                            else if (lngX >= lngLocalMaxX - 1) lngCurrentDirection = 0;
                                             else if (0 >= lngX) lngCurrentDirection = 1;
                                             else
                                             {
@@ -759,14 +761,17 @@ namespace AgainstTheDead
             specPlayerStart.lngIndexX = specPlayerStart.lngIndexX * 2;
             specPlayerStart.lngIndexZ = specPlayerStart.lngIndexZ * 2;
 
-            specLabExit.lngIndexX = specLabExit.lngIndexX * 2;
-            // The + 1 picks the second row of the 2x2 block; keys use the same offset.
-            specLabExit.lngIndexZ = specLabExit.lngIndexZ * 2 + 1;
+            if (specLabExit != null)
+            {
+                specLabExit.lngIndexX = specLabExit.lngIndexX * 2;
+                // The + 1 picks the second row of the 2x2 block; keys use the same offset.
+                specLabExit.lngIndexZ = specLabExit.lngIndexZ * 2 + 1;
+            }
 
 
             map.lstSpecialCells.Clear();
             map.lstSpecialCells.Add(specPlayerStart);
-            map.lstSpecialCells.Add(specLabExit);
+            if (specLabExit != null) map.lstSpecialCells.Add(specLabExit);
 
             foreach (clsLabGateRow lbgGateRow in gteGateMgr.lstGateRows)
             {
