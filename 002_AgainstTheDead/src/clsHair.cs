@@ -202,9 +202,9 @@ namespace AgainstTheDead
                 if (20f < dblPuppetSpeed) lngRandTurbulencePower = 3;
                 else if (10f < dblPuppetSpeed) lngRandTurbulencePower = 2;
 
-                // Next with an upper bound of 2 or less still returns a value, so the range check
-                // guards the index.
-                lngIndexB = rndRandomMgr.Next(2, this.lngTurbulenceMaxLink);
+                // Next needs an upper bound of at least 2; a shorter range gives index 0, which the
+                // range check skips.
+                lngIndexB = (2 <= this.lngTurbulenceMaxLink) ? rndRandomMgr.Next(2, this.lngTurbulenceMaxLink) : 0;
                 if (0 < lngIndexB && lngIndexB < lstLinks.Count)
                 {
                     oHairLink = lstLinks[lngIndexB];
@@ -214,7 +214,7 @@ namespace AgainstTheDead
                     oHairLink.lngTurbulenceAccX = lngRandTurbulencePower * (lngIndexA + 4 * SignM(lngIndexA));
                 }
 
-                lngIndexB = rndRandomMgr.Next(2, this.lngTurbulenceMaxLink);
+                lngIndexB = (2 <= this.lngTurbulenceMaxLink) ? rndRandomMgr.Next(2, this.lngTurbulenceMaxLink) : 0;
                 if (0 < lngIndexB && lngIndexB < lstLinks.Count)
                 {
                     oHairLink = lstLinks[lngIndexB];
@@ -228,6 +228,7 @@ namespace AgainstTheDead
             // Link-Wise update
             //=========================
 
+            clsHairLink lnkParent = lnkBase;
             for (lngIndexA = 0; lngIndexA < lstLinks.Count; lngIndexA++)
             {
                 oHairLink = (clsHairLink)lstLinks[lngIndexA];
@@ -241,10 +242,10 @@ namespace AgainstTheDead
                 lngRotationIndexZ = lngIndexA * lngTransRotation2 / (lstLinks.Count - 1);
                 lngTransTotalRotationPctZ = lngRotationIndexZ - lngLastRotationIndexZ;
                 lngLastRotationIndexZ = lngRotationIndexZ;
-                oHairLink.Update(lnkBase, lngTransTotalRotationPctX, lngTransTotalRotationPctZ, this.blnFixedScale, ref dirMgrHelper);
+                oHairLink.Update(lnkParent, lngTransTotalRotationPctX, lngTransTotalRotationPctZ, this.blnFixedScale, ref dirMgrHelper);
                 // Each link becomes the parent of the next, so links must be stored root first.
-                lnkBase = null;
-                lnkBase = oHairLink;
+                lnkParent = null;
+                lnkParent = oHairLink;
             }
 
             return blnReturn;
