@@ -645,7 +645,7 @@ namespace AgainstTheDead
                         //    Ongoing hold+pull swap didn't work
                         else if (strAnimName.Substring(0, 8) == "HoldPull")
                         {
-                            if (strNextAnimation.Substring(0, 7) == "HurtPll")
+                            if (strNextAnimation.StartsWith("HurtPll", StringComparison.Ordinal))
                                 blnMakeTransition = true;
                         }
                     }
