@@ -140,10 +140,11 @@ namespace AgainstTheDead
                     {
                         case cstOrientation.cstLeft:
                         case cstOrientation.cstRight:
-                            // Within a quarter round the camera eases toward the target; beyond
-                            // that it only swaps sides, so the next frame measures against the
-                            // mirrored target instead of swinging round behind the pair.
-                            if (-dirMgrHelper.lngQuarterRound <= lngDelta && lngDelta <= dirMgrHelper.lngQuarterRound)
+                            // Within a quarter round, or when following a single item, the camera
+                            // eases toward the target; otherwise it only swaps sides, so the next
+                            // frame measures against the mirrored target instead of swinging round
+                            // behind the pair.
+                            if (lngFollowItems == cstFollowItems.cstFollowSingeItem || (-dirMgrHelper.lngQuarterRound <= lngDelta && lngDelta <= dirMgrHelper.lngQuarterRound))
                             {
                                 lngHorzRotationIndex += GetDiffDelta(lngDelta, 1);
                             }

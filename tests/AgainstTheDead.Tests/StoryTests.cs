@@ -138,6 +138,20 @@ namespace AgainstTheDead.Tests
             Assert.Contains(greg, harness.Get<clsMob>("mobEnemies").lstNPChars.Select(n => n.pptNPChar));
         }
 
+        // Level 4's boss scene turns Alicia toward the boss; the camera, following her alone, eases
+        // round to her new facing even when that is more than a quarter round away.
+        [Fact]
+        public void TheFirstConfrontationsCameraTurnsRoundToAlicia()
+        {
+            using var harness = AtMainMenu();
+            PlayLevel(harness, 4);
+            PlaceAliciaOnScriptRow(harness, 24);
+            harness.Step(120);
+            Assert.Equal("cstGameTheatre", harness.Phase);
+            var camera = harness.Get<clsViewer>("vwrViewer").vwrCameraMan;
+            Assert.Equal(camera.lngHorzRotationTargetIndex, camera.lngHorzRotationIndex);
+        }
+
         [Fact]
         public void TheEndCellShowsStageClearedCarriesTheGearOverAndWritesTheSettingsFile()
         {
