@@ -1123,9 +1123,10 @@ namespace AgainstTheDead
                         oMyCell.lngRefreshID = this.lngRefreshID;
 
                         lngCellDrawMode = oMyPtr.lngDrawRestriction;
-                        // Cells more than 6.5 cells (8450 units) ahead and at least one level out
-                        // draw only ceiling and floor. This test uses the delta left from the
-                        // previous Update, because the delta is recomputed below.
+                        // Cells more than one cell (1300 units, at the 6.5 scale the delta keeps)
+                        // behind the viewer and at least one level out draw only ceiling and
+                        // floor. This test uses the delta left from the previous Update, because
+                        // the delta is recomputed below.
                         if (lngCellDrawMode == clsCell.cstDrawMode.cstFullDraw && oMyCell.vecPositionDelta.Z > 6.5f * 1300f && 1 <= oMyPtr.lngLevel)
                         { lngCellDrawMode = clsCell.cstDrawMode.cstJustCeilingAndFloor; }//
                         oMyCell.lngDrawMode = lngCellDrawMode;
@@ -1150,7 +1151,7 @@ namespace AgainstTheDead
                         // afterwards. The result is back in world units.
                         oMyCell.mtxWallCellWorld = Matrix.CreateTranslation(oMyCell.vecPositionDelta * 1f/6.5f) * mtxBase;
                         oMyCell.mtxFloorCellWorld = oMyCell.mtxWallCellWorld;
-                        // Kept in view space. The far-cell test above reads its Z.
+                        // Kept in view space at the 6.5 scale. The far-cell test above reads its Z.
                         oMyCell.vecPositionDelta = Vector3.Transform(oMyCell.vecPositionDelta, mtxBase);
                         //
                         //Ceiling

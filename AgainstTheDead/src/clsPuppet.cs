@@ -940,7 +940,7 @@ namespace AgainstTheDead
             {
                 // Any exception only records its message. The bones not yet visited keep last
                 // frame's matrices.
-                strErrors = "Hiya!";strErrors = excError.Message; //#10: Ignore it, no harm is done
+                strErrors = excError.Message; //#10: Ignore it, no harm is done
             }
         }
 
@@ -1134,7 +1134,7 @@ namespace AgainstTheDead
                 strErrors = excError.Message; //#6
             }
 
-            // Fix #12 Avatars/puppets animation and facial expression updated 2014-01-18-1927
+            // The facial expression is updated after the animation.
             try
             {
                 if (blnExpressionChangePending)
@@ -1502,7 +1502,7 @@ namespace AgainstTheDead
                 strErrors = excError.Message; //#12
             }
 
-            // Fix #12 Avatars/puppets animation and facial expression updated 2014-01-18-1927
+            // The facial expression is updated after the animation.
             try
             {
                 if (blnExpressionChangePending)
