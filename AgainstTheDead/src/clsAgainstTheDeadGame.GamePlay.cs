@@ -41,9 +41,9 @@ namespace AgainstTheDead
       clsLevelBoss oBoss = null;
       cstImpactType lngNPCImpactType = cstImpactType.cstHKneeKick;
       clsNPCDistItem itmTeleportChar = null;
-      clsNPChar ilmTeleChar = null;
+      clsNPChar npcChar = null;
       Vector3 vecCellAdjust = Vector3.Zero;
-      cls3DMapSpecialCell c3SpecCell = null;
+      cls3DMapSpecialCell mclBossCell = null;
 
       try
       {
@@ -143,16 +143,16 @@ namespace AgainstTheDead
             pyrPlayer1.WalkSideStop();
           }
 
-          vwrViewer.vwrCameraMan.lngHeightTarget = 100;
-          vwrViewer.vwrCameraMan.lngZoomTarget = -700;
-          vwrViewer.vwrCameraMan.lngRightSideTarget = -200;
+          vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraVictoryHeight;
+          vwrViewer.vwrCameraMan.lngZoomTarget = cstCameraVictoryZoom;
+          vwrViewer.vwrCameraMan.lngRightSideTarget = cstCameraVictoryRight;
           vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = dirMgrHelper.lngHalfRound;
           vwrViewer.vwrCameraMan.lngHorzDirDeltaSpeed = 10;
 
           // Cells are 1300 units wide, so adding 0.5 to the indices puts the sales girl at the
           // cell centre before she is offset. For cell X=2, Z=3 she lands at X 3250+120+650, Z
           // 4550+250.
-          pptSalesGirl.vecPosition = (1300 * new Vector3(mclEndCell.lngIndexX + 0.5F, 0, mclEndCell.lngIndexZ + 0.5F)) + new Vector3(120, 0, 250);
+          pptSalesGirl.vecPosition = (cstCellDisp * new Vector3(mclEndCell.lngIndexX + 0.5F, 0, mclEndCell.lngIndexZ + 0.5F)) + new Vector3(cstSalesGirlOffsetX, 0, cstSalesGirlOffsetZ);
           pptSalesGirl.vecPosition.Y = pyrPlayer1.pptPlayer.dblPuppetHeight;
           pptSalesGirl.vecPosition.X += 650;
           pptSalesGirl.blnIsVisibleToPlayer = true;
@@ -244,14 +244,14 @@ namespace AgainstTheDead
         {
           try
           {
-            ilmTeleChar = mobTeleport.lstCharsToPass[0];
+            npcChar = mobTeleport.lstCharsToPass[0];
             itmTeleportChar = oLevelMgr.spwEnemies.Teleport(
-              pyrPlayer1.pptPlayer.vecPosition, ilmTeleChar.pptNPChar.vecPosition, 
+              pyrPlayer1.pptPlayer.vecPosition, npcChar.pptNPChar.vecPosition, 
               ref lbrWorldMap, ref dirMgrHelper, ref rndRandomMgr);
             if (itmTeleportChar != null)
             {
               mobTeleport.lstCharsToPass.RemoveAt(0);
-              mobEnemies.AddNPChar(ilmTeleChar, itmTeleportChar);
+              mobEnemies.AddNPChar(npcChar, itmTeleportChar);
             }
           }
           catch (Exception ex)
@@ -332,7 +332,6 @@ namespace AgainstTheDead
             {
               htpEnemyHitMgr.lstDHits.Add(impImpactPoint);
             }
-            impImpactPoint = null;
           }
         }
 
@@ -466,12 +465,12 @@ namespace AgainstTheDead
               {
                 for (lngMapIndex = 0; lngMapIndex < mobEnemies.lstNPChars.Count; lngMapIndex++)
                 {
-                  ilmTeleChar = mobEnemies.lstNPChars[lngMapIndex];
-                  // 14400 is a squared distance, so the push only applies to enemies closer than
-                  // 120 units.
-                  if (ilmTeleChar.dblNPCharDistanceSq < 14400)
+                  npcChar = mobEnemies.lstNPChars[lngMapIndex];
+                  // cstPlayerDefaultBumpGapSq (14400) is a squared distance, so the push only
+                  // applies to enemies closer than 120 units.
+                  if (npcChar.dblNPCharDistanceSq < cstPlayerDefaultBumpGapSq)
                   {
-                    pyrPlayer1.Bump(ref dirMgrHelper, ilmTeleChar.pptNPChar.lngHorzRotationIndex, ref libAnimations);
+                    pyrPlayer1.Bump(ref dirMgrHelper, npcChar.pptNPChar.lngHorzRotationIndex, ref libAnimations);
                   }
                 }
               }
@@ -506,21 +505,21 @@ namespace AgainstTheDead
               for (lngMapIndex = 0; lngMapIndex < oLevelMgr.lvlBossMob.lstBosses.Count; lngMapIndex++)
               {
                 oBoss = oLevelMgr.lvlBossMob.lstBosses[lngMapIndex];
-                // c3SpecCell keeps its last value once the boss cells run out. Extra bosses
+                // mclBossCell keeps its last value once the boss cells run out. Extra bosses
                 // therefore reuse the last cell, and the fallback spawn runs only when the list is
                 // empty.
                 if (lngBossCellIndex < lstBossCells.Count) 
                 {
-                  c3SpecCell = lstBossCells[lngBossCellIndex];
+                  mclBossCell = lstBossCells[lngBossCellIndex];
                 }
-                if (null != c3SpecCell)
+                if (null != mclBossCell)
                 {
-                  vecCellAdjust = new Vector3(c3SpecCell.lngIndexX, c3SpecCell.lngIndexY, c3SpecCell.lngIndexZ) + 
+                  vecCellAdjust = new Vector3(mclBossCell.lngIndexX, mclBossCell.lngIndexY, mclBossCell.lngIndexZ) + 
                     new Vector3(0.5F, 0, 0.5F);
                   itmBossChar = new clsNPCDistItem(
                     oBoss.lngNPCCharType,
-                    vecCellAdjust * 1300, // center of cell offseted by half dim of player (1300*0.5)
-                    c3SpecCell.lngIndexX, c3SpecCell.lngIndexY, c3SpecCell.lngIndexZ,
+                    vecCellAdjust * cstCellDisp, // center of cell offseted by half a cell (1300*0.5)
+                    mclBossCell.lngIndexX, mclBossCell.lngIndexY, mclBossCell.lngIndexZ,
                     dirMgrHelper.lngHalfRound, // shound be visible immediately!!! (PI IindexValue)
                     oBoss.lngAfterDeathPickup
                   );
@@ -609,7 +608,7 @@ namespace AgainstTheDead
           lngShowHoldReleaseBtn++;
           // The counter cycles from -20 to 20, giving the hold release button a regular cycle of
           // 41 frames.
-          if (20 < lngShowHoldReleaseBtn) lngShowHoldReleaseBtn = -20;
+          if (cstHoldReleaseBtnTimer < lngShowHoldReleaseBtn) lngShowHoldReleaseBtn = -cstHoldReleaseBtnTimer;
           if (pyrPlayer1.UpdateHold())
           {
             SetCameraInAttackMode();
@@ -620,7 +619,7 @@ namespace AgainstTheDead
         // such as on a fatal hit.
         if (0 >= lngUpdateControlGrphs)
         {
-          lngUpdateControlGrphs = 5;
+          lngUpdateControlGrphs = cstUpdateControlGrphsRate;
           // Control Status Bars etc.
           lngHoldBarHeight = pyrPlayer1.lngHoldCounter / 20;
           if (lngHoldBarHeight < 0) lngHoldBarHeight = 0;
@@ -633,18 +632,18 @@ namespace AgainstTheDead
               // width is 60 and X is 140.
               boxHealthMeter.Width = txtHealthMeter.Width * pyrPlayer1.lngHealth / pyrPlayer1.lngHealthMax;
               boxHealthMeter.X = txtHealthMeter.Width - boxHealthMeter.Width;
-              vecHealthMeter.X = lngDisplayCenterX + (-6) + boxHealthMeter.X;
+              vecHealthMeter.X = lngDisplayCenterX + cstControlHealthPosX + boxHealthMeter.X;
             }
             else
             {
               boxHealthMeter.Width = txtHealthMeter.Width;
               boxHealthMeter.X = 0;
-              vecHealthMeter.X = lngDisplayCenterX + (-6);
+              vecHealthMeter.X = lngDisplayCenterX + cstControlHealthPosX;
             }
           }
         }
         lngUpdateControlGrphs--;
-        // 14)--- Weapon Change Icons Update
+        // 18)--- Weapon Change Icons Update
         bltWeaponBelt.Update(ref libAnimations, ref dirMgrHelper);
 
         // OKAY - All Updated!!!
@@ -662,10 +661,10 @@ namespace AgainstTheDead
       bool blnEnqueue = true;
       int lngPickItemIndex = 0;
       clsImpactPoint2 impPoint = null;
-      clsLabGateItem c3GateItem = null;
+      clsLabGateItem gitGateItem = null;
       int lngArrayIndex = 0;
       int lngArrayIndex2 = 0;
-      clsImpactPoint itmLister = null;
+      clsImpactPoint oImpactPoint = null;
 
       try 
       {
@@ -673,34 +672,33 @@ namespace AgainstTheDead
         {
           for (lngArrayIndex2 = 0; lngArrayIndex2 < lstImpactPoints.Count; lngArrayIndex2++)
           {
-            itmLister = lstImpactPoints[lngArrayIndex2];
+            oImpactPoint = lstImpactPoints[lngArrayIndex2];
             // Hit Subjects
             blnEnqueue = true; // default
             // Player impact points are wrapped as friendly, so they are not fed back in as hits
             // against the player.
-            impPoint = new clsImpactPoint2(itmLister, pyrPlayer1.pptPlayer, null, 1, 1.0F, 0, true); // handle as friendly so no loop back ...
+            impPoint = new clsImpactPoint2(oImpactPoint, pyrPlayer1.pptPlayer, null, 1, 1.0F, 0, true); // handle as friendly so no loop back ...
             // Select Points of impacted case of ...
             switch (impPoint.lngImpactType)
             {
               case cstImpactType.cstOpenGate:
                 blnEnqueue = false;
-                c3GateItem = gteLabGateMgr.FindGate(pyrPlayer1.pptPlayer.lngLabPositionX, 
+                gitGateItem = gteLabGateMgr.FindGate(pyrPlayer1.pptPlayer.lngLabPositionX, 
                   pyrPlayer1.pptPlayer.lngLabPositionY, pyrPlayer1.pptPlayer.lngLabPositionZ, ref lngArrayIndex);
-                if (null != c3GateItem)
+                if (null != gitGateItem)
                 {
                   // A gate is added to the updating list only if it is not there already, so
                   // repeated triggers neither double it up nor replay the crack sound.
                   if (null == gteUpdateGates.FindGate(pyrPlayer1.pptPlayer.lngLabPositionX,
                     pyrPlayer1.pptPlayer.lngLabPositionY, pyrPlayer1.pptPlayer.lngLabPositionZ, ref lngArrayIndex)) 
                   {
-                    gteUpdateGates.lstGates.Add(c3GateItem);
+                    gteUpdateGates.lstGates.Add(gitGateItem);
                     try
                     {
                       sndDoorCrack.Play(0.4F, 0.5F, 0.0F);
                     }
                     catch { }
                   }
-                  c3GateItem = null;
                 }
                 break;
 
@@ -733,7 +731,7 @@ namespace AgainstTheDead
               case cstImpactType.cstWeaponUnload:
                 try
                 {
-                  sndUnloadHandgun.Play(cstVolumeIncrement, 1, 0);
+                  sndUnloadHandgun.Play(0.1F, 1, 0);
                 }
                 catch { }
                 break;
@@ -751,7 +749,7 @@ namespace AgainstTheDead
               case cstImpactType.cstINeedAKey:
                 blnEnqueue = false;
                 oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(28), lngDisplayCenterX + 70, lngDisplayCenterY - 120,
-                  0, cstRightLineControls, 0, pyrPlayer1.strPlayerName));
+                  0, 220, 0, pyrPlayer1.strPlayerName));
                 break;
 
               case cstImpactType.cstRemoveParachute:
@@ -812,12 +810,11 @@ namespace AgainstTheDead
               // the same damage and hit ID.
               if (impPoint.blnSparceRequired)
               {
-                htpPlayerHitMgr.lstDHits.Add(new clsImpactPoint2(itmLister, pyrPlayer1.pptPlayer, null, impPoint.lngHitDamage, cstCellBuildingWallRatio, impPoint.lngHitID, false));
-                htpPlayerHitMgr.lstDHits.Add(new clsImpactPoint2(itmLister, pyrPlayer1.pptPlayer, null, impPoint.lngHitDamage, 0.4F, impPoint.lngHitID, false));
-                htpPlayerHitMgr.lstDHits.Add(new clsImpactPoint2(itmLister, pyrPlayer1.pptPlayer, null, impPoint.lngHitDamage, cstVolumeIncrement, impPoint.lngHitID, false));
+                htpPlayerHitMgr.lstDHits.Add(new clsImpactPoint2(oImpactPoint, pyrPlayer1.pptPlayer, null, impPoint.lngHitDamage, 0.7F, impPoint.lngHitID, false));
+                htpPlayerHitMgr.lstDHits.Add(new clsImpactPoint2(oImpactPoint, pyrPlayer1.pptPlayer, null, impPoint.lngHitDamage, 0.4F, impPoint.lngHitID, false));
+                htpPlayerHitMgr.lstDHits.Add(new clsImpactPoint2(oImpactPoint, pyrPlayer1.pptPlayer, null, impPoint.lngHitDamage, 0.1F, impPoint.lngHitID, false));
               }
             }
-            impPoint = null;
           }
         }
       }

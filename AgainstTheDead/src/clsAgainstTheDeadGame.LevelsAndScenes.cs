@@ -50,9 +50,9 @@ namespace AgainstTheDead
 
                             if (!pkiShowAcquired.blnComesFromArmory)
                             {
-                                // Health and shield items that do not come from the armory are
-                                // shrunk to 0.45 and lowered by 10 units while spinning. All other
-                                // items get the plain rotation.
+                                // Remington and Mossberg shotguns that do not come from the armory
+                                // are shrunk to 0.45 and lowered by 10 units while spinning. All
+                                // other items get the plain rotation.
                                 if (pkiShowAcquired.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun || pkiShowAcquired.lngPickItemType == clsLevelScriptMgr.cstNPCharType.cstMossbergShotgun)
                                 {
                                     // The order is scale, then rotation, then translation, so the
@@ -109,7 +109,7 @@ namespace AgainstTheDead
                 if (blnSetLevelIntroTheatre)
                 {
                     lngTimer += 20;
-                    oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100007), lngDisplayCenterX - 200, lngDisplayCenterY - cstMaxCellsToUpdateStd, lngTimer, 300, 0, pyrPlayer1.strPlayerName));
+                    oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100007), lngDisplayCenterX - 200, lngDisplayCenterY - 80, lngTimer, 300, 0, pyrPlayer1.strPlayerName));
                 }
             }
             catch (Exception Ex)
@@ -139,12 +139,11 @@ namespace AgainstTheDead
                 oTheatreMgr.lstEvents.Clear();
                 oTheatreMgr.lstEvents.Add(new clsVanishImage(txtImgStageCleared, lngDisplayCenterX - 100, lngDisplayCenterY - 50, lngTimer, 4000));
                 oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandCelebStd01", 40, 0, lngTimer));
-                lngTimer += clsAgainstTheDeadGame.cstCameraHoldHeight;
+                lngTimer += 160;
                 oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngTimer, 1));
                 lngTimer += 30;
                 // The input wait ID is derived from the level: level 3 gives 300100. The wink and
-                // the input wait are offset from the banner by cstCameraHoldHeight, and the wait
-                // by a further 30.
+                // the input wait are offset from the banner by 160, and the wait by a further 30.
                 oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngTimer, 100000 * lngGameLevel + 100));
 
                 BGSongCutSort();
@@ -166,7 +165,6 @@ namespace AgainstTheDead
             Int32 lngTimer = 0;
             Int32 lngBoneIndex = 0;
             clsPuppet pptTmpParachute = new clsPuppet();
-            Exception errInternalErr;
 
             try
             {
@@ -192,8 +190,7 @@ namespace AgainstTheDead
             }
             catch(Exception errCreateParachute)
             {
-                errInternalErr = errCreateParachute;
-                strErrors = errInternalErr.Message;
+                strErrors = errCreateParachute.Message;
             }
 
 
@@ -208,12 +205,12 @@ namespace AgainstTheDead
                 // fold bone and given its fold setup animation, so none shows in hand during the
                 // drop.
                 pyrPlayer1.lngDrawnWeaponIndex = -1; 
-                foreach (IWeapon scrWpnTmp in pyrPlayer1.lstWeapons)
+                foreach (IWeapon wpnWeapon in pyrPlayer1.lstWeapons)
                 {
-                    scrWpnTmp.pptWeapon.blnAnimationActive = false;
-                    scrWpnTmp.pptWeapon.strParentBone = scrWpnTmp.strBoneSetupFold;
-                    scrWpnTmp.pptWeapon.lngParentBoneIndex = 0;
-                    scrWpnTmp.pptWeapon.SetNextAnimation(scrWpnTmp.strAnimationSetupFold, 1);
+                    wpnWeapon.pptWeapon.blnAnimationActive = false;
+                    wpnWeapon.pptWeapon.strParentBone = wpnWeapon.strBoneSetupFold;
+                    wpnWeapon.pptWeapon.lngParentBoneIndex = 0;
+                    wpnWeapon.pptWeapon.SetNextAnimation(wpnWeapon.strAnimationSetupFold, 1);
                 }
 
                 // Prepare the theatre
@@ -234,7 +231,7 @@ namespace AgainstTheDead
                 // the two overlap.
                 oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ParachuteLand02", 20, 1, lngTimer - 40));
                 oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Prch2StandStd01", 20, 0, lngTimer));
-                lngTimer += cstDeathLinger;
+                lngTimer += 60;
                 oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
                 oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandRemPrchStd01", 20, 0, lngTimer));
                 lngTimer += 100;
@@ -257,17 +254,17 @@ namespace AgainstTheDead
                 oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100002),
                     lngDisplayCenterX - 240, lngDisplayCenterY - 120, lngTimer, 2440, 1, oMsgMgr.GetMsg(35).strMessage));
                 lngTimer += 221;
-                    oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer + 10, clsAgainstTheDeadGame.cstShowControlsTriggerW));
+                    oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer + 10, 42));
 
                 oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100003),
                     lngDisplayCenterX - 240, lngDisplayCenterY + 20, lngTimer, 2420, 0, pyrPlayer1.strPlayerName));
-                lngTimer += clsAgainstTheDeadGame.cstShowControlsTriggerH;
+                lngTimer += 57;
 
 
                 // Bubbles alternate between the player (speaker 0) and the message-35 character
                 // (speaker 1), and each one moves further down the screen.
                 oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100004),
-                    lngDisplayCenterX - cstMaxCellsToUpdateStd, lngDisplayCenterY + 100, lngTimer, 2400, 1, oMsgMgr.GetMsg(35).strMessage));
+                    lngDisplayCenterX - 80, lngDisplayCenterY + 100, lngTimer, 2400, 1, oMsgMgr.GetMsg(35).strMessage));
                 lngTimer += 10;
                 oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
 
@@ -275,25 +272,25 @@ namespace AgainstTheDead
                 // From here on the timeline only alternates talk and wink blocks roughly every 240
                 // ticks. It keeps the face moving while the bubbles stay up.
                 lngTimer += 240;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, cstNPCShowHealthCounter));
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, 150));
 
                 lngTimer += 240;
                 oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
                 lngTimer += 10;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, cstNPCShowHealthCounter));
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, 150));
 
                 lngTimer += 240;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, cstNPCShowHealthCounter));
-
-                lngTimer += 240;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
-                lngTimer += 10;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, cstNPCShowHealthCounter));
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, 150));
 
                 lngTimer += 240;
                 oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
                 lngTimer += 10;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, cstNPCShowHealthCounter));
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, 150));
+
+                lngTimer += 240;
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
+                lngTimer += 10;
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, 150));
                 lngTimer += 180;
                 // Animation loop control for puppet 1, the parachute when it was attached.
                 oTheatreMgr.lstEvents.Add(new clsTheatreAnimLoop(1, 0, lngTimer));
@@ -301,12 +298,11 @@ namespace AgainstTheDead
                 lngTimer += 240;
                 oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngTimer, 20));
                 lngTimer += 10;
-                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, cstNPCShowHealthCounter));
+                oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngTimer, 150));
             }
             catch (Exception errTheatre)
             {
-                errInternalErr = errTheatre;
-                strErrors = errInternalErr.Message;
+                strErrors = errTheatre.Message;
             }
         }
 
@@ -385,7 +381,7 @@ namespace AgainstTheDead
             switch (lngGameLevel)
             {
                 case 3:
-                    lngTimed += cstNPCShowHealthCounter;
+                    lngTimed += 150;
                     oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300001),
                         lngDisplayCenterX - 120, lngDisplayCenterY + 190, lngTimed, 660, 0, pyrPlayer1.strPlayerName));
                     lngTimed += 690;
@@ -394,16 +390,16 @@ namespace AgainstTheDead
                     break;
 
                 case 5:
-                    lngTimed += cstNPCShowHealthCounter;
+                    lngTimed += 150;
                     oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500001),
                         lngDisplayCenterX - 290, lngDisplayCenterY + 190, lngTimed, 670, 0, pyrPlayer1.strPlayerName));
-                    lngTimed += cstNPCShowHealthCounter;
+                    lngTimed += 150;
                     oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500002),
                         lngDisplayCenterX + 200, lngDisplayCenterY + 190, lngTimed, 570, 1, oMsgMgr.GetMsg(35).strMessage));
                     lngTimed += 590;
                     oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500003),
                         lngDisplayCenterX - 200, lngDisplayCenterY + 190, lngTimed, 660, 0, pyrPlayer1.strPlayerName));
-                    lngTimed += cstNPCShowHealthCounter;
+                    lngTimed += 150;
                     oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500004),
                         lngDisplayCenterX + 200, lngDisplayCenterY + 206, lngTimed, 490, 1, oMsgMgr.GetMsg(35).strMessage));
                     // This sends out 24 repeated bubbles, twelve pairs 32 ticks apart. Each pair
@@ -413,9 +409,9 @@ namespace AgainstTheDead
                     for (lngCounter = 0; lngCounter < 12; lngCounter++)
                     {
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500005),
-                            lngDisplayCenterX + 200 + rndRandomMgr.Next(-3, 4) * 32, lngDisplayCenterY + 166, lngTimed + lngCounter * 32, cstShowControlsBtnSizeTms2, 1, ""));
+                            lngDisplayCenterX + 200 + rndRandomMgr.Next(-3, 4) * 32, lngDisplayCenterY + 166, lngTimed + lngCounter * 32, 64, 1, ""));
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500005),
-                            lngDisplayCenterX + 200 + rndRandomMgr.Next(-3, 4) * 32, lngDisplayCenterY + 272, lngTimed + lngCounter * 32 + 16, cstShowControlsBtnSizeTms2, 1, ""));
+                            lngDisplayCenterX + 200 + rndRandomMgr.Next(-3, 4) * 32, lngDisplayCenterY + 272, lngTimed + lngCounter * 32 + 16, 64, 1, ""));
                     }
                     lngTimed += 490;
                     oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500006),
@@ -469,7 +465,7 @@ namespace AgainstTheDead
                     // This places the player from the map's upper corner, with Z at twice the max
                     // minus 2, in 650-unit cells. The player then goes one cell further along Z at
                     // their current height. For max X 3 and max Z 4 that gives (1950, y, 4550).
-                    vecPosition = new Vector3((Int32)lngUpperX, 0, (Int32)lngUpperZ * 2 - 2) * 650.0f;
+                    vecPosition = new Vector3(lngUpperX, 0, lngUpperZ * 2 - 2) * 650.0f;
                     vecPosition.Y = pyrPlayer1.pptPlayer.vecPosition.Y;
                     pyrPlayer1.pptPlayer.vecPosition = new Vector3(0, 0, 650) + vecPosition;
                     pyrPlayer1.pptPlayer.lngHorzRotationIndex = 0;
@@ -495,7 +491,6 @@ namespace AgainstTheDead
                     pptTmp.SetNextAnimation("ILost00", 1);
                     lstTheatreBosses.Add(pptTmp);
                     lstTheatrePuppets.Add(pptTmp);
-                    pptTmp = null;
                     mobEnemies.lngBossIndex = mobEnemies.lstNPChars.Count - 1;
 
                     vecPosition += new Vector3(-240.0f, 0, -80.0f);
@@ -553,7 +548,7 @@ namespace AgainstTheDead
                     vwrViewer.vwrCameraMan.lngZoomTarget = 200;
                     vwrViewer.vwrCameraMan.lngZoom = vwrViewer.vwrCameraMan.lngZoomTarget - 3;
                     vwrViewer.vwrCameraMan.lngZoomSpeed = 1;
-                    vwrViewer.vwrCameraMan.lngHeightTarget = cstDefaultTargetWidth;
+                    vwrViewer.vwrCameraMan.lngHeightTarget = 130;
                     vwrViewer.vwrCameraMan.lngHeight = vwrViewer.vwrCameraMan.lngHeightTarget + 3;
                     vwrViewer.vwrCameraMan.lngRightSideTarget = 0;
                     vwrViewer.vwrCameraMan.lngRightSideSpeed = 1;

@@ -88,7 +88,7 @@ namespace AgainstTheDead
                 libAnimations.lstSequences.Add(Content.Load<clsAnimSequence>("Animations\\Alicia\\Aim01\\HoldStrangleFire02Aim01"));
 
                 // This weapon setup sits between the Aim01 and Aim02 blocks rather than with the
-                // other weapon assets at line 162. Moving it changes the position of every
+                // other weapon assets. Moving it changes the position of every
                 // sequence after it.
                 libAnimations.lstSequences.Add(Content.Load<clsAnimSequence>("Animations\\Weapons\\HandgunSetupFold"));
 
@@ -253,7 +253,7 @@ namespace AgainstTheDead
 
 
                 // The Zombie Theatre sequences for type 01 are loaded before any type 02
-                // sequences. The type 02 Theatre sequences come later, at line 217.
+                // sequences. The type 02 Theatre sequences come later.
                 libAnimations.lstSequences.Add(Content.Load<clsAnimSequence>("Animations\\Zombie\\Theatre\\ZombieWorks4Me01"));
                 libAnimations.lstSequences.Add(Content.Load<clsAnimSequence>("Animations\\Zombie\\Theatre\\Zombie01StandGuardL"));
                 libAnimations.lstSequences.Add(Content.Load<clsAnimSequence>("Animations\\Zombie\\Theatre\\Zombie01StandGuardLLaugh"));

@@ -29,7 +29,7 @@ namespace AgainstTheDead
         {
 
             bool blnResults;
-            int lngCurrLineNum;
+            int lngSkyItemIndex;
             float sngScale;
 
             //------------------------
@@ -131,8 +131,6 @@ namespace AgainstTheDead
             #endregion
 
 
-            lngCurrLineNum = 0;
-
             #region Effects : Translucent Colors
             clrTransWhite.A = (byte)152;
             #endregion
@@ -140,9 +138,9 @@ namespace AgainstTheDead
             #region Intro graphic message
 
             // The intro image is anchored to the bottom edge: its top is the screen height minus
-            // the texture height. The X is the centre shifted left by the constant gap, so
+            // the texture height. The X is the centre shifted left by 350, so
             // txtAliciaIntro must be loaded before this line.
-            vecAliciaIntro = new Vector2(lngDisplayCenterX - cstPuppetAnkleGap, 2 * lngDisplayCenterY - txtAliciaIntro.Height);
+            vecAliciaIntro = new Vector2(lngDisplayCenterX - 350, 2 * lngDisplayCenterY - txtAliciaIntro.Height);
             msgGraphicIntro = oMsgMgr.GetMsg(16);
 
             #endregion
@@ -166,13 +164,13 @@ namespace AgainstTheDead
             #endregion 
 
             #region HealthMeter
-            vecHealthMeter = new Vector2(lngDisplayCenterX + -6, lngDisplayCenterY + cstControlHealthPosY);
+            vecHealthMeter = new Vector2(lngDisplayCenterX + cstControlHealthPosX, lngDisplayCenterY + cstControlHealthPosY);
 
             boxHealthMeter = new Rectangle(0, 0, txtHealthMeter.Width, txtHealthMeter.Height);
             // The background box is the meter's box grown by 2 pixels on every side: it moves 2
-            // left and 2 up and is 4 wider and 4 taller. It uses the same -6 X offset as
-            // vecHealthMeter, and both must change together.
-            boxHealthMeterBG = new Rectangle(lngDisplayCenterX + -6 - 2, lngDisplayCenterY + cstControlHealthPosY - 2, txtHealthMeter.Width + 4, txtHealthMeter.Height + 4);
+            // left and 2 up and is 4 wider and 4 taller. It uses the same X offset as
+            // vecHealthMeter, cstControlHealthPosX.
+            boxHealthMeterBG = new Rectangle(lngDisplayCenterX + cstControlHealthPosX - 2, lngDisplayCenterY + cstControlHealthPosY - 2, txtHealthMeter.Width + 4, txtHealthMeter.Height + 4);
 
             boxHealthMeterSmall = new Rectangle(0, 0, txtHealthMeterSmall.Width, txtHealthMeterSmall.Height);
 
@@ -195,8 +193,8 @@ namespace AgainstTheDead
             #region Radar area back ground and life meter initializations
             // These are half the radar texture size, using integer division, so a 101-pixel radar
             // gives 50.
-            lngTmpHalfX = (int)(txtRadar.Width / 2);
-            lngTmpHalfY = (int)(txtRadar.Height / 2);
+            lngTmpHalfX = txtRadar.Width / 2;
+            lngTmpHalfY = txtRadar.Height / 2;
             vecControlRadar = new Vector2(2 * lngDisplayCenterX - cstRightLineControls - 40, lngDisplayCenterY + cstControlRadarPosY);
 
             // This is the radar's centre point in screen pixels, pulled 2 pixels up and left.
@@ -274,10 +272,10 @@ namespace AgainstTheDead
             // The current count is saved before adding, so this index points to the sky item added
             // on the next line. If this is not done first, SetAsSky could target the wrong entry
             // once the list already holds items.
-            lngCurrLineNum = lstBackgroundItemsDay01.Count;
+            lngSkyItemIndex = lstBackgroundItemsDay01.Count;
 
             lstBackgroundItemsDay01.Add(new clsBackGndItem(new Vector3(0f, -290, 0.4f), Content.Load<Texture2D>(@"Textures\BGSkyD01")));
-            lstBackgroundItemsDay01[lngCurrLineNum].SetAsSky(Content.Load<Texture2D>(@"Textures\BGSkyD01B"), 2880);
+            lstBackgroundItemsDay01[lngSkyItemIndex].SetAsSky(Content.Load<Texture2D>(@"Textures\BGSkyD01B"), 2880);
 
             lstBackgroundItemsDay01.Add(new clsBackGndItem(new Vector3(0f, -37, 0.35f), Content.Load<Texture2D>(@"Textures\BGBuildings")));
 
@@ -325,7 +323,7 @@ namespace AgainstTheDead
             // The player object is reused if one already exists. Only the models are loaded again.
             if (pyrPlayer1 == null) pyrPlayer1 = new clsPlayer(new clsPuppet());
 
-            blnResults = pyrPlayer1.pptPlayer.LoadModel("Alicia", 0.5f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            blnResults = pyrPlayer1.pptPlayer.LoadModel("Alicia", cstPlayerScale, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
 
             pyrPlayer1.pptShoot = new clsPuppet();
             pyrPlayer1.pptShoot.LoadModel("Shoot01", 1f, clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppetPC, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
@@ -338,10 +336,10 @@ namespace AgainstTheDead
 
             // The last number is the weapon's value as used by the armory: 50 for the handguns,
             // 300 and 800 for the shotguns.
-            armArmory.AddWeapon(cstBeretta, 0.5f, 0.115f, oMsgMgr.GetMsg(41), 50, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
-            armArmory.AddWeapon(cstSigSauer, 0.5f, 0.115f, oMsgMgr.GetMsg((int)clsAgainstTheDeadGame.cstShowControlsTriggerW), 50, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
-            armArmory.AddWeapon(cstRemingtonShotgun, 0.55f, 0.09900001f, oMsgMgr.GetMsg(46), 300, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
-            armArmory.AddWeapon(cstMossbergShotgun, 0.55f, 0.09900001f, oMsgMgr.GetMsg(47), 800, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            armArmory.AddWeapon(cstBeretta, cstHandgunScale, 0.115f, oMsgMgr.GetMsg(41), 50, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            armArmory.AddWeapon(cstSigSauer, cstHandgunScale, 0.115f, oMsgMgr.GetMsg(42), 50, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            armArmory.AddWeapon(cstRemingtonShotgun, cstShotgunScale, 0.09900001f, oMsgMgr.GetMsg(46), 300, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
+            armArmory.AddWeapon(cstMossbergShotgun, cstShotgunScale, 0.09900001f, oMsgMgr.GetMsg(47), 800, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
             #endregion
 
 
@@ -416,13 +414,13 @@ namespace AgainstTheDead
             vwrViewer.vwrCameraMan.lngFollowMode = clsViewerCameraMan.cstFollowMode.cstHardFollow;
 
             vwrViewer.vwrCameraMan.lngZoomTarget = cstCameraAimZoom;
-            vwrViewer.vwrCameraMan.lngZoomSpeed = 10;
+            vwrViewer.vwrCameraMan.lngZoomSpeed = cstCameraAimZoomSpeed;
 
             vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraAimHeight;
-            vwrViewer.vwrCameraMan.lngHeightSpeed = 3;
+            vwrViewer.vwrCameraMan.lngHeightSpeed = cstCameraAimHeightSpeed;
 
-            vwrViewer.vwrCameraMan.lngRightSideTarget = 50;
-            vwrViewer.vwrCameraMan.lngRightSideSpeed = 2;
+            vwrViewer.vwrCameraMan.lngRightSideTarget = cstCameraAimRight;
+            vwrViewer.vwrCameraMan.lngRightSideSpeed = cstCameraAimRightSpeed;
             vwrViewer.lngEchoStyle = clsAgainstTheDeadGame.cstLabyrinthEchoStyle.cstRound;
             vwrViewer.lngEchoMode = clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNZ;
 

@@ -32,11 +32,11 @@ namespace AgainstTheDead
                     catch { }  //---bury this error. good enough
                     break;
                 case clsLevelScriptMgr.cstNPCharType.cstBulletCase09mm:
-                    pyrPlayer1.lngAmmo09mm += 25;
+                    pyrPlayer1.lngAmmo09mm += cstCase09mmBullets;
                     blnProcessed = true;
                     break;
                 case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
-                    pyrPlayer1.lngAmmo12ga += 10;
+                    pyrPlayer1.lngAmmo12ga += cstCase12gaShells;
                     blnProcessed = true;
                     break;
                 case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
@@ -44,7 +44,7 @@ namespace AgainstTheDead
                     // at lngHealthMax, for example 98 of 100 becomes 100.
                     if (pyrPlayer1.lngHealth < pyrPlayer1.lngHealthMax)
                     {
-                        pyrPlayer1.lngHealth += 5; //---regular health kit.
+                        pyrPlayer1.lngHealth += cstHealthPack01Health; //---regular health kit.
                         if (pyrPlayer1.lngHealthMax < pyrPlayer1.lngHealth)
                         {
                             pyrPlayer1.lngHealth = pyrPlayer1.lngHealthMax;
@@ -117,9 +117,9 @@ namespace AgainstTheDead
                             }  
                         }
                     }
-                    catch (Exception IniSave)
+                    catch (Exception objException)
                     {
-                        strErrors = IniSave.Message;
+                        strErrors = objException.Message;
                     }
                 }
 
@@ -192,8 +192,8 @@ namespace AgainstTheDead
                         // Cycles from -30 to 30 and back, a 61-frame period. The sign of the value
                         // likely drives the button blink.
                         lngShowInputBtn++;
-                        if (30 < lngShowInputBtn)
-                            lngShowInputBtn = -30;
+                        if (cstShowInputBtnTimer < lngShowInputBtn)
+                            lngShowInputBtn = -cstShowInputBtnTimer;
                     }
                 }
                 bltWeaponBelt.Update(ref libAnimations, ref dirMgrHelper);
@@ -272,8 +272,8 @@ namespace AgainstTheDead
                 if (oTheatreMgr.thrInput != null)
                 {
                     lngShowInputBtn++;
-                    if (30 < lngShowInputBtn)
-                        lngShowInputBtn = -30;
+                    if (cstShowInputBtnTimer < lngShowInputBtn)
+                        lngShowInputBtn = -cstShowInputBtnTimer;
                 }
 
                 bltWeaponBelt.Update(ref libAnimations, ref dirMgrHelper);
@@ -318,11 +318,11 @@ namespace AgainstTheDead
             clsNPCDistItem ndiBoss;
             clsPuppet pptBoss;
             Vector3 vecRelBossPosition = Vector3.Zero;
-            int BossLabPositionX;
-            int BossLabPositionY;
-            int BossLabPositionZ;
+            int lngBossLabPositionX;
+            int lngBossLabPositionY;
+            int lngBossLabPositionZ;
 
-            int xz;
+            int lngNPCIndex;
 
             try
             {
@@ -338,10 +338,10 @@ namespace AgainstTheDead
                 // so the boss is never swept up by it.
                 if (lngVictorEntrStage == 0)
                 {
-                    for (xz = mobEnemies.lstNPChars.Count - 1; 0 <= xz; xz--)
+                    for (lngNPCIndex = mobEnemies.lstNPChars.Count - 1; 0 <= lngNPCIndex; lngNPCIndex--)
                     {
-                        npcKilled = mobEnemies.lstNPChars[xz];
-                        mobEnemies.lstNPChars.RemoveAt(xz);
+                        npcKilled = mobEnemies.lstNPChars[lngNPCIndex];
+                        mobEnemies.lstNPChars.RemoveAt(lngNPCIndex);
                         npcKilled.Dig();
                         npcKilled.lngNPCStatus = cstNPCharStatus.cstNeutral;
                         mobDeadOnes.lstNPChars.Add(npcKilled);
@@ -399,8 +399,8 @@ namespace AgainstTheDead
                     else
                     {
                         lngShowInputBtn++;
-                        if (30 < lngShowInputBtn)
-                            lngShowInputBtn = -30;
+                        if (cstShowInputBtnTimer < lngShowInputBtn)
+                            lngShowInputBtn = -cstShowInputBtnTimer;
                     }
                 }
                 bltWeaponBelt.Update(ref libAnimations, ref dirMgrHelper);
@@ -410,12 +410,12 @@ namespace AgainstTheDead
                     lstTheatreBosses.Clear();
 
                     // The boss spawns 975 units back along Z and 2 along X from the player, turned
-                    // a half round. The cell lookup returns Z, X, Y in that order.
+                    // a half round.
                     vecRelBossPosition = pyrPlayer1.pptPlayer.vecPosition - new Vector3(2, 0, 975);
-                    lbrWorldMap.IdentifyCellPosition(vecRelBossPosition, out BossLabPositionZ, out BossLabPositionX, out BossLabPositionY);
+                    lbrWorldMap.IdentifyCellPosition(vecRelBossPosition, out lngBossLabPositionX, out lngBossLabPositionY, out lngBossLabPositionZ);
 
                     ndiBoss = new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstThalia, vecRelBossPosition,
-                                                BossLabPositionZ, BossLabPositionX, BossLabPositionY, dirMgrHelper.lngHalfRound,
+                                                lngBossLabPositionX, lngBossLabPositionY, lngBossLabPositionZ, dirMgrHelper.lngHalfRound,
                                                 clsLevelScriptMgr.cstNPCharType.cstNone);
 
                     blnEnemyAdded = mobEnemies.AddNPChar(ndiBoss, ref dirMgrHelper, ref libAnimations, this.Content, grpGraphics.GraphicsDevice);
@@ -512,8 +512,8 @@ namespace AgainstTheDead
         private bool UpdateGameTheatre(GameTime tmrGameTime, ref List<clsBackGndItem> lstBackgroundItems)
         {
             bool blnSucessfulUpdate = false;
-            bool blnAddEnemy = true;
-            int iVpot;
+            bool blnRebuild = true;
+            int iImpactPoint;
             int iPuppet;
 
             clsTheatreInput tmoInput = null;
@@ -542,17 +542,17 @@ namespace AgainstTheDead
                 // between 19 and 21 rows past lngMapOffsetZ. The loop also stops when GoBackOneRow
                 // or GoForthOneRow reports that it can't move any further. For example, an offset
                 // of 0 with the player at row 25 moves forward until the offset is 4.
-                while (blnAddEnemy)
+                while (blnRebuild)
                 {
                     if (pyrPlayer1.pptPlayer.lngLabPositionZ - lbrWorldMap.lngMapOffsetZ <= 18)
                     {
-                        blnAddEnemy = lbrWorldMap.GoBackOneRow(ref mapWorldMap, ref lstShaders, this.Content, grpGraphics.GraphicsDevice);
+                        blnRebuild = lbrWorldMap.GoBackOneRow(ref mapWorldMap, ref lstShaders, this.Content, grpGraphics.GraphicsDevice);
                     }
                     else if (18 < pyrPlayer1.pptPlayer.lngLabPositionZ - lbrWorldMap.lngMapOffsetZ - 3)
                     {
-                        blnAddEnemy = lbrWorldMap.GoForthOneRow(ref mapWorldMap, ref lstShaders, this.Content, grpGraphics.GraphicsDevice);
+                        blnRebuild = lbrWorldMap.GoForthOneRow(ref mapWorldMap, ref lstShaders, this.Content, grpGraphics.GraphicsDevice);
                     }
-                    else blnAddEnemy = false;
+                    else blnRebuild = false;
                 }
 
                 // Index 1 of the theatre puppets is taken as the puppet the map is centred on
@@ -588,9 +588,9 @@ namespace AgainstTheDead
                     }
                 }
 
-                for (iVpot = 0; iVpot < mobEnemies.lstImpactPoints.Count; iVpot++)
+                for (iImpactPoint = 0; iImpactPoint < mobEnemies.lstImpactPoints.Count; iImpactPoint++)
                 {
-                    ProcessEnemyImpactPoint(mobEnemies.lstImpactPoints[iVpot]);
+                    ProcessEnemyImpactPoint(mobEnemies.lstImpactPoints[iImpactPoint]);
                 }
                 UpdateBackgrownd(ref lstBackgroundItems);
 
@@ -612,8 +612,8 @@ namespace AgainstTheDead
                     else
                     {
                         lngShowInputBtn++;
-                        if (30 < lngShowInputBtn)
-                            lngShowInputBtn = -30;
+                        if (cstShowInputBtnTimer < lngShowInputBtn)
+                            lngShowInputBtn = -cstShowInputBtnTimer;
                     }
                 }
                 else if (oTheatreMgr.thrMenu != null)
@@ -639,7 +639,7 @@ namespace AgainstTheDead
                 // are still set.
                 vwrViewer.vwrCameraMan.lngFollowItems = clsViewerCameraMan.cstFollowItems.cstFollowTwoItems;
                 vwrViewer.vwrCameraMan.lngFollowMode = clsViewerCameraMan.cstFollowMode.cstSoftFollow;
-                vwrViewer.vwrCameraMan.lngZoomTarget = -650;
+                vwrViewer.vwrCameraMan.lngZoomTarget = cstCameraHoldZoom;
                 vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraHoldHeight;
                 vwrViewer.vwrCameraMan.lngRightSideTarget = 0;
                 vwrViewer.vwrCameraMan.vecSecondItemPos = npcEnemy.pptNPChar.vecPosition;
@@ -649,7 +649,7 @@ namespace AgainstTheDead
             pyrPlayer1.lngHoldCounter = lngHoldCount;
             pyrPlayer1.lngHoldGrabPower = lngHoldGrabPower;
             // The release button starts at -20, which likely delays its first display.
-            lngShowHoldReleaseBtn = -20;
+            lngShowHoldReleaseBtn = -cstHoldReleaseBtnTimer;
 
             // A pending curtain close takes priority, so the phase is left unchanged while the
             // curtains are closing.
@@ -666,11 +666,11 @@ namespace AgainstTheDead
             vwrViewer.vwrCameraMan.lngFollowItems = clsViewerCameraMan.cstFollowItems.cstFollowSingeItem;
             vwrViewer.vwrCameraMan.lngFollowMode = clsViewerCameraMan.cstFollowMode.cstLockFollow;
             vwrViewer.vwrCameraMan.lngZoomTarget = cstCameraAimZoom;
-            vwrViewer.vwrCameraMan.lngZoomSpeed = 10;
+            vwrViewer.vwrCameraMan.lngZoomSpeed = cstCameraAimZoomSpeed;
             vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraAimHeight;
-            vwrViewer.vwrCameraMan.lngHeightSpeed = 3;
-            vwrViewer.vwrCameraMan.lngRightSideTarget = 50;
-            vwrViewer.vwrCameraMan.lngRightSideSpeed = 2;
+            vwrViewer.vwrCameraMan.lngHeightSpeed = cstCameraAimHeightSpeed;
+            vwrViewer.vwrCameraMan.lngRightSideTarget = cstCameraAimRight;
+            vwrViewer.vwrCameraMan.lngRightSideSpeed = cstCameraAimRightSpeed;
             vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = 0;
             vwrViewer.vwrCameraMan.lngHorzDirDeltaSpeed = 10;
             if (lngGamePhase != cstGamePhase.cstGameCloseCurtains)
@@ -691,9 +691,9 @@ namespace AgainstTheDead
             // The current zoom, height, side and direction are set close to their targets, so the
             // intro starts with only a small settling move.
             vwrViewer.vwrCameraMan.lngZoom = -1102;
-            vwrViewer.vwrCameraMan.lngHeightTarget = -10;
+            vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraGameIntroHeight;
             vwrViewer.vwrCameraMan.lngHeight = -12;
-            vwrViewer.vwrCameraMan.lngRightSideTarget = 0;
+            vwrViewer.vwrCameraMan.lngRightSideTarget = cstCameraGameIntroRight;
             vwrViewer.vwrCameraMan.lngRightSide = -2;
             vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = 0;
             vwrViewer.vwrCameraMan.lngHorzDirDelta = 1;
@@ -711,10 +711,10 @@ namespace AgainstTheDead
             vwrViewer.vecViewerPosition = pyrPlayer1.pptPlayer.vecPosition - new Vector3(0, 0, 0);
             vwrViewer.vwrCameraMan.lngFollowItems = clsViewerCameraMan.cstFollowItems.cstFollowSingeItem;
             vwrViewer.vwrCameraMan.lngFollowMode = clsViewerCameraMan.cstFollowMode.cstLockFollow;
-            vwrViewer.vwrCameraMan.lngZoomTarget = -650;
-            vwrViewer.vwrCameraMan.lngZoomSpeed = 2;
-            vwrViewer.vwrCameraMan.lngHeightTarget = -100;
-            vwrViewer.vwrCameraMan.lngHeightSpeed = 2;
+            vwrViewer.vwrCameraMan.lngZoomTarget = cstCameraDeathZoom;
+            vwrViewer.vwrCameraMan.lngZoomSpeed = cstCameraDeathZoomSpeed;
+            vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraDeathHeight;
+            vwrViewer.vwrCameraMan.lngHeightSpeed = cstCameraDeathHeightSpeed;
             vwrViewer.vwrCameraMan.lngRightSideTarget = 0;
             vwrViewer.vwrCameraMan.lngRightSideSpeed = 2;
             vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = 0;
@@ -727,10 +727,10 @@ namespace AgainstTheDead
             vwrViewer.vwrCameraMan.lngHeightTarget = 100;
             vwrViewer.vwrCameraMan.lngRightSideTarget = 0;
             // The offset is half the player-to-sales-girl X gap taken from vecPosition, not from
-            // lngLabPositionX, which moves in coarse 16-unit cell steps. With blnFullSet this
+            // lngLabPositionX, which moves in coarse 1300-unit cell steps. With blnFullSet this
             // shift is overwritten by the fixed 20 below.
             vwrViewer.vwrCameraMan.lngRightSide -= (int)(pyrPlayer1.pptPlayer.vecPosition.X - pptSalesGirl.vecPosition.X) / 2;  //---you can't use lngLabPositionX because vecPosition is
-            vwrViewer.vwrCameraMan.lngRightSideSpeed = 10;                                                                      //--is not with 16 steps. This is way more accutate
+            vwrViewer.vwrCameraMan.lngRightSideSpeed = 10;                                                                      //--is not with 1300 steps. This is way more accutate
 
             vwrViewer.vwrCameraMan.vecSecondItemPos = Vector3.Zero + pptSalesGirl.vecPosition;
 

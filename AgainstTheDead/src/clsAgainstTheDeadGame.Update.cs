@@ -173,9 +173,9 @@ namespace AgainstTheDead
                     }
                 }
             }
-            catch (Exception tmrError)
+            catch (Exception exError)
             {
-                strErrors = tmrError.Message;
+                strErrors = exError.Message;
             }
 
             // The trial check runs every frame outside the main try block, so a purchase is picked
@@ -197,11 +197,11 @@ namespace AgainstTheDead
                             // windows pick up the change from blnIsTrialMode.
                             if (oMyCurrentWnd.lngType == cstQuickWndType.cstSelectMenu)
                             {
-                                clsMenu mclCurMenu;
+                                clsMenu oMenu;
 
-                                mclCurMenu = (clsMenu) oMyCurrentWnd;
+                                oMenu = (clsMenu) oMyCurrentWnd;
 
-                                mclCurMenu.ClearTrial();
+                                oMenu.ClearTrial();
                             }
                         }
                     }
@@ -225,7 +225,7 @@ namespace AgainstTheDead
         /// </summary>
         private void UpdateOnMarks(ref clsLabyrinth lbrWorldMap)
         {
-            Vector3 dblScalerVector = Vector3.Zero;
+            Vector3 vecCellCentre = Vector3.Zero;
             cls3DMapSpecialCell mclBornCell = null;
             clsArmoryItem oItem;
             clsLevelIni oLevelIni;
@@ -341,13 +341,13 @@ namespace AgainstTheDead
                             // Cell indices become world coordinates with 1300 units per cell, and
                             // 0.5 puts the point in the cell centre. For example, index X 3, Z 7
                             // gives (4550, 0, 9750).
-                            dblScalerVector.X = 0.5f + mapWorldMap.lstSpecialCells[lngIterator].lngIndexX;
-                            dblScalerVector.Y = 0;
-                            dblScalerVector.Z = 0.5f + mapWorldMap.lstSpecialCells[lngIterator].lngIndexZ;
+                            vecCellCentre.X = 0.5f + mapWorldMap.lstSpecialCells[lngIterator].lngIndexX;
+                            vecCellCentre.Y = 0;
+                            vecCellCentre.Z = 0.5f + mapWorldMap.lstSpecialCells[lngIterator].lngIndexZ;
 
                             // Every gate-key cell gets a gate key pickup at its centre.
                             pitPickItems.AddPickItem(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstGateKey,
-                                1300.0f * dblScalerVector, mapWorldMap.lstSpecialCells[lngIterator].lngIndexX,
+                                cstCellDisp * vecCellCentre, mapWorldMap.lstSpecialCells[lngIterator].lngIndexX,
                                 mapWorldMap.lstSpecialCells[lngIterator].lngIndexY, //2009 09-09
                                 mapWorldMap.lstSpecialCells[lngIterator].lngIndexZ,
                                 0, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations,
@@ -362,9 +362,9 @@ namespace AgainstTheDead
                 // The credits are dropped whenever a level is set up.
                 oMyCredits = null;
             }
-            catch (Exception tmrError)
+            catch (Exception exError)
             {
-                strErrors = tmrError.Message;
+                strErrors = exError.Message;
             }
 
             blnTheatreBossHasViewer = false;
@@ -379,9 +379,9 @@ namespace AgainstTheDead
                     // 865 is the height of the unscaled model. With a scale of 0.5 the puppet
                     // stands 432.5 units high, and that value is also used as the spawn Y.
                     pyrPlayer1.pptPlayer.dblPuppetHeight = 865.0f * pyrPlayer1.pptPlayer.dblPuppetScale;
-                    // The player is born at the centre of the cstPlayerBorn cell, using the same
-                    // 1300-per-cell scale as the store pickups.
-                    pyrPlayer1.pptPlayer.vecPosition = 1300.0f * new Vector3(mclBornCell.lngIndexX + 0.5f,
+                    // The player is born at the centre of the cst3DMapSpcCellStart cell, using the
+                    // same 1300-per-cell scale, cstCellDisp, as the gate-key pickups above.
+                    pyrPlayer1.pptPlayer.vecPosition = cstCellDisp * new Vector3(mclBornCell.lngIndexX + 0.5f,
                         0,
                         mclBornCell.lngIndexZ + 0.5f);
                     pyrPlayer1.pptPlayer.vecPosition.Y = pyrPlayer1.pptPlayer.dblPuppetHeight;
@@ -486,9 +486,9 @@ namespace AgainstTheDead
                             mobHoldTimeOut.lstCharsToPass.Clear();
                         }
                     }
-                    catch (Exception tmrError)
+                    catch (Exception exError)
                     {
-                        strErrors = tmrError.Message;
+                        strErrors = exError.Message;
                         mobEnemies.lstNPChars.Clear();
                         mobTeleport.lstNPChars.Clear();
                         mobTeleport.lstCharsToPass.Clear();
@@ -499,13 +499,13 @@ namespace AgainstTheDead
                     // The shopkeeper starts from the player's birth cell and is then moved by
                     // (770, 0, 250): the +120 and the later +650 on X add up to 770. This keeps
                     // her off the cell centre where the player stands.
-                    pptSalesGirl.vecPosition = 1300.0f * new Vector3(mclBornCell.lngIndexX + 0.5f,
+                    pptSalesGirl.vecPosition = cstCellDisp * new Vector3(mclBornCell.lngIndexX + 0.5f,
                        0,
                        mclBornCell.lngIndexZ + 0.5f);
 
                     //if the player is not exactly in the center, s/he will see the character sprite moving
 
-                    pptSalesGirl.vecPosition += new Vector3(120.0f, 0.0f, 250.0f);
+                    pptSalesGirl.vecPosition += new Vector3(cstSalesGirlOffsetX, 0.0f, cstSalesGirlOffsetZ);
                     pptSalesGirl.vecPosition.Y = pptSalesGirl.dblPuppetHeight;
                     pptSalesGirl.vecPosition.X += 650;
                     pptSalesGirl.blnIsVisibleToPlayer = true;
@@ -602,9 +602,9 @@ namespace AgainstTheDead
                     strErrors = "There is some issue going on...";
                 }
             }
-            catch (Exception tmrCatched)
+            catch (Exception exError)
             {
-                strErrors = tmrCatched.Message;
+                strErrors = exError.Message;
             }
 
             // Runs after the placement step, so labels still get cached when the map or placement
@@ -624,12 +624,10 @@ namespace AgainstTheDead
         {
             try
             {
-                // The message numbers run 24 to 87. Some are given through the constants above
-                // because their values match: 24, 26, 72, 74, 75 and 80. Changing one of those
-                // constants also changes which message is cached here.
-                strControlEnemiesInSight = oMsgMgr.GetMsg(cstControlTextSpace).strMessage;
+                // The message numbers run 17 to 87.
+                strControlEnemiesInSight = oMsgMgr.GetMsg(24).strMessage;
                 strControlKills = oMsgMgr.GetMsg(25).strMessage;
-                strControlScore = oMsgMgr.GetMsg(cstBubbleTxtRowHeight).strMessage;
+                strControlScore = oMsgMgr.GetMsg(26).strMessage;
                 strControlDrawWpn = oMsgMgr.GetMsg(27).strMessage;
                 strControlDrawHolster = oMsgMgr.GetMsg(85).strMessage;
                 strControlAmmo = oMsgMgr.GetMsg(36).strMessage;
@@ -638,15 +636,15 @@ namespace AgainstTheDead
                 strControlAccept = oMsgMgr.GetMsg(17).strMessage;
                 strControlBack = oMsgMgr.GetMsg(18).strMessage;
                 strControlSelect = oMsgMgr.GetMsg(19).strMessage;
-                strControlTurn = oMsgMgr.GetMsg(cstSpawnRotDelta).strMessage;
+                strControlTurn = oMsgMgr.GetMsg(72).strMessage;
                 strControlMove = oMsgMgr.GetMsg(73).strMessage;
-                strControlForward = oMsgMgr.GetMsg(cstFlockSideRangeAngle2).strMessage;
-                strControlBackward = oMsgMgr.GetMsg(cstCurtainCounter).strMessage;
+                strControlForward = oMsgMgr.GetMsg(74).strMessage;
+                strControlBackward = oMsgMgr.GetMsg(75).strMessage;
                 strControlSideStep = oMsgMgr.GetMsg(76).strMessage;
                 strControlCancel = oMsgMgr.GetMsg(77).strMessage;
                 strControlChangeWpn = oMsgMgr.GetMsg(78).strMessage;
                 strControlAction = oMsgMgr.GetMsg(79).strMessage;
-                strControlShowControls = oMsgMgr.GetMsg(cstMaxCellsToUpdateStd).strMessage;
+                strControlShowControls = oMsgMgr.GetMsg(80).strMessage;
                 strControlSelectWpn = oMsgMgr.GetMsg(81).strMessage;
                 strControlShoot = oMsgMgr.GetMsg(82).strMessage;
                 strControl180Turn = oMsgMgr.GetMsg(83).strMessage;
@@ -660,9 +658,9 @@ namespace AgainstTheDead
                 // Labels read before the throw keep their new text.
                 blnMessagesCached = true;
             }
-            catch (Exception tmrError)
+            catch (Exception exError)
             {
-                strErrors = tmrError.Message;
+                strErrors = exError.Message;
             }
         }
     }

@@ -71,7 +71,7 @@ namespace AgainstTheDead
         /// <summary>
         /// 1 / 6.5 ≈ 0.1538. It converts world units back into cell pixels.
         /// </summary>
-        public const float cstCellScaleInverted = (float)(1F / cstCellScale);
+        public const float cstCellScaleInverted = 1F / cstCellScale;
         /// <summary>
         /// 8450 = 6.5 displayed cells of 1300.
         /// </summary>
@@ -94,7 +94,7 @@ namespace AgainstTheDead
         /// Stored squared so it can be compared with squared lengths without a square root. 5850 is
         /// 4.5 displayed cells.
         /// </summary>
-        public const float cstControlRadarDistSq = (float)(5850F * 5850F);
+        public const float cstControlRadarDistSq = 5850F * 5850F;
 
 
         /// <summary>
@@ -109,10 +109,10 @@ namespace AgainstTheDead
         /// </summary>
         public const int cstEchoRotAbsLow = (int)(cstLabDefaultStoriesCnt * 90F);
         /// <summary>
-        /// 4 * 90 + 2 * 90 = 540. It depends on clsMaxBuildingStories and cstLabDefaultStoriesCnt,
+        /// 4 * 90 + 2 * 90 = 540. It depends on cstMaxBuildingStories and cstLabDefaultStoriesCnt,
         /// so changing either one moves this range.
         /// </summary>
-        public const int cstEchoRotAbsHi = (int)((clsMaxBuildingStories * 90F)+(cstLabDefaultStoriesCnt * 90F));
+        public const int cstEchoRotAbsHi = (int)((cstMaxBuildingStories * 90F)+(cstLabDefaultStoriesCnt * 90F));
 
         public const int cstMaxCellsToUpdateStd = 80;
 
@@ -148,7 +148,7 @@ namespace AgainstTheDead
         public const int cstShootWait = 8;
         public const string cstShootBone = "fplShoot";
 
-        public const int clsMaxBuildingStories = 4;
+        public const int cstMaxBuildingStories = 4;
         public const float cstCellBuildingWallRatio = 0.7F;
 
         public const int cstDefaultTargetWidth = 130;
@@ -531,7 +531,8 @@ namespace AgainstTheDead
 
 
         /// <summary>
-        /// 720 slices give half a degree each over a full turn.
+        /// 720 slices cover a quarter turn, an eighth of a degree each. clsDirectionMgr builds the
+        /// other three quarters from them, 2880 for a full turn.
         /// </summary>
         public const int cstDirMgrNumberOfSlices = 720;
 
