@@ -41,7 +41,6 @@ namespace AgainstTheDead
             Effect oCustomEffect = null;
             Texture2D texTexture = null;
             int lngIndex = GetTextureIndex(strTextureName, oMyContentMgr);
-            string strModelName = "";
 
             try
             { 
@@ -54,10 +53,6 @@ namespace AgainstTheDead
                 }
                 else
                 {
-                    //Find temporal model
-                    if (1 < strTextureName.Length) 
-                        strModelName = strTextureName.Substring(0, strTextureName.Length - 1);
-
                     //Load texture onto shader
 
                     texTexture = oMyContentMgr.Load<Texture2D>("Textures\\Walls\\" + strTextureName);
@@ -128,7 +123,7 @@ namespace AgainstTheDead
                     lngReturn = lngIndex + 1;
                     break;
                 } //if
-            } //for lngTexIter
+            } //for lngIndex
             return lngReturn;
         } //GetTextureIndex
         // ********************************************************************************

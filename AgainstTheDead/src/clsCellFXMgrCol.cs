@@ -30,26 +30,26 @@ namespace AgainstTheDead
         /// </summary>
         public Model GetModel(string strModelName, string strTextureName, clsAgainstTheDeadGame.cstWallShaderType lngWallShaderType, ContentManager oMyContentMgr)
         {
-            Model aux = null;
-            clsCellFXMgr wlMemoModel= null;
+            Model mdlModel = null;
+            clsCellFXMgr oNewFXMgr= null;
 
-            foreach (clsCellFXMgr l_aux in lstEffects)
+            foreach (clsCellFXMgr oFXMgr in lstEffects)
             {
-                if (l_aux.strModel.ToUpper() == strModelName.ToUpper())
+                if (oFXMgr.strModel.ToUpper() == strModelName.ToUpper())
                 {
-                   aux = l_aux.GetModel(strTextureName, lngWallShaderType, oMyContentMgr, grpGraphics);
+                   mdlModel = oFXMgr.GetModel(strTextureName, lngWallShaderType, oMyContentMgr, grpGraphics);
                     break;
                 }
             }
 
-            if (aux == null)
+            if (mdlModel == null)
             {
-                wlMemoModel = new clsCellFXMgr(strModelName);
-                lstEffects.Add(wlMemoModel);
-                aux = wlMemoModel.GetModel(strTextureName, lngWallShaderType, oMyContentMgr, grpGraphics);
+                oNewFXMgr = new clsCellFXMgr(strModelName);
+                lstEffects.Add(oNewFXMgr);
+                mdlModel = oNewFXMgr.GetModel(strTextureName, lngWallShaderType, oMyContentMgr, grpGraphics);
             }
 
-            return aux;
+            return mdlModel;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace AgainstTheDead
             // 720 entries spaced 0.125 apart cover arguments 0 to 89.875.
             double dblStep = 0.125;
             index = 0;
-            while (index < 720)
+            while (index < clsAgainstTheDeadGame.cstDirMgrNumberOfSlices)
             {
                 this.lstDirDic.Add(new clsDirectionItem(dblStep * index));
                 index++;
@@ -151,7 +151,7 @@ namespace AgainstTheDead
             }
             // A near-zero adjacent would make the tangent unbounded, so that case takes the fixed
             // quarter or three-quarter index below.
-            if ((dblAdjacent < -0.0005f) || (0.0005f < dblAdjacent))
+            if ((dblAdjacent < clsAgainstTheDeadGame.cstAdjIsZeroN) || (clsAgainstTheDeadGame.cstAdjIsZeroP < dblAdjacent))
             {
                 lngTangent = (int) ((dblOpposed * 1000f) / dblAdjacent);
                 if (0 > lngTangent)

@@ -120,7 +120,7 @@ namespace AgainstTheDead
 
             int lngTransTotalRotationPctX = 0;
             
-            int lngRotationIndexZ = 0;
+            int lngRotationIndex = 0;
             int lngTransTotalRotationPctZ = 0;
 
             int lngLastRotationIndexZ = 0;
@@ -154,22 +154,22 @@ namespace AgainstTheDead
             // The push toward the new heading is twice the gap between the turn and the current
             // swing, capped at 180.
             lngTotalHorzRotationAccelPct = ((lngRotation - lngTotalHorzRotationPct / 100) * 2);
-            if (180 < AbsM(lngTotalHorzRotationAccelPct))
+            if (clsAgainstTheDeadGame.cstHairMaxAccPct < AbsM(lngTotalHorzRotationAccelPct))
             {
-                lngTotalHorzRotationAccelPct = 180 * SignM(lngTotalHorzRotationAccelPct);
+                lngTotalHorzRotationAccelPct = clsAgainstTheDeadGame.cstHairMaxAccPct * SignM(lngTotalHorzRotationAccelPct);
             }
 
             lngTotalHorzRotationSpeedPct += lngTotalHorzRotationAccelPct;
             // Speed above 12 loses 12 each call as damping; otherwise it is pulled back toward
             // rest by up to 16.
-            if (12 < AbsM(lngTotalHorzRotationSpeedPct))
+            if (clsAgainstTheDeadGame.cstHairFrictionPct < AbsM(lngTotalHorzRotationSpeedPct))
             {
-                lngTotalHorzRotationSpeedPct -= 12 * SignM(lngTotalHorzRotationSpeedPct);
+                lngTotalHorzRotationSpeedPct -= clsAgainstTheDeadGame.cstHairFrictionPct * SignM(lngTotalHorzRotationSpeedPct);
             }
             else
             {
-                if (16 < AbsM(lngTotalHorzRotationPct))
-                    lngTotalHorzRotationSpeedPct = -16 * SignM(lngTotalHorzRotationPct);
+                if (clsAgainstTheDeadGame.cstHairFrictionSteadyPct < AbsM(lngTotalHorzRotationPct))
+                    lngTotalHorzRotationSpeedPct = -clsAgainstTheDeadGame.cstHairFrictionSteadyPct * SignM(lngTotalHorzRotationPct);
                 else
                     lngTotalHorzRotationSpeedPct = -lngTotalHorzRotationPct;
             }
@@ -231,20 +231,19 @@ namespace AgainstTheDead
             clsHairLink lnkParent = lnkBase;
             for (lngIndexA = 0; lngIndexA < lstLinks.Count; lngIndexA++)
             {
-                oHairLink = (clsHairLink)lstLinks[lngIndexA];
+                oHairLink = lstLinks[lngIndexA];
 
                 // Each link gets an even share of the total angle and rotates only by the step
                 // from its neighbour; a single link divides by zero here.
-                lngRotationIndexZ = lngIndexA * lngTransRotation / (lstLinks.Count - 1);
-                lngTransTotalRotationPctX = lngRotationIndexZ - lngLastRotationX;
-                lngLastRotationX = lngRotationIndexZ;
+                lngRotationIndex = lngIndexA * lngTransRotation / (lstLinks.Count - 1);
+                lngTransTotalRotationPctX = lngRotationIndex - lngLastRotationX;
+                lngLastRotationX = lngRotationIndex;
 
-                lngRotationIndexZ = lngIndexA * lngTransRotation2 / (lstLinks.Count - 1);
-                lngTransTotalRotationPctZ = lngRotationIndexZ - lngLastRotationIndexZ;
-                lngLastRotationIndexZ = lngRotationIndexZ;
+                lngRotationIndex = lngIndexA * lngTransRotation2 / (lstLinks.Count - 1);
+                lngTransTotalRotationPctZ = lngRotationIndex - lngLastRotationIndexZ;
+                lngLastRotationIndexZ = lngRotationIndex;
                 oHairLink.Update(lnkParent, lngTransTotalRotationPctX, lngTransTotalRotationPctZ, this.blnFixedScale, ref dirMgrHelper);
                 // Each link becomes the parent of the next, so links must be stored root first.
-                lnkParent = null;
                 lnkParent = oHairLink;
             }
 
@@ -258,16 +257,16 @@ namespace AgainstTheDead
         public void SetMinScales()
         {
             int lngIndexA = 0;
-            float dblScale = 0;
+            float dblUpY = 0;
 
             if (false == this.blnFixedScale)
             {
                 for (lngIndexA = 0; lngIndexA < lstLinks.Count; lngIndexA++)
                 {
-                    dblScale = lstLinks[lngIndexA].mtxAxis.Up.Y;
+                    dblUpY = lstLinks[lngIndexA].mtxAxis.Up.Y;
                     lstLinks[lngIndexA].dblScale = 0.35f
                                                  + LongHairScale(lngIndexA)
-                                                 * (1.5f - dblScale);
+                                                 * (1.5f - dblUpY);
                 }
             }
         }
@@ -279,7 +278,7 @@ namespace AgainstTheDead
         /// </summary>
         private float LongHairScale(int lngIndex)
         {
-            float lngReturn = 0.453431f;
+            float dblReturn = 0.453431f;
 
             switch (this.lngHairType)
             {
@@ -288,28 +287,28 @@ namespace AgainstTheDead
                     switch (lngIndex)
                     {
                         case 0:
-                            lngReturn = 0f;
+                            dblReturn = 0f;
                             break;
                         case 1:
-                            lngReturn = 0.083f;
+                            dblReturn = 0.083f;
                             break;
                         case 2:
-                            lngReturn = 0.21f;
+                            dblReturn = 0.21f;
                             break;
                         case 3:
-                            lngReturn = 0.39f;
+                            dblReturn = 0.39f;
                             break;
                         case 4:
-                            lngReturn = 0.585f;
+                            dblReturn = 0.585f;
                             break;
                         case 5:
-                            lngReturn = 0.69f;
+                            dblReturn = 0.69f;
                             break;
                         case 6:
-                            lngReturn = 0.69f;
+                            dblReturn = 0.69f;
                             break;
                         case 7:
-                            lngReturn = 0.63f;
+                            dblReturn = 0.63f;
                             break;
                         default:
                             break;
@@ -320,66 +319,66 @@ namespace AgainstTheDead
                     switch (lngIndex)
                     {
                         case 0:
-                            lngReturn = -0.202f;
+                            dblReturn = -0.202f;
                             break;
                         case 1:
-                            lngReturn = -0.066f;
+                            dblReturn = -0.066f;
                             break;
                         case 2:
-                            lngReturn = 0.126f;
+                            dblReturn = 0.126f;
                             break;
                         case 3:
-                            lngReturn = 0.334f;
+                            dblReturn = 0.334f;
                             break;
                         case 4:
-                            lngReturn = 0.446f;
+                            dblReturn = 0.446f;
                             break;
                         case 5:
-                            lngReturn = 0.446f;
+                            dblReturn = 0.446f;
                             break;
                         case 6:
-                            lngReturn = 0.382f;
+                            dblReturn = 0.382f;
                             break;
                         default:
                             break;
                     }
                     // Pony tail weights are reduced to 70 percent, e.g. 0.446 becomes about 0.31.
-                    lngReturn *= 0.7f;
+                    dblReturn *= 0.7f;
                     break;
                 default:
                     //final 8 links
                     switch (lngIndex)
                     {
                         case 0:
-                            lngReturn = 0f;
+                            dblReturn = 0f;
                             break;
                         case 1:
-                            lngReturn = 0.055f;
+                            dblReturn = 0.055f;
                             break;
                         case 2:
-                            lngReturn = 0.14f;
+                            dblReturn = 0.14f;
                             break;
                         case 3:
-                            lngReturn = 0.26f;
+                            dblReturn = 0.26f;
                             break;
                         case 4:
-                            lngReturn = 0.39f;
+                            dblReturn = 0.39f;
                             break;
                         case 5:
-                            lngReturn = 0.46f;
+                            dblReturn = 0.46f;
                             break;
                         case 6:
-                            lngReturn = 0.46f;
+                            dblReturn = 0.46f;
                             break;
                         case 7:
-                            lngReturn = 0.42f;
+                            dblReturn = 0.42f;
                             break;
                         default:
                             break;
                     }
                     break;
             }
-            return lngReturn;
+            return dblReturn;
         }
 
         /// <summary>

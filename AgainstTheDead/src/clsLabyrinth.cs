@@ -65,7 +65,7 @@ namespace AgainstTheDead
         /// </summary>
         public bool blnEchoProcExpress = false;
         public bool blnReplaceWallsWithWindows = true;
-        public int lngMaxCellsToUpdate = 80;
+        public int lngMaxCellsToUpdate = clsAgainstTheDeadGame.cstMaxCellsToUpdateStd;
         public float dblGeneralLightCurtain = 1f;
         private string strErrors = "";
         /// <summary>
@@ -202,7 +202,7 @@ namespace AgainstTheDead
         /// The wall models span -100..100 in model space. Scaling by 6.5 turns that into 1300
         /// units, one cell edge.
         /// </summary>
-        private Matrix mtxCellScale = Matrix.CreateScale(6.5f);
+        private Matrix mtxCellScale = Matrix.CreateScale(clsAgainstTheDeadGame.cstCellScale);
         /// <summary>
         /// Each face matrix turns the shared wall model toward one side of the cell and pushes it
         /// 100 model units out from the centre.
@@ -217,7 +217,7 @@ namespace AgainstTheDead
         /// One vertical repeat is 0.7 * 1300 = 910 units up. It is used to stack wall models for
         /// taller walls.
         /// </summary>
-        private Matrix mtxVertIteration = Matrix.CreateTranslation(new Vector3(0, 0.7f * 1300f, 0));
+        private Matrix mtxVertIteration = Matrix.CreateTranslation(new Vector3(0, clsAgainstTheDeadGame.cstCellBuildingWallRatio * clsAgainstTheDeadGame.cstCellDisp, 0));
         /// <summary>
         /// Holds 9 cumulative offsets: entry n is n * 910 units up, so entry 0 is identity and
         /// entry 8 is 7280.
@@ -239,7 +239,7 @@ namespace AgainstTheDead
         /// <summary>
         /// Scratch slots used only to pre-fill the pools: 32 walls per type.
         /// </summary>
-        private clsCellWall[] arrGarbageWalls = new clsCellWall[32];
+        private clsCellWall[] arrGarbageWalls = new clsCellWall[clsAgainstTheDeadGame.cstLabGarbageWallCount];
         public int lngWastedCalcs = 0;
         //
 
@@ -397,7 +397,7 @@ namespace AgainstTheDead
                                 oNewCell = new clsCell();
                                 // World position uses the labyrinth Z (offset + k), not the array
                                 // slot.
-                                vecPosition = 1300f * new Vector3(i, j, lngMapOffsetZ + k);
+                                vecPosition = clsAgainstTheDeadGame.cstCellDisp * new Vector3(i, j, lngMapOffsetZ + k);
                                 if (i < oMyMapRow.lstCells.Count)
                                 {
                                     oMyMapCell = oMyMapRow.lstCells[i];
@@ -432,7 +432,7 @@ namespace AgainstTheDead
                     {
                         // Runs from the last map wall type down to -16. The negative indices
                         // -15..-1 stand for built-in types the map list may not contain. -16
-                        // (cstWallNone) is last: it sends the final batch back to the pools and
+                        // (cstNone) is last: it sends the final batch back to the pools and
                         // nulls the slots.
                         for (i = lstWallTypes.Count - 1; i > -17; i--)
                         {
@@ -490,7 +490,7 @@ namespace AgainstTheDead
                                     lngCellType = lstWallTypes[i];
                                     break;
                             }//endSwitch
-                            for (j = 0; j < 32; j++)
+                            for (j = 0; j < clsAgainstTheDeadGame.cstLabGarbageWallCount; j++)
                             {
                                 // The first type creates 32 walls. Each later type pushes the 32
                                 // slot walls into their own pool and takes or creates 32 of the
@@ -618,7 +618,7 @@ namespace AgainstTheDead
                         { arrLocalCells[i, j, k] = arrLocalCells[i, j, k + lngStep]; }//next k
                         // The row that enters is built as ReCreate builds it.
                         oNewCell = new clsCell();
-                        oNewCell.vecPosition = 1300f * new Vector3(i, j, lngMapZPos);
+                        oNewCell.vecPosition = clsAgainstTheDeadGame.cstCellDisp * new Vector3(i, j, lngMapZPos);
                         // A row past the floor's end borrows the row at the offset and is not drawn.
                         blnIsInsideFloor = (lngMapZPos < oMyMapFloor.lstRows.Count && 0 <= lngMapZPos);
                         oMyMapRow = oMyMapFloor.lstRows[blnIsInsideFloor ? lngMapZPos : lngMapOffsetZ];
@@ -656,8 +656,8 @@ namespace AgainstTheDead
             if (oNewCell.wllWest != null) GetWall(ref oNewCell.wllWest, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstWest, 0, ref lstShaders, oMyContentMgr, grpGraphics);
             if (oNewCell.wllCeiling != null) GetWall(ref oNewCell.wllCeiling, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstCeiling, 0, ref lstShaders, oMyContentMgr, grpGraphics);
             if (oNewCell.wllFloor != null) GetWall(ref oNewCell.wllFloor, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
-            // The floor extension goes back under FLOOR location. The pool key is the wall's type
-            // only, so the location does not matter here.
+            // The floor extension goes back under the cstFloor location. The pool key is the wall's
+            // type only, so the location does not matter here.
             if (oNewCell.wllFlrExt1 != null) GetWall(ref oNewCell.wllFlrExt1, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstFloor, 0, ref lstShaders, oMyContentMgr, grpGraphics);
             if (oNewCell.wllNorthExt != null) GetWall(ref oNewCell.wllNorthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstNorth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
             if (oNewCell.wllSouthExt != null) GetWall(ref oNewCell.wllSouthExt, cls3DMapCell.cstWallType.cstNone, cls3DMapCell.cstWallLocation.cstSouth, 0, ref lstShaders, oMyContentMgr, grpGraphics);
@@ -684,8 +684,8 @@ namespace AgainstTheDead
             //Custom cases
             if (blnReplaceWallsWithWindows)
             {
-                // Window and 14D sides get a DGrey1 overlay in the matching Ext slot. Update
-                // places it with the same matrix as the base wall.
+                // cstOfficeWall01 and cstMuseumInnerWall sides get a cstDarkGreyWall01 overlay in
+                // the matching Ext slot. Update places it with the same matrix as the base wall.
                 if (oMyMapCell.wltNorth == cls3DMapCell.cstWallType.cstOfficeWall01 || oMyMapCell.wltNorth == cls3DMapCell.cstWallType.cstMuseumInnerWall)
                 {
                     GetWall(ref oMyCell.wllNorthExt, cls3DMapCell.cstWallType.cstDarkGreyWall01, cls3DMapCell.cstWallLocation.cstNorth, oMyMapCell.lngNorthVertIteration, ref lstShaders, oMyContentMgr, grpGraphics);
@@ -720,7 +720,7 @@ namespace AgainstTheDead
         /// <summary>
         /// Swaps wllWall for a wall of lngWallType. It keeps the same object if the type already
         /// matches, otherwise it returns the old one to its pool and takes a pooled one or builds a
-        /// new one. The pool key is type plus strExtraEnd01, which is always "" here. cstWallNone,
+        /// new one. The pool key is type plus strExtraEnd01, which is always "" here. cstNone,
         /// and any type missing from the switch, leaves wllWall null. Returns true in every case.
         /// </summary>
         private bool GetWall(ref clsCellWall wllWall,
@@ -955,9 +955,9 @@ namespace AgainstTheDead
                 wllWall.lngVertIterations = lngVertIterations;
                 //Custom attributes
                 wllWall.lngSpecialIndex = -1;
-                // WindowA lets the visibility pass see through it only on north and south faces.
-                // East, west and other locations are solid. Other types keep whatever blnIsAHole
-                // their constructor set.
+                // cstOfficeWall01 lets the visibility pass see through it only on north and south
+                // faces. East, west and other locations are solid. Other types keep whatever
+                // blnIsAHole their constructor set.
                 if (wllWall.lngWallType == cls3DMapCell.cstWallType.cstOfficeWall01)
                 {
                     wllWall.blnIsAHole = false;
@@ -991,9 +991,9 @@ namespace AgainstTheDead
         {
             bool blnRetVal = false;
             //
-            if (0 <= vecPosition.X) lngIndexX = (int)vecPosition.X / 1300; else lngIndexX = -1;
+            if (0 <= vecPosition.X) lngIndexX = (int)vecPosition.X / clsAgainstTheDeadGame.cstCellDisp; else lngIndexX = -1;
             lngIndexY = 0;
-            if (0 <= vecPosition.Z) lngIndexZ = (int)vecPosition.Z / 1300; else lngIndexZ = -1;
+            if (0 <= vecPosition.Z) lngIndexZ = (int)vecPosition.Z / clsAgainstTheDeadGame.cstCellDisp; else lngIndexZ = -1;
             //
             blnRetVal = IsCoordInsideMap(lngIndexX, lngIndexY, lngIndexZ);
             return blnRetVal;
@@ -1021,11 +1021,11 @@ namespace AgainstTheDead
             //
             #region First procedure
             //
-            if (lngCurtainIndex < 75)
+            if (lngCurtainIndex < clsAgainstTheDeadGame.cstCurtainCounter)
             {
                 // Fades in over curtain indices 0..74. For example, 30 gives 0.4, and 75 or more
                 // gives full light.
-                dblGeneralLightCurtain = lngCurtainIndex / 75f;
+                dblGeneralLightCurtain = lngCurtainIndex / (float)clsAgainstTheDeadGame.cstCurtainCounter;
                 if (1f < dblGeneralLightCurtain) dblGeneralLightCurtain = 1f;
                 else if (dblGeneralLightCurtain < 0f) dblGeneralLightCurtain = 0f;
             }
@@ -1114,7 +1114,7 @@ namespace AgainstTheDead
                     }//end if
                     if (oMyCell != null)
                     {
-                        if (lngCurtainIndex < 75)
+                        if (lngCurtainIndex < clsAgainstTheDeadGame.cstCurtainCounter)
                         {
                             dblLocalLightCurtain = oMyCell.dblLightPercent * dblGeneralLightCurtain;
                         }
@@ -1123,11 +1123,11 @@ namespace AgainstTheDead
                         oMyCell.lngRefreshID = this.lngRefreshID;
 
                         lngCellDrawMode = oMyPtr.lngDrawRestriction;
-                        // Cells more than one cell (1300 units, at the 6.5 scale the delta keeps)
-                        // behind the viewer and at least one level out draw only ceiling and
-                        // floor. This test uses the delta left from the previous Update, because
-                        // the delta is recomputed below.
-                        if (lngCellDrawMode == clsCell.cstDrawMode.cstFullDraw && oMyCell.vecPositionDelta.Z > 6.5f * 1300f && 1 <= oMyPtr.lngLevel)
+                        // Cells more than one cell (1300 units, at the 6.5 scale the delta keeps,
+                        // so cstNearCellDrawThreshldZ = 6.5 * 1300) behind the viewer and at least
+                        // one level out draw only ceiling and floor. This test uses the delta left
+                        // from the previous Update, because the delta is recomputed below.
+                        if (lngCellDrawMode == clsCell.cstDrawMode.cstFullDraw && oMyCell.vecPositionDelta.Z > clsAgainstTheDeadGame.cstNearCellDrawThreshldZ && 1 <= oMyPtr.lngLevel)
                         { lngCellDrawMode = clsCell.cstDrawMode.cstJustCeilingAndFloor; }//
                         oMyCell.lngDrawMode = lngCellDrawMode;
                         //
@@ -1146,10 +1146,10 @@ namespace AgainstTheDead
                         oMyCell.vecPositionDelta = oMyCell.vecPosition - vwrViewer.vecViewerPosition;
                         // Adds half a cell (650) on each axis, so the delta points at the cell
                         // centre where the wall matrices are built around.
-                        oMyCell.vecPositionDelta += new Vector3(650f, 650f, 650f);
+                        oMyCell.vecPositionDelta += new Vector3(clsAgainstTheDeadGame.cstCellDispHalf, clsAgainstTheDeadGame.cstCellDispHalf, clsAgainstTheDeadGame.cstCellDispHalf);
                         // The translation is divided by 6.5 because mtxBase applies the 6.5 scale
                         // afterwards. The result is back in world units.
-                        oMyCell.mtxWallCellWorld = Matrix.CreateTranslation(oMyCell.vecPositionDelta * 1f/6.5f) * mtxBase;
+                        oMyCell.mtxWallCellWorld = Matrix.CreateTranslation(oMyCell.vecPositionDelta * 1f / clsAgainstTheDeadGame.cstCellScale) * mtxBase;
                         oMyCell.mtxFloorCellWorld = oMyCell.mtxWallCellWorld;
                         // Kept in view space at the 6.5 scale. The far-cell test above reads its Z.
                         oMyCell.vecPositionDelta = Vector3.Transform(oMyCell.vecPositionDelta, mtxBase);
@@ -1413,10 +1413,10 @@ namespace AgainstTheDead
             clsCellPtr oNewPtr = null;
             int lngRoundSize = this.lngEchoProcEndIndex - this.lngEchoProcStartIndex;
             int lngEchoCalcs = 10;
-            bool blnA = true;
-            bool blnB = true;
-            bool blnC = true;
-            bool blnD = true;
+            bool blnAllowPX = true;
+            bool blnAllowNX = true;
+            bool blnAllowPZ = true;
+            bool blnAllowNZ = true;
             try
             {
                 if (this.blnEchoProcExpress)
@@ -1435,39 +1435,39 @@ namespace AgainstTheDead
                 while (!blnEcho)
                 {
                     // Levels 0..17 are expanded, so cells reach 18 steps from the player.
-                    if (this.lngEchoProcLevel < 18)
+                    if (this.lngEchoProcLevel < clsAgainstTheDeadGame.cstEchoSight)
                     {
                         for (i = this.lngEchoProcStartIndex; i < this.lngEchoProcEndIndex; i++)
                         {
                             oMyPtr = lstCellToDrawBtch[i];
-                            blnA = true;
-                            blnB = true;
-                            blnC = true;
-                            blnD = true;
-                            // Diagonal modes only let a pointer spread backwards (blnB or blnD, or
-                            // blnA or blnC) while it is still inside the fulcrum. This keeps the
-                            // spread as a cone toward the facing quadrant. The axis modes do no
-                            // trimming.
+                            blnAllowPX = true;
+                            blnAllowNX = true;
+                            blnAllowPZ = true;
+                            blnAllowNZ = true;
+                            // Diagonal modes only let a pointer spread backwards (blnAllowNX or
+                            // blnAllowNZ, or blnAllowPX or blnAllowPZ) while it is still inside the
+                            // fulcrum. This keeps the spread as a cone toward the facing quadrant.
+                            // The axis modes do no trimming.
                             switch (lngEchoProcEchoMode)
                             {
                                 case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ:
-                                    if (!(oMyPtr.lngEchoX > -oMyPtr.lngInFulcrum)) blnB = false;
-                                    if (!(oMyPtr.lngEchoZ > -oMyPtr.lngInFulcrum)) blnD = false;
+                                    if (!(oMyPtr.lngEchoX > -oMyPtr.lngInFulcrum)) blnAllowNX = false;
+                                    if (!(oMyPtr.lngEchoZ > -oMyPtr.lngInFulcrum)) blnAllowNZ = false;
                                     break;
                                 case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXNZ:
-                                    if (!(oMyPtr.lngEchoX > -oMyPtr.lngInFulcrum)) blnB = false;
-                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoZ)) blnC = false;
+                                    if (!(oMyPtr.lngEchoX > -oMyPtr.lngInFulcrum)) blnAllowNX = false;
+                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoZ)) blnAllowPZ = false;
                                     break;
                                 case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXPZ:
-                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoX)) blnA = false;
-                                    if (!(oMyPtr.lngEchoZ > -oMyPtr.lngInFulcrum)) blnD = false;
+                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoX)) blnAllowPX = false;
+                                    if (!(oMyPtr.lngEchoZ > -oMyPtr.lngInFulcrum)) blnAllowNZ = false;
                                     break;
                                 case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXNZ:
-                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoX)) blnA = false;
-                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoZ)) blnC = false;
+                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoX)) blnAllowPX = false;
+                                    if (!(oMyPtr.lngInFulcrum > oMyPtr.lngEchoZ)) blnAllowPZ = false;
                                     break;
                             }//endSwitch
-                            if (oMyPtr.blnEchoPX && blnA)
+                            if (oMyPtr.blnEchoPX && blnAllowPX)
                             {
                                 CellToDrawBtchAdd();
                                 // CellToDrawBtchAdd has just made the last slot live. The child
@@ -1491,7 +1491,7 @@ namespace AgainstTheDead
                                 oNewPtr = null;
                             }//end if
                             //
-                            if (oMyPtr.blnEchoPZ && blnC)
+                            if (oMyPtr.blnEchoPZ && blnAllowPZ)
                             {
                                 CellToDrawBtchAdd();
                                 oNewPtr = lstCellToDrawBtch[this.lngCellToDrawBtchCount - 1];
@@ -1507,7 +1507,7 @@ namespace AgainstTheDead
                                 oNewPtr = null;
                             }//end if
                             //
-                            if (oMyPtr.blnEchoNX && blnB)
+                            if (oMyPtr.blnEchoNX && blnAllowNX)
                             {
                                 CellToDrawBtchAdd();
                                 oNewPtr = lstCellToDrawBtch[this.lngCellToDrawBtchCount - 1];
@@ -1523,7 +1523,7 @@ namespace AgainstTheDead
                                 oNewPtr = null;
                             }//end if
                             //
-                            if (oMyPtr.blnEchoNZ && blnD)
+                            if (oMyPtr.blnEchoNZ && blnAllowNZ)
                             {
                                 CellToDrawBtchAdd();
                                 oNewPtr = lstCellToDrawBtch[this.lngCellToDrawBtchCount - 1];
@@ -1604,7 +1604,7 @@ namespace AgainstTheDead
             }//end try
             //
             return blnRetVal;
-        }//UpdateEchoRound
+        }//UpdateEchoProcRound
         //
         private void FlipEchoCollections()
         {
@@ -1736,15 +1736,15 @@ namespace AgainstTheDead
             clsAgainstTheDeadGame.cstEchoAdjOrnt lngAdjOrnt, clsAgainstTheDeadGame.cstLabyrinthEchoMode lngEchoMode,int lngLevel,
             bool blnEchoPX, bool blnEchoPZ, bool blnEchoNX, bool blnEchoNZ)
         {
-            int i = lngIndexX;
-            int j = lngIndexZ;
-            int lngCellToDrawSide = 0;
-            // The four echo flags are renamed so that each branch can close the one facing back
+            int lngStartIndexX = lngIndexX;
+            int lngStartIndexZ = lngIndexZ;
+            int lngDiagDistance = 0;
+            // The four echo flags are copied so that each branch can close the one facing back
             // toward the origin.
-            bool blnSwitch = blnEchoPX;
-            bool blnNext = blnEchoPZ;
-            bool blnNextRest = blnEchoNX;
-            bool blnForthRest = blnEchoNZ;            
+            bool blnAdjEchoPX = blnEchoPX;
+            bool blnAdjEchoPZ = blnEchoPZ;
+            bool blnAdjEchoNX = blnEchoNX;
+            bool blnAdjEchoNZ = blnEchoNZ;            
             bool blnSide = true;
             clsCell oMyAdjCell = null;
             clsCellPtr oMyAdjPtr = null;
@@ -1758,16 +1758,16 @@ namespace AgainstTheDead
                     case clsAgainstTheDeadGame.cstEchoAdjOrnt.cstAdjX:
                         if (lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ ||
                             lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXNZ)
-                        { lngIndexX -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstEast; blnSwitch = false; }
+                        { lngIndexX -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstEast; blnAdjEchoPX = false; }
                         else
-                        { lngIndexX += 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstWest; blnNextRest = false; }
+                        { lngIndexX += 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstWest; blnAdjEchoNX = false; }
                         break;
                     case clsAgainstTheDeadGame.cstEchoAdjOrnt.cstAdjZ:
                         if (lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ ||
                             lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXPZ)
-                        { lngIndexZ -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstSouth; blnNext = false; }
+                        { lngIndexZ -= 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstSouth; blnAdjEchoPZ = false; }
                         else
-                        { lngIndexZ += 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstNorth; blnForthRest = false; }
+                        { lngIndexZ += 1; lngWallLoc = cls3DMapCell.cstWallLocation.cstNorth; blnAdjEchoNZ = false; }
                         break;
                 }//endSwitch
                 switch (lngEchoProcEchoMode)
@@ -1777,21 +1777,21 @@ namespace AgainstTheDead
                         // Cells more than one step behind the player are rejected. For example,
                         // PXPZ with the player at (5, 5) and index (4, 5) gives -1 + 0 + 1 = 0,
                         // which is kept.
-                        lngCellToDrawSide = lngIndexX - lngPlayerCellX + (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngIndexX - lngPlayerCellX + (lngIndexZ - lngPlayerCellZ);
                         break;
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXNZ:
-                        lngCellToDrawSide = lngIndexX - lngPlayerCellX - (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngIndexX - lngPlayerCellX - (lngIndexZ - lngPlayerCellZ);
                         break;
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXPZ:
-                        lngCellToDrawSide = lngPlayerCellX - lngIndexX + (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngPlayerCellX - lngIndexX + (lngIndexZ - lngPlayerCellZ);
                         break;
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXNZ:
-                        lngCellToDrawSide = lngPlayerCellX - lngIndexX - (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngPlayerCellX - lngIndexX - (lngIndexZ - lngPlayerCellZ);
                         break;
                 }//endSwitch
-                lngCellToDrawSide++;
+                lngDiagDistance++;
                 //
-                if (!(0 > lngCellToDrawSide))
+                if (!(0 > lngDiagDistance))
                 {
                     oMyAdjCell = CellItem(lngIndexX, lngIndexY, lngIndexZ);
                     if (oMyAdjCell != null)
@@ -1800,10 +1800,10 @@ namespace AgainstTheDead
                         {
                             CellToDrawBtchAdd();
                             oMyAdjPtr = lstCellToDrawBtch[this.lngCellToDrawBtchCount - 1];
-                            oMyAdjPtr.SetPtr(lngLevel, lngIndexX, lngIndexY, lngIndexZ, blnSwitch, blnNext, blnNextRest, blnForthRest);
+                            oMyAdjPtr.SetPtr(lngLevel, lngIndexX, lngIndexY, lngIndexZ, blnAdjEchoPX, blnAdjEchoPZ, blnAdjEchoNX, blnAdjEchoNZ);
                             // The fulcrum starts one past the diagonal distance, so the new
                             // pointer can still spread backwards a little.
-                            oMyAdjPtr.lngInFulcrum = lngCellToDrawSide + 1;
+                            oMyAdjPtr.lngInFulcrum = lngDiagDistance + 1;
                             AddCellToDraw(oMyAdjPtr, false,lngEchoProcEchoMode);
                             oMyAdjPtr = null;
                         }
@@ -1877,49 +1877,49 @@ namespace AgainstTheDead
                 //
                 //
                 //Force Forwards One and No walls
-                lngIndexX = i;
-                lngIndexZ = j;
-                blnSwitch = blnEchoPX;
-                blnNext = blnEchoPZ;
-                blnNextRest = blnEchoNX;
-                blnForthRest = blnEchoNZ;
+                lngIndexX = lngStartIndexX;
+                lngIndexZ = lngStartIndexZ;
+                blnAdjEchoPX = blnEchoPX;
+                blnAdjEchoPZ = blnEchoPZ;
+                blnAdjEchoNX = blnEchoNX;
+                blnAdjEchoNZ = blnEchoNZ;
                 //
                 switch (lngAdjOrnt)
                 {
                     case clsAgainstTheDeadGame.cstEchoAdjOrnt.cstAdjX:
                         if (lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ ||
                             lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXNZ)
-                        { lngIndexX += 1; blnNextRest = false; }
+                        { lngIndexX += 1; blnAdjEchoNX = false; }
                         else
-                        { lngIndexX -= 1; blnSwitch = false; }
+                        { lngIndexX -= 1; blnAdjEchoPX = false; }
                         break;
                     case clsAgainstTheDeadGame.cstEchoAdjOrnt.cstAdjZ:
                         if (lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ ||
                             lngEchoMode == clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXPZ)
-                        { lngIndexZ += 1; blnSide = blnForthRest; blnForthRest = false; }
+                        { lngIndexZ += 1; blnSide = blnAdjEchoNZ; blnAdjEchoNZ = false; }
                         else
-                        { lngIndexZ -= 1; blnSide = blnNext; blnNext = false; }
+                        { lngIndexZ -= 1; blnSide = blnAdjEchoPZ; blnAdjEchoPZ = false; }
                         break;
                 }//endSwitch
                 //
                 switch (lngEchoProcEchoMode)
                 {
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXPZ:
-                        lngCellToDrawSide = lngIndexX - lngPlayerCellX + (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngIndexX - lngPlayerCellX + (lngIndexZ - lngPlayerCellZ);
                         break;
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsPXNZ:
-                        lngCellToDrawSide = lngIndexX - lngPlayerCellX - (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngIndexX - lngPlayerCellX - (lngIndexZ - lngPlayerCellZ);
                         break;
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXPZ:
-                        lngCellToDrawSide = lngPlayerCellX - lngIndexX + (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngPlayerCellX - lngIndexX + (lngIndexZ - lngPlayerCellZ);
                         break;
                     case clsAgainstTheDeadGame.cstLabyrinthEchoMode.cstSquareTowardsNXNZ:
-                        lngCellToDrawSide = lngPlayerCellX - lngIndexX - (lngIndexZ - lngPlayerCellZ);
+                        lngDiagDistance = lngPlayerCellX - lngIndexX - (lngIndexZ - lngPlayerCellZ);
                         break;
                 }//endSwitch
-                lngCellToDrawSide++;
+                lngDiagDistance++;
                 //
-                if (!(0 > lngCellToDrawSide))
+                if (!(0 > lngDiagDistance))
                 {
                     oMyAdjCell = CellItem(lngIndexX, lngIndexY, lngIndexZ);
                     if (oMyAdjCell != null)
@@ -1928,7 +1928,7 @@ namespace AgainstTheDead
                         {
                             CellToDrawBtchAdd();
                             oMyAdjPtr = lstCellToDrawBtch[this.lngCellToDrawBtchCount - 1];
-                            oMyAdjPtr.SetPtr(lngLevel, lngIndexX, lngIndexY, lngIndexZ, blnSwitch, blnNext, blnNextRest, blnForthRest);
+                            oMyAdjPtr.SetPtr(lngLevel, lngIndexX, lngIndexY, lngIndexZ, blnAdjEchoPX, blnAdjEchoPZ, blnAdjEchoNX, blnAdjEchoNZ);
                             
                             if(blnSide)
                                 oMyAdjPtr.lngInFulcrum = 0;
@@ -2004,13 +2004,13 @@ namespace AgainstTheDead
             {
                 lstCellToDrawBtch.Add(new clsCellPtr(0, lngPlayerCellX, lngPlayerCellY, lngPlayerCellZ, true, true, true, true));
             }//end while
-        }//CellToDrawCheckSize
+        }//CellToDrawBtchCheckSize
         //
         private void CellToDrawSideAdd()
         {
             lngCellToDrawSideCount += 1;
             CellToDrawSideCheckSize(lngCellToDrawSideCount); //Ensures the list is never shorter than the array
-        }//CellToDrawBtchAdd
+        }//CellToDrawSideAdd
         //
         private void CellToDrawSideCheckSize(int lngIndex)
         {
@@ -2018,7 +2018,7 @@ namespace AgainstTheDead
             {
                 lstCellToDrawSide.Add(new clsCellPtr(0, lngPlayerCellX, lngPlayerCellY, lngPlayerCellZ, true, true, true, true));
             }//end while
-        }//CellToDrawCheckSize
+        }//CellToDrawSideCheckSize
         //
         private int CAbs(int lngValue)
         {
@@ -2061,7 +2061,7 @@ namespace AgainstTheDead
                         {
                             if (oMyCell.wllWest.blnIsAWall)
                             {
-                                vecByHowMuch.X = lngLabPositionX * 1300 - vecTestPosition.X;
+                                vecByHowMuch.X = lngLabPositionX * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.X;
                                 blnWallCrashX = true;
                                 blnRetVal = true;
                             }//end if
@@ -2075,7 +2075,7 @@ namespace AgainstTheDead
                             {
                                 // The boundary is the near edge of the entered cell: test index *
                                 // 1300.
-                                vecByHowMuch.X = lngTestIndexX * 1300 - vecTestPosition.X;
+                                vecByHowMuch.X = lngTestIndexX * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.X;
                                 blnWallCrashX = true;
                                 blnRetVal = true;
                             }//end if
@@ -2088,7 +2088,7 @@ namespace AgainstTheDead
                         {
                             if (oMyCell.wllFloor.blnIsAWall)
                             {
-                                vecByHowMuch.Y = lngLabPositionY * 1300 - vecTestPosition.Y;
+                                vecByHowMuch.Y = lngLabPositionY * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.Y;
                                 blnWallCrashY = true;
                                 blnRetVal = true;
                             }//end if
@@ -2100,7 +2100,7 @@ namespace AgainstTheDead
                         {
                             if (oMyCell.wllCeiling.blnIsAWall)
                             {
-                                vecByHowMuch.Y = lngTestIndexY * 1300 - vecTestPosition.Y;
+                                vecByHowMuch.Y = lngTestIndexY * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.Y;
                                 blnWallCrashY = true;
                                 blnRetVal = true;
                             }//end if
@@ -2113,7 +2113,7 @@ namespace AgainstTheDead
                         {
                             if (oMyCell.wllNorth.blnIsAWall)
                             {
-                                vecByHowMuch.Z = lngLabPositionZ * 1300 - vecTestPosition.Z;
+                                vecByHowMuch.Z = lngLabPositionZ * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.Z;
                                 blnWallCrashZ = true;
                                 blnRetVal = true;
                             }//end if
@@ -2125,7 +2125,7 @@ namespace AgainstTheDead
                         {
                             if (oMyCell.wllSouth.blnIsAWall)
                             {
-                                vecByHowMuch.Z = lngTestIndexZ * 1300 - vecTestPosition.Z;
+                                vecByHowMuch.Z = lngTestIndexZ * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.Z;
                                 blnWallCrashZ = true;
                                 blnRetVal = true;
                             }//end if
@@ -2159,7 +2159,7 @@ namespace AgainstTheDead
                     {
                         if (oMyCell.wllWest.blnIsAWall)
                         {
-                            vecByHowMuch.X = lngLabPositionX * 1300 - vecTestPosition.X;
+                            vecByHowMuch.X = lngLabPositionX * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.X;
                             blnRetVal = true;
                         }//end if
                     }//end if
@@ -2170,7 +2170,7 @@ namespace AgainstTheDead
                     {
                         if (oMyCell.wllEast.blnIsAWall)
                         {
-                            vecByHowMuch.X = lngTestIndexX * 1300 - vecTestPosition.X;
+                            vecByHowMuch.X = lngTestIndexX * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.X;
                             blnRetVal = true;
                         }//end if
                     }//end if
@@ -2182,7 +2182,7 @@ namespace AgainstTheDead
                     {
                         if (oMyCell.wllNorth.blnIsAWall)
                         {
-                            vecByHowMuch.Z = lngLabPositionZ * 1300 - vecTestPosition.Z;
+                            vecByHowMuch.Z = lngLabPositionZ * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.Z;
                             blnRetVal = true;
                         }//end if
                     }//end if
@@ -2193,7 +2193,7 @@ namespace AgainstTheDead
                     {
                         if (oMyCell.wllSouth.blnIsAWall)
                         {
-                            vecByHowMuch.Z = lngTestIndexZ * 1300 - vecTestPosition.Z;
+                            vecByHowMuch.Z = lngTestIndexZ * clsAgainstTheDeadGame.cstCellDisp - vecTestPosition.Z;
                             blnRetVal = true;
                         }//end if
                     }//end if

@@ -16,13 +16,6 @@ namespace AgainstTheDead
 
         public clsMoveViewerCam(int ZoomTarget, int ZoomSpeed, int HeightTarget, int HeightSpeed, int RightSideTarget, int RightSideSpeed, int Start)
         {
-            this.lngZoomTarget = 0;
-            this.lngZoomSpeed = 0;
-            this.lngHeightTarget = 0;
-            this.lngHeightSpeed = 0;
-            this.lngRightSideTarget = 0;
-            this.lngRightSideSpeed = 0;
-            this.lngLocalStart = 0;
             this.lngZoomTarget = ZoomTarget;
             this.lngZoomSpeed = ZoomSpeed;
             this.lngHeightTarget = HeightTarget;

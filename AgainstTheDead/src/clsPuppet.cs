@@ -78,7 +78,7 @@ namespace AgainstTheDead
                 }
             }
         }
-        public int lngPuppetAnkleGap = 350;
+        public int lngPuppetAnkleGap = clsAgainstTheDeadGame.cstPuppetAnkleGap;
         public clsAgainstTheDeadGame.cstSex lngSex = clsAgainstTheDeadGame.cstSex.cstNA;
         public float dblPuppetScale = 1.0f;
         public clsPuppet pptParent = null;
@@ -315,8 +315,8 @@ namespace AgainstTheDead
             {
                 // The skeleton array is fixed at 58, so bones beyond lngBoneOffset + 57 are never
                 // skinned. A repeated LoadModel keeps the old array.
-                mtxBoneSkeleton = new Matrix[58];
-                for (i = 0; i < 58; i++)
+                mtxBoneSkeleton = new Matrix[clsAgainstTheDeadGame.cstMaxNumberOfBones];
+                for (i = 0; i < clsAgainstTheDeadGame.cstMaxNumberOfBones; i++)
                 {
                     mtxBoneSkeleton[i] = Matrix.Identity;
                 }
@@ -478,7 +478,7 @@ namespace AgainstTheDead
 			}
 
 			// Quick fix to walk & ammo counter load
-			dblLengthAdjustSq = 400.0f;
+			dblLengthAdjustSq = clsAgainstTheDeadGame.cstDefaultLengthAdjust01;
 			dblLengthAdjustSq *= dblPuppetScale;
 			lngLengthAdjustFront = (int)dblLengthAdjustSq;
 			lngLengthAdjustSides = lngLengthAdjustFront;
@@ -534,8 +534,8 @@ namespace AgainstTheDead
             pptComplement.lngBonesCount = lngBonesCount;
             pptComplement.strPuppetModel = strPuppetModel;
             pptComplement.mdlPuppetModel = mdlPuppetModel; // Cool, this is not a bare copy of the model
-            pptComplement.mtxBoneSkeleton = new Matrix[58];
-            for (int i = 0; i < 58; i++)
+            pptComplement.mtxBoneSkeleton = new Matrix[clsAgainstTheDeadGame.cstMaxNumberOfBones];
+            for (int i = 0; i < clsAgainstTheDeadGame.cstMaxNumberOfBones; i++)
             {
                 pptComplement.mtxBoneSkeleton[i] = Matrix.Identity;
             }
@@ -711,8 +711,6 @@ namespace AgainstTheDead
         private void ResetTrxnfrmAxis()
         {
             int i = 0;
-            // This matrix is never read.
-            Matrix mtxXYZ = new Matrix(0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f,0.0f);
             lngRotInDir4Hair = 0;
             for (i = 0; i < lngBonesCount; i++)
             {
@@ -907,7 +905,7 @@ namespace AgainstTheDead
                     // this in an attempt to imitate some sort of matrix concatenation
                     // Once multiplied, this matrix axis don't have to be rotated about the puppet's vertical axis, so:
                     lngBoneTransIndex = lngBoneIndex - lngBoneOffset;
-                    if ((0 <= lngBoneTransIndex ) && (lngBoneTransIndex < 58)) 
+                    if ((0 <= lngBoneTransIndex ) && (lngBoneTransIndex < clsAgainstTheDeadGame.cstMaxNumberOfBones)) 
                     {
                         mtxBoneSkeleton[lngBoneTransIndex] = Matrix.Multiply(mtxMyAxis, Matrix.CreateTranslation(vecPositionEnd[lngBoneIndex]));
                     }
@@ -1231,7 +1229,7 @@ namespace AgainstTheDead
                     // The fall speed grows by 40 each update. Starting at rest, the drops are 40,
                     // 80, 120, so the puppet is 240 lower after three updates, until it is clamped
                     // at dblPuppetHeight.
-                    dblFallSpeed -= 40.0f;
+                    dblFallSpeed -= clsAgainstTheDeadGame.cstCellGravity;
                     vecMoveOptionTemp.Y += dblFallSpeed;
                     if (vecMoveOptionTemp.Y <= dblPuppetHeight)
                     {
@@ -1287,7 +1285,7 @@ namespace AgainstTheDead
                         // because recursion stopped at the hair root. The same offset and 58-slot
                         // range apply.
                         lngBoneTransIndex = pptHair.lstLinks[j].lngBoneIndex - lngBoneOffset;
-                        if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < 58)) 
+                        if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < clsAgainstTheDeadGame.cstMaxNumberOfBones)) 
                         {
                             mtxBoneSkeleton[lngBoneTransIndex] = pptHair.lstLinks[j].mtxBoneSkeleton;
                         }
@@ -1328,7 +1326,7 @@ namespace AgainstTheDead
 
                     // 280 units along the side direction, with X negated, give the two flank
                     // probes beside the rear probe.
-                    vecMoveFwdSide = vecSideDir * 280.0f;
+                    vecMoveFwdSide = vecSideDir * clsAgainstTheDeadGame.cstViewerRearCrashChkGap;
                     vecMoveFwdSide.X = 0.0f - vecMoveFwdSide.X;
 
                     vecCrashDistanceCorrection = vecPosition - vecCrashDistanceCorrection;
@@ -1573,7 +1571,7 @@ namespace AgainstTheDead
                         if (0 < pptHair.lstLinks[i].lngBoneIndex)
                         {
                             lngBoneTransIndex = pptHair.lstLinks[i].lngBoneIndex - lngBoneOffset;
-                            if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < 58))
+                            if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < clsAgainstTheDeadGame.cstMaxNumberOfBones))
                             {
                                 mtxBoneSkeleton[lngBoneTransIndex] = pptHair.lstLinks[i].mtxBoneSkeleton;
                             }
@@ -1656,7 +1654,7 @@ namespace AgainstTheDead
             try
             {
                 lngBoneTransIndex = lngBoneIndex - lngBoneOffset;
-                if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < 58))
+                if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < clsAgainstTheDeadGame.cstMaxNumberOfBones))
                 {
                     Matrix mtxHolder = mtxBoneSkeleton[lngBoneTransIndex];
 
@@ -1696,7 +1694,7 @@ namespace AgainstTheDead
             try
             {
                 lngBoneTransIndex = lngBoneIndex - lngBoneOffset;
-                if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < 58))
+                if ((0 <= lngBoneTransIndex) && (lngBoneTransIndex < clsAgainstTheDeadGame.cstMaxNumberOfBones))
                 {
                     mtxHolder = mtxBoneSkeleton[lngBoneTransIndex];
                     vecResult = Vector3.Transform(
@@ -3056,7 +3054,7 @@ namespace AgainstTheDead
             string strRuleBoneName = "fplPonyTail01Lnk";
             // Link numbers are two digits. Roots other than cstRootName00 start the chain at 01,
             // and cstRootName00 starts it at 00.
-            int linkNameLength = 0;
+            int lngLinkNumber = 0;
             string strTempBoneName = "";
             int i = 0;
             string strHook = "";
@@ -3075,7 +3073,7 @@ namespace AgainstTheDead
 				    dicBoneNames.Add(cstRootName00, dicBoneNames[cstRootName01]);
 				    //with this bone hook-up, we could work just fine the link name for ponytail-1      
 				    strRuleBoneName = "fplLH03Link";
-				    linkNameLength = 1;
+				    lngLinkNumber = 1;
                     lngHairHolder = clsAgainstTheDeadGame.cstHairType.cstLongHair03;
                 }
                 catch
@@ -3090,7 +3088,7 @@ namespace AgainstTheDead
                     dicBoneNames.Add(cstRootName00, dicBoneNames[cstRootName02]);	
 				    dicBoneNames.Add(cstRootName01, dicBoneNames[cstRootName02]);		
 				    strRuleBoneName = "fplBraid01Lnk";
-				    linkNameLength = 1;
+				    lngLinkNumber = 1;
                     lngHairHolder = clsAgainstTheDeadGame.cstHairType.cstBraid01;
 			    }
                 catch
@@ -3105,7 +3103,7 @@ namespace AgainstTheDead
                     dicBoneNames.Add(cstRootName00, dicBoneNames[cstRootName03]);
 				    dicBoneNames.Add(cstRootName01, dicBoneNames[cstRootName03]);
 				    strRuleBoneName = "fplLH04Link";
-				    linkNameLength = 1;
+				    lngLinkNumber = 1;
                     lngHairHolder = clsAgainstTheDeadGame.cstHairType.cstLongHair04;
                 }
                 catch
@@ -3121,7 +3119,7 @@ namespace AgainstTheDead
 				    //with this bone hook-up, we could work just fine the link name for ponytail-1		
 				    dicBoneNames.Add(cstRootName01, dicBoneNames[cstRootName04]);               	
 				    strRuleBoneName = "fplPT02Link";
-				    linkNameLength = 1;
+				    lngLinkNumber = 1;
                     lngHairHolder = clsAgainstTheDeadGame.cstHairType.cstPonyTail02;
                 }
                 catch
@@ -3160,13 +3158,13 @@ namespace AgainstTheDead
                     // The root is always link 0. Numbered links follow until the first missing
                     // number, so a gap ends the chain there.
                     pptHair.lstLinks.Add(new clsHairLink(strHook, this.FixOffset(ref strHook), pptHair.lngRootIndex)); 
-                    strTempBoneName = strRuleBoneName + (linkNameLength).ToString("00");
+                    strTempBoneName = strRuleBoneName + (lngLinkNumber).ToString("00");
                     while (dicBoneNames.ContainsKey(strTempBoneName))
                     {
                         pptHair.lstLinks.Add(new clsHairLink(
                             strTempBoneName, this.FixOffset(ref strTempBoneName), dicBoneNames[strTempBoneName])); 
-                        linkNameLength++;
-                        strTempBoneName = strRuleBoneName + (linkNameLength).ToString("00");
+                        lngLinkNumber++;
+                        strTempBoneName = strRuleBoneName + (lngLinkNumber).ToString("00");
                     }
 
                     pptHair.PostLoad(ref dirMgrHelper);

@@ -109,8 +109,8 @@ namespace AgainstTheDead
         private int RotAbs(int lngRotationIndex)
         {
             int lngRotAbs = 0;
-            if (lngRotationIndex < 180) lngRotAbs = -1;
-            else if (540 < lngRotationIndex) lngRotAbs = 1;
+            if (lngRotationIndex < clsAgainstTheDeadGame.cstEchoRotAbsLow) lngRotAbs = -1;
+            else if (clsAgainstTheDeadGame.cstEchoRotAbsHi < lngRotationIndex) lngRotAbs = 1;
             return lngRotAbs;
         }
     }

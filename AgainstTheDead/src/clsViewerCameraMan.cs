@@ -81,7 +81,6 @@ namespace AgainstTheDead
             int lngDirItem = 0;
             int lngDelta = 0;
             int lngDiffDelta = 0;
-            int lngLocalDirDelta = 0;
             int lngLocalDirIndex = 0;
 
             switch (lngFollowItems)
@@ -125,7 +124,6 @@ namespace AgainstTheDead
                     lngHorzRotationIndex = lngHorzRotationTargetIndex;
                     break;
                 case cstFollowMode.cstSoftFollow:
-                    DiffItems = vecTargetPosition - vecPosition;
                     vecPosition.X = vecTargetPosition.X;
                     vecPosition.Y = vecTargetPosition.Y;
                     vecPosition.Z = vecTargetPosition.Z;
@@ -167,7 +165,6 @@ namespace AgainstTheDead
                     }
                     break;
                 case cstFollowMode.cstLockFollow:
-                    DiffItems = vecTargetPosition - vecPosition;
                     vecPosition.X = vecTargetPosition.X;
                     vecPosition.Y = vecTargetPosition.Y;
                     vecPosition.Z = vecTargetPosition.Z;
@@ -180,7 +177,7 @@ namespace AgainstTheDead
                     if (lngDiffDelta < 0)
                         lngDiffDelta = -lngDiffDelta;
                     // Lock mode snaps and falls back to hard follow once within 4 steps.
-                    if (lngDiffDelta <= 4)
+                    if (lngDiffDelta <= clsAgainstTheDeadGame.cstLockTrap)
                     {
                         lngHorzRotationIndex = lngHorzRotationTargetIndex;
                         lngFollowMode = cstFollowMode.cstHardFollow;
@@ -189,7 +186,7 @@ namespace AgainstTheDead
                     else
                     {
                         // lngDiffDelta > 4
-                        if (lngDiffDelta < 20)
+                        if (lngDiffDelta < clsAgainstTheDeadGame.cstLockPLL)
                         {
                             // Under 20 steps a fixed 4-step move is used; its sign is the opposite
                             // of lngDelta's.
@@ -305,25 +302,25 @@ namespace AgainstTheDead
         private int GetDiffDeltaOld(int lngValue)
         {
             int iReturn = 0;
-            bool blnPlus = false;
+            bool blnNeg = false;
             if (lngValue < 0)
             {
-                blnPlus = true;
+                blnNeg = true;
                 lngValue = -lngValue;
             }
             if (0 < lngValue)
             {
-                if (40 < lngValue)
+                if (clsAgainstTheDeadGame.cstCameraTurnThres02 < lngValue)
                     iReturn = 4;
                 else
-                    if (20 < lngValue)
+                    if (clsAgainstTheDeadGame.cstCameraTurnThres01 < lngValue)
                         iReturn = 3;
                     else
-                        if (10 < lngValue)
+                        if (clsAgainstTheDeadGame.cstCameraTurnThres00 < lngValue)
                             iReturn = 2;
                         else
                             iReturn = 1;
-                if (blnPlus)
+                if (blnNeg)
                     iReturn = -iReturn;
             }
             return (iReturn);
@@ -346,13 +343,13 @@ namespace AgainstTheDead
                         iReturn = -1;
             }
             else
-                if (10 < iReturn || iReturn < -10)
+                if (clsAgainstTheDeadGame.cstMaxRotDiffDelta < iReturn || iReturn < -clsAgainstTheDeadGame.cstMaxRotDiffDelta)
             {
                 if (0 < lngValue)
-                    iReturn = 10;
+                    iReturn = clsAgainstTheDeadGame.cstMaxRotDiffDelta;
                 else
                     if (lngValue < 0)
-                        iReturn = -10;
+                        iReturn = -clsAgainstTheDeadGame.cstMaxRotDiffDelta;
             }
             return (iReturn);
         }
