@@ -149,7 +149,7 @@ namespace AgainstTheDead
                     if (0 < lngShowItemTarget)
                     {
                         sprSpriteMgr.Draw(txtControlTextBG, vecTargetText, Color.White);
-                        vecTargetText.X += cstZombie01MoveSideSpeed;
+                        vecTargetText.X += 16;
                         // The name text goes to a fixed Y (panel top + 10 + 48), unlike the other
                         // two anchors, which are only moved down by 10.
                         vecTargetText.Y = lngTextboxPadY;
@@ -157,14 +157,14 @@ namespace AgainstTheDead
                     if (1 < lngShowItemTarget)
                     {
                         sprSpriteMgr.Draw(txtControlTextBG, vecShowItemTarget, Color.White);
-                        vecShowItemTarget.X += cstZombie01MoveSideSpeed;
+                        vecShowItemTarget.X += 16;
                         vecShowItemTarget.Y += 10;
                     }
 
                     if (pkiShowAcquired != null)
                     {
                         sprSpriteMgr.Draw(txtControlTextBG, vecShowAcquired, Color.White);
-                        vecShowAcquired.X += cstZombie01MoveSideSpeed;
+                        vecShowAcquired.X += 16;
                         vecShowAcquired.Y += 10;
                     }
 
@@ -188,7 +188,7 @@ namespace AgainstTheDead
             }
             // The store item is skipped when it has the same pick item type as the acquired item
             // already drawn, so one model is not drawn twice in the same place. When nothing was
-            // acquired the tag keeps its Root value and every store item type is drawn.
+            // acquired the tag keeps its cstNone value and every store item type is drawn.
             if (oShowPurchaseItem != null && blnItemInCounter)
             {
                 if (!(oShowPurchaseItem.lngPickItemType == lngShowAcquiredTag))
@@ -233,7 +233,7 @@ namespace AgainstTheDead
 
 
                                 case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
-                                    strDescription1 = oMsgMgr.GetMsg(cstMenuPosPercent).strMessage.Replace("*1", pyrPlayer1.lngAmmo12ga.ToString());
+                                    strDescription1 = oMsgMgr.GetMsg(63).strMessage.Replace("*1", pyrPlayer1.lngAmmo12ga.ToString());
                                     break;
 
                                 case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
@@ -268,7 +268,7 @@ namespace AgainstTheDead
                                     if (lngMenuPhase == cstMenuPhase.cstStoreDowngrade)
                                         strDescription2 = oMsgMgr.GetMsg(65).strMessage + ":";
                                     else
-                                        strDescription2 = oMsgMgr.GetMsg(cstShowControlsBtnSizeTms2).strMessage + ":";
+                                        strDescription2 = oMsgMgr.GetMsg(64).strMessage + ":";
                                     break;
 
                                 case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
@@ -286,7 +286,7 @@ namespace AgainstTheDead
                                         if (lngMenuPhase == cstMenuPhase.cstStoreDowngrade)
                                             strDescription2 = oMsgMgr.GetMsg(65).strMessage + ":";
                                         else
-                                            strDescription2 = oMsgMgr.GetMsg(cstShowControlsBtnSizeTms2).strMessage + ":";
+                                            strDescription2 = oMsgMgr.GetMsg(64).strMessage + ":";
                                     }
                                     else
                                     {
@@ -504,7 +504,7 @@ namespace AgainstTheDead
         {
             //====================
             int lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX;
-            int lngCtrlButtonY = lngDisplayCenterY + 200;
+            int lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY;
             //==============
             try
             {
@@ -526,7 +526,7 @@ namespace AgainstTheDead
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 192;
 
                 sprSpriteMgr.Draw(txtDPad, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
-                    cstShowControlsBtnSizeTms2, cstShowControlsBtnSizeTms2), new Rectangle(0, 0, cstFlockSideRangeAngle1, cstFlockSideRangeAngle1), Color.White);
+                    cstShowControlsBtnSizeTms2, cstShowControlsBtnSizeTms2), new Rectangle(0, 0, 134, 134), Color.White);
 
                 sprSpriteMgr.DrawString(fntPlayerControlFont, "- " + strControlSelect, new Vector2(
                     (lngCtrlButtonX + 76), (lngCtrlButtonY + 12)), clrPlayerControlText);
@@ -548,19 +548,19 @@ namespace AgainstTheDead
             try
             {
                 //===============================================================
-                lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 400 + 32 - 58;
+                lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 400 + 32 - cstShowControlsBumperW;
 
-                lngCtrlButtonY = lngDisplayCenterY + 200 - cstShowControlsBtnSizeTms2 - 31 - 16;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY - cstShowControlsBtnSizeTms2 - cstShowControlsBumperH - 16;
                 sprSpriteMgr.Draw(txtLeftBumper, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
-                    58, 31), StringColor);
+                    cstShowControlsBumperW, cstShowControlsBumperH), StringColor);
 
-                vecStrPos.X = (lngCtrlButtonX + 58 + 6);
+                vecStrPos.X = (lngCtrlButtonX + cstShowControlsBumperW + 6);
                 vecStrPos.Y = (lngCtrlButtonY + 6);
 
 
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 400 + 32 - cstShowControlsTriggerW;
 
-                lngCtrlButtonY = lngDisplayCenterY + 200 - cstShowControlsBtnSizeTms2 - 16;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY - cstShowControlsBtnSizeTms2 - 16;
                 sprSpriteMgr.Draw(txtLeftTrigger, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     cstShowControlsTriggerW, cstShowControlsTriggerH), StringColor);
 
@@ -570,10 +570,10 @@ namespace AgainstTheDead
                 vecStrPos.Y = (lngCtrlButtonY + 6);
 
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 400 + cstShowControlsBtnSizeTms2 + 32;
-                lngCtrlButtonY = lngDisplayCenterY + 200 + 32 - 8;
-                sprSpriteMgr.Draw(txtButtonBack, new Rectangle(lngCtrlButtonX, lngCtrlButtonY, 40, 21), StringColor);
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY + 32 - 8;
+                sprSpriteMgr.Draw(txtButtonBack, new Rectangle(lngCtrlButtonX, lngCtrlButtonY, cstShowControlsBackW, cstShowControlsBackH), StringColor);
 
-                vecStrPos.X = (lngCtrlButtonX + 40 + 6);
+                vecStrPos.X = (lngCtrlButtonX + cstShowControlsBackW + 6);
                 vecStrPos.Y = (lngCtrlButtonY);
                 strString = "- " + strControlShowControls;
                 // Each label is drawn twice: first in the background color offset by (2,2) as a
@@ -584,7 +584,7 @@ namespace AgainstTheDead
                 //==============
                 lngCtrlButtonX = (lngDisplayCenterX + cstDisplayCtrlButtonsX - cstDisplayCtrlButtonsX - 6);
 
-                lngCtrlButtonY = (lngDisplayCenterY + 200 + 32 + 12);
+                lngCtrlButtonY = (lngDisplayCenterY + cstDisplayCtrlButtonsY + 32 + 12);
                 sprSpriteMgr.Draw(txtButtonStart, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     40, 21), StringColor);
 
@@ -598,11 +598,11 @@ namespace AgainstTheDead
                 sprSpriteMgr.DrawString(fntPlayerControlFont, strString, vecStrPos, clrPlayerControlText);
                 //===============================================================
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX + 32;
-                lngCtrlButtonY = lngDisplayCenterY + 200 - cstShowControlsBtnSizeTms2 - 31 - 16;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY - cstShowControlsBtnSizeTms2 - cstShowControlsBumperH - 16;
                 sprSpriteMgr.Draw(txtRightBumper, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
-                    58, 31), StringColor);
+                    cstShowControlsBumperW, cstShowControlsBumperH), StringColor);
 
-                vecStrPos.X = (lngCtrlButtonX + 58 + 6);
+                vecStrPos.X = (lngCtrlButtonX + cstShowControlsBumperW + 6);
                 vecStrPos.Y = (lngCtrlButtonY + 6);
 
                 strString = "- " + strControlDrawHolster;
@@ -610,7 +610,7 @@ namespace AgainstTheDead
                 sprSpriteMgr.DrawString(fntPlayerControlFont, strString, vecStrPos, clrPlayerControlText);
                 
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX + 32;
-                lngCtrlButtonY = lngDisplayCenterY + 200 - cstShowControlsBtnSizeTms2 - 16;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY - cstShowControlsBtnSizeTms2 - 16;
                 sprSpriteMgr.Draw(txtRightTrigger, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     cstShowControlsTriggerW, cstShowControlsTriggerH), StringColor);
 
@@ -623,9 +623,9 @@ namespace AgainstTheDead
                 //===============================================================
 
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 400;
-                lngCtrlButtonY = lngDisplayCenterY + 200 - 32;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY - 32;
                 sprSpriteMgr.Draw(txtThumbStickL, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
-                    48, cstSpawnRotDelta), StringColor);
+                    48, 72), StringColor);
 
 
                 vecStrPos.X = (lngCtrlButtonX + cstShowControlsBtnSizeTms2 - 10);
@@ -636,9 +636,9 @@ namespace AgainstTheDead
                 sprSpriteMgr.DrawString(fntPlayerControlFont, strString, vecStrPos, clrPlayerControlText);
 
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - cstShowControlsBtnSizeTms2 - 6;
-                lngCtrlButtonY = lngDisplayCenterY + 200 + 32 + 6;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY + 32 + 6;
                 sprSpriteMgr.Draw(txtThumbStickR, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
-                    48, cstSpawnRotDelta), StringColor);
+                    48, 72), StringColor);
 
                 vecStrPos.X = (lngCtrlButtonX - cstShowControlsBtnSizeTms2 + 10);
                 vecStrPos.Y = (lngCtrlButtonY + 20 + 6);
@@ -650,7 +650,7 @@ namespace AgainstTheDead
 
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 400 + 32;
 
-                lngCtrlButtonY = lngDisplayCenterY + 200 + 32 + 12;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY + 32 + 12;
                 sprSpriteMgr.Draw(txtDPad, new Rectangle(lngCtrlButtonX, lngCtrlButtonY, 
                     cstShowControlsBtnSizeTms2, cstShowControlsBtnSizeTms2), StringColor);
 
@@ -664,7 +664,7 @@ namespace AgainstTheDead
                 //================================================================
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX;
 
-                lngCtrlButtonY = lngDisplayCenterY + 200 - 32;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY - 32;
                 sprSpriteMgr.Draw(txtButtonY, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     32, 32), StringColor);
                 vecStrPos.X = (lngCtrlButtonX + 32 + 6);
@@ -676,10 +676,10 @@ namespace AgainstTheDead
 
                 //===============================================================
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX - 32;
-                lngCtrlButtonY = lngDisplayCenterY + 200;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY;
                 sprSpriteMgr.Draw(txtButtonX, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     32, 32), StringColor);
-                vecStrPos.X = (lngCtrlButtonX - cstFlockSideRangeAngle2);
+                vecStrPos.X = (lngCtrlButtonX - 74);
                 vecStrPos.Y = (lngCtrlButtonY + 6);
 
                 strString = strControlReload + " -";
@@ -688,7 +688,7 @@ namespace AgainstTheDead
 
                 //===============================================================
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX;
-                lngCtrlButtonY = lngDisplayCenterY + 200 + 32;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY + 32;
                 sprSpriteMgr.Draw(txtButtonA, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     32, 32), StringColor);
                 vecStrPos.X = (lngCtrlButtonX + 32 + 6);
@@ -700,7 +700,7 @@ namespace AgainstTheDead
 
                 //===============================================================
                 lngCtrlButtonX = lngDisplayCenterX + cstDisplayCtrlButtonsX + 32;
-                lngCtrlButtonY = lngDisplayCenterY + 200;
+                lngCtrlButtonY = lngDisplayCenterY + cstDisplayCtrlButtonsY;
                 sprSpriteMgr.Draw(txtButtonB, new Rectangle(lngCtrlButtonX, lngCtrlButtonY,
                     32, 32), StringColor);
                 vecStrPos.X = (lngCtrlButtonX + 32 + 6);
@@ -720,7 +720,7 @@ namespace AgainstTheDead
 
         void DrawCredits()
         {
-            float lngAlphaLevel = 1;
+            float dblAlphaLevel = 1;
 
             // Begin is called before anything else, and there is no try block, so an exception
             // from the credits drawing would skip End and RestoreGraphicsSettings.
@@ -729,12 +729,12 @@ namespace AgainstTheDead
 
             if (lngCurtainIndex < cstCurtainCounter) // the Curtain has not fully risen
             {
-                lngAlphaLevel = (lngCurtainIndex / (float)cstCurtainCounter);
+                dblAlphaLevel = (lngCurtainIndex / (float)cstCurtainCounter);
             }
 
-            if (0 < lngAlphaLevel)
+            if (0 < dblAlphaLevel)
             {
-                sprSpriteMgr.Draw(txtCreditsBG, recCreditsBG, null, new Color(lngAlphaLevel, lngAlphaLevel, lngAlphaLevel, 1));
+                sprSpriteMgr.Draw(txtCreditsBG, recCreditsBG, null, new Color(dblAlphaLevel, dblAlphaLevel, dblAlphaLevel, 1));
             }
 
             if (oMyCredits != null)

@@ -249,7 +249,7 @@ namespace AgainstTheDead
             {
                 // Thumb Sticks - vertical
 
-                if ((myGamePadState.ThumbSticks.Left.Y >= -0.2f) && (myGamePadState.ThumbSticks.Left.Y < 0.2f))
+                if ((myGamePadState.ThumbSticks.Left.Y >= -cstLftThumbStickZero) && (myGamePadState.ThumbSticks.Left.Y < cstLftThumbStickZero))
                 {
                     lngLeftThumbStickVertical = 0;
                     blnLeftThumbStickVertTilted = false;
@@ -277,10 +277,10 @@ namespace AgainstTheDead
                         // Auto-repeat: after the first move, about 30 frames pass before a repeat,
                         // then the counter restarts at 20, so each later repeat comes every 11
                         // frames while the stick is held.
-                        if (lngLeftThumbStickVerticalCounter > 30)
+                        if (lngLeftThumbStickVerticalCounter > cstThumbStickTiltCountThreshold)
                         {
                             blnLeftThumbStickVertTilted = false;
-                            lngLeftThumbStickVerticalCounter = 20;
+                            lngLeftThumbStickVerticalCounter = cstThumbStickTiltCountRetryLevel;
                         }
                     }
 
@@ -427,7 +427,7 @@ namespace AgainstTheDead
         {
             // Looks for user starting the game.
 
-            PlayerIndex oMyControllingPlayer = PlayerIndex.Four;
+            PlayerIndex oMyControllingPlayer;
 
             // Polls players from Four down to One. If several press Start in the same frame, the
             // last one found (the lowest index) becomes the controlling player.
@@ -488,7 +488,7 @@ namespace AgainstTheDead
             {
                 // Thumb Sticks - horizontal
 
-                if ((myGamePadState.ThumbSticks.Left.X >= -0.2f) && (myGamePadState.ThumbSticks.Left.X < 0.2f))
+                if ((myGamePadState.ThumbSticks.Left.X >= -cstLftThumbStickZero) && (myGamePadState.ThumbSticks.Left.X < cstLftThumbStickZero))
                 {
                     lngLeftThumbStickHorizontal = 0;
                     blnLeftThumbStickHorzTilted = false;
@@ -511,10 +511,10 @@ namespace AgainstTheDead
                     if (blnLeftThumbStickHorzTilted)
                     {
                         lngLeftThumbStickHorizontalCounter++;
-                        if (lngLeftThumbStickHorizontalCounter > 30)
+                        if (lngLeftThumbStickHorizontalCounter > cstThumbStickTiltCountThreshold)
                         {
                             blnLeftThumbStickHorzTilted = false;
-                            lngLeftThumbStickHorizontalCounter = 20;
+                            lngLeftThumbStickHorizontalCounter = cstThumbStickTiltCountRetryLevel;
                         }
                     }
 
@@ -567,7 +567,7 @@ namespace AgainstTheDead
 
                 // Thumb Sticks - vertical
 
-                if ((myGamePadState.ThumbSticks.Left.Y >= -0.2f) && (myGamePadState.ThumbSticks.Left.Y < 0.2f))
+                if ((myGamePadState.ThumbSticks.Left.Y >= -cstLftThumbStickZero) && (myGamePadState.ThumbSticks.Left.Y < cstLftThumbStickZero))
                 {
                     lngLeftThumbStickVertical = 0;
                     blnLeftThumbStickVertTilted = false;
@@ -590,10 +590,10 @@ namespace AgainstTheDead
                     if (blnLeftThumbStickVertTilted)
                     {
                         lngLeftThumbStickVerticalCounter++;
-                        if (lngLeftThumbStickVerticalCounter > 30)
+                        if (lngLeftThumbStickVerticalCounter > cstThumbStickTiltCountThreshold)
                         {
                             blnLeftThumbStickVertTilted = false;
-                            lngLeftThumbStickVerticalCounter = 20;
+                            lngLeftThumbStickVerticalCounter = cstThumbStickTiltCountRetryLevel;
                         }
                     }
 
@@ -739,7 +739,7 @@ namespace AgainstTheDead
             {
                 // Thumb Sticks - horizontal
 
-                if ((myGamePadState.ThumbSticks.Left.X >= -0.2f) && (myGamePadState.ThumbSticks.Left.X < 0.2f))
+                if ((myGamePadState.ThumbSticks.Left.X >= -cstLftThumbStickZero) && (myGamePadState.ThumbSticks.Left.X < cstLftThumbStickZero))
                 {
                     lngLeftThumbStickHorizontal = 0;
                     blnLeftThumbStickHorzTilted = false;
@@ -762,10 +762,10 @@ namespace AgainstTheDead
                     if (blnLeftThumbStickHorzTilted)
                     {
                         lngLeftThumbStickHorizontalCounter++;
-                        if (lngLeftThumbStickHorizontalCounter > 30)
+                        if (lngLeftThumbStickHorizontalCounter > cstThumbStickTiltCountThreshold)
                         {
                             blnLeftThumbStickHorzTilted = false;
-                            lngLeftThumbStickHorizontalCounter = 20;
+                            lngLeftThumbStickHorizontalCounter = cstThumbStickTiltCountRetryLevel;
                         }
                     }
 
@@ -813,7 +813,7 @@ namespace AgainstTheDead
 
                 // Thumb Sticks - vertical
 
-                if ((myGamePadState.ThumbSticks.Left.Y >= -0.2f) && (myGamePadState.ThumbSticks.Left.Y < 0.2f))
+                if ((myGamePadState.ThumbSticks.Left.Y >= -cstLftThumbStickZero) && (myGamePadState.ThumbSticks.Left.Y < cstLftThumbStickZero))
                 {
                     lngLeftThumbStickVertical = 0;
                     blnLeftThumbStickVertTilted = false;
@@ -836,10 +836,10 @@ namespace AgainstTheDead
                     if (blnLeftThumbStickVertTilted)
                     {
                         lngLeftThumbStickVerticalCounter++;
-                        if (lngLeftThumbStickVerticalCounter > 30)
+                        if (lngLeftThumbStickVerticalCounter > cstThumbStickTiltCountThreshold)
                         {
                             blnLeftThumbStickVertTilted = false;
-                            lngLeftThumbStickVerticalCounter = 20;
+                            lngLeftThumbStickVerticalCounter = cstThumbStickTiltCountRetryLevel;
                         }
                     }
 
@@ -1338,7 +1338,7 @@ namespace AgainstTheDead
                         // A missing or unparsable value leaves 0, which falls back to 16 degrees.
                         // An explicit 0 in the file also becomes 16.
                         if (lngTurnDegrees == 0)
-                            lngTurnDegrees = 16;
+                            lngTurnDegrees = cstTurnDegreesDflt;
                         break;
                     // Level-specific keys are ignored when LevelItem returned null. A global key
                     // with a "lvl" prefix would also reach these cases with a null level.

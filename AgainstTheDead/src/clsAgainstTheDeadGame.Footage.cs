@@ -14,7 +14,7 @@ namespace AgainstTheDead
     {
         /// <summary>
         /// Builds one cut-scene step, chosen by lngLoadPlay, and schedules its timed events on
-        /// oTheatreMgr.lstEvents. lngLngMark is the running timeline cursor. Each event gets the
+        /// oTheatreMgr.lstEvents. lngMark is the running timeline cursor. Each event gets the
         /// cursor's value at the moment it is added, so the relative offsets between the Add calls
         /// set the pacing. A clsTheatreInput event names the scene number to load next, which
         /// chains the cases into a story. A number that matches no case leaves the event list and
@@ -22,7 +22,7 @@ namespace AgainstTheDead
         /// </summary>
         private void TheatreSubPlay(int lngLoadPlay, Boolean blnClearInput)
         {
-            int lngLngMark = 0;
+            int lngMark = 0;
             Vector3 vecLocation = Vector3.Zero;
             Vector3 vecTgtLocation = Vector3.Zero;
 
@@ -31,14 +31,14 @@ namespace AgainstTheDead
             int lngExtraIndex = 0;
             int lngFirstWeaponIndex = 0;
 
-            int xIndX = 0;
+            int lngMaxX = 0;
             int lngGateIndex = 0;
 
             int lngFrontBaseZ = 0;
             int lngLastWorldCellZ = 0;
-            int lngTemp21 = 0;
-            int lngTemp22 = 0;
-            int lngTemp23 = 0;
+            int lngCellPosX = 0;
+            int lngCellPosY = 0;
+            int lngCellPosZ = 0;
 
             String strSubCycle = "01";
             clsPuppet pptGarbage = null;
@@ -83,43 +83,43 @@ namespace AgainstTheDead
                         // The lab cell indices are refreshed from the new position so later cell
                         // lookups match where the player now stands.
                         lbrWorldMap.IdentifyCellPosition(pyrPlayer1.pptPlayer.vecPosition, out pyrPlayer1.pptPlayer.lngLabPositionX, out pyrPlayer1.pptPlayer.lngLabPositionY, out pyrPlayer1.pptPlayer.lngLabPositionZ);
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("PhoneCallElevator01", 16, 0, lngLngMark)); 
-                        // Both camera moves start at the control-button offset, not at zero. The
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("PhoneCallElevator01", 16, 0, lngMark)); 
+                        // Both camera moves start 128 ticks after the cursor. The
                         // second one starts 6 ticks after the first.
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(cstCameraGameIntroZoom02, 1, 121, 1, -100, 1, lngLngMark + cstDisplayCtrlButtonsX));
-                        lngLngMark += 6;
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(cstCameraGameIntroZoom02, 1, cstCameraGameIntroHeight02, 1, -100, 1, lngLngMark + cstDisplayCtrlButtonsX));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark + 10, 92));
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(cstCameraGameIntroZoom02, 1, 121, 1, -100, 1, lngMark + 128));
+                        lngMark += 6;
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(cstCameraGameIntroZoom02, 1, cstCameraGameIntroHeight02, 1, -100, 1, lngMark + 128));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark + 10, 92));
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100005), lngDisplayCenterX - 200,
-                            lngDisplayCenterY - 200, lngLngMark, 2440, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 2;
+                            lngDisplayCenterY - 200, lngMark, 2440, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 2;
                         // The input link is scheduled 2 ticks after the first speech bubble, while
                         // the remaining lines of this scene are still queued after it.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100002));
-                        lngLngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100002));
+                        lngMark += 90;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100006), lngDisplayCenterX - 200,
-                            lngDisplayCenterY - 90, lngLngMark, 2420, 1, oMsgMgr.GetMsg(35).strMessage));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 90));
-                        lngLngMark += 240;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandCellPhoneTurn01", 40, 0, lngLngMark));
-                        lngLngMark += 140;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 90));
+                            lngDisplayCenterY - 90, lngMark, 2420, 1, oMsgMgr.GetMsg(35).strMessage));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 90));
+                        lngMark += 240;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandCellPhoneTurn01", 40, 0, lngMark));
+                        lngMark += 140;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 90));
                         // The camera starts away from its targets (zoom -452, height 123) so the
                         // intro opens with a visible approach.
                         vwrViewer.vwrCameraMan.lngZoomTarget = cstCameraGameIntroZoom02;
                         vwrViewer.vwrCameraMan.lngZoom = -452;
                         vwrViewer.vwrCameraMan.lngHeightTarget = cstCameraGameIntroHeight02;
                         vwrViewer.vwrCameraMan.lngHeight = 123;
-                        // The rotation target is six quarter rounds, one and a half turns, in the
-                        // negative direction.
+                        // The rotation target is one and a half quarter rounds in the negative
+                        // direction.
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = -dirMgrHelper.lngQuarterRound * 6 / 4;
                         break;
                     #endregion
@@ -146,23 +146,23 @@ namespace AgainstTheDead
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
                         lngGamePhase = cstGamePhase.cstGameTheatre;
-                        lngLngMark += 15;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 35, 0, lngLngMark));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark + 10, 90));
-                        lngLngMark += 2;
+                        lngMark += 15;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 35, 0, lngMark));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark + 10, 90));
+                        lngMark += 2;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100051), lngDisplayCenterX + 180,
-                            lngDisplayCenterY - cstCameraHoldHeight, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 20;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark + 10, 90));
-                        lngLngMark += 2;
+                            lngDisplayCenterY - 160, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 20;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark + 10, 90));
+                        lngMark += 2;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100052), lngDisplayCenterX + 180,
-                            lngDisplayCenterY - cstMaxCellsToUpdateStd, lngLngMark, 2440, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100052));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
+                            lngDisplayCenterY - 80, lngMark, 2440, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100052));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
 
                         // The weapon is switched at once, without animation, before the facing is
                         // set.
@@ -203,16 +203,16 @@ namespace AgainstTheDead
                         //Finished intro message
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark + 10, cstMaxCellsToUpdateStd));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ZombieWorks4Me01", 35, 1, lngLngMark));
-                        lngLngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark + 10, 80));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ZombieWorks4Me01", 35, 1, lngMark));
+                        lngMark += 2;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100053), lngDisplayCenterX + 180,
-                            lngDisplayCenterY - cstCameraHoldHeight, lngLngMark, 2460, 2, "Greg"));
-                        lngLngMark += 46;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100053));
-                        lngLngMark += 36;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                            lngDisplayCenterY - 160, lngMark, 2460, 2, "Greg"));
+                        lngMark += 46;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100053));
+                        lngMark += 36;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
 
                         // The boss takes over the camera for this exchange. The next case gives it
                         // back.
@@ -221,7 +221,7 @@ namespace AgainstTheDead
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaSpeed = 2;
                         vwrViewer.vwrCameraMan.lngZoomTarget = -680;
                         vwrViewer.vwrCameraMan.lngZoom = -682;
-                        vwrViewer.vwrCameraMan.lngHeight = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngHeight = 150;
                         vwrViewer.vwrCameraMan.lngHeightTarget = 152;
                         break;
                     // This ends the encounter. The camera offsets are reset to their play values
@@ -243,8 +243,8 @@ namespace AgainstTheDead
                         lngGamePhase = cstGamePhase.cstGameTheatre;
                         BGPlaySong(cstPlayingSong.cstSongStore);
                         WriteIniFile(ref strErrors);
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100101, true));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100101, true));
                         break;
                     case 100101:
                         // The player is turned a quarter round to the negative side. Then a single
@@ -256,7 +256,7 @@ namespace AgainstTheDead
                         // The sales girl is placed relative to the player's Z after the update.
                         // The total offset is 150 + 100 - 455 = -205.
                         pptSalesGirl.vecPosition.Z = pyrPlayer1.pptPlayer.vecPosition.Z + 150 + 100 - 455;
-                        lngLngMark += 90;
+                        lngMark += 90;
                         // Index 0 is the player and index 1 is the sales girl. Every store case
                         // relies on this order.
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -264,19 +264,19 @@ namespace AgainstTheDead
                         // This animation starts at absolute tick 0, not at the cursor, so the
                         // sales girl stands from the first frame.
                         oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStore02", 1, 1, 0));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100101), lngDisplayCenterX - cstPuppetAnkleGap, lngDisplayCenterY, lngLngMark, 560, 1, "Gwen"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 90));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngLngMark));
-                        lngLngMark += 70;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100102), lngDisplayCenterX - 230, lngDisplayCenterY + 100, lngLngMark, 460, 1, "Gwen"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100101), lngDisplayCenterX - 350, lngDisplayCenterY, lngMark, 560, 1, "Gwen"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 90));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngMark));
+                        lngMark += 70;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100102), lngDisplayCenterX - 230, lngDisplayCenterY + 100, lngMark, 460, 1, "Gwen"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
                         // The store menu opens at the cursor's value, once the greeting is done.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
                         SetCameraInStoreMode(false);
                         break;
                     // Cases 100102 to 100105 are dialogue steps inside the shop. Each one
@@ -285,73 +285,73 @@ namespace AgainstTheDead
                     case 100102:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100103), lngDisplayCenterX - 100, lngDisplayCenterY + 30, lngLngMark, 1410, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 120));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01", 35, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100104), lngDisplayCenterX - 100, lngDisplayCenterY + 165, lngLngMark, 1200, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 180));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontBeAngry02", 45, 1, lngLngMark));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100103));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100103), lngDisplayCenterX - 100, lngDisplayCenterY + 30, lngMark, 1410, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 120));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01", 35, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100104), lngDisplayCenterX - 100, lngDisplayCenterY + 165, lngMark, 1200, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 180));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontBeAngry02", 45, 1, lngMark));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100103));
                         break;
                     case 100103:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 40, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100105), lngDisplayCenterX - 230, lngDisplayCenterY + cstDeathLinger, lngLngMark, cstCheckHitRotGap0, 1, "Gwen"));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01B", 28, 0, lngLngMark));
-                        lngLngMark += 20;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100104));
-                        lngLngMark += 20;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 40, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100105), lngDisplayCenterX - 230, lngDisplayCenterY + 60, lngMark, 360, 1, "Gwen"));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01B", 28, 0, lngMark));
+                        lngMark += 20;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100104));
+                        lngMark += 20;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
                         break;
                     case 100104:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreGoodMoney02", 30, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100107), lngDisplayCenterX - 240, lngDisplayCenterY + 20, lngLngMark, 1050, 1, "Gwen"));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 210));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01B", 28, 0, lngLngMark));
-                        lngLngMark += 175;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100108), lngDisplayCenterX - 240, lngDisplayCenterY + 155, lngLngMark, 900, 1, "Gwen"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreGoodMoney02", 30, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100107), lngDisplayCenterX - 240, lngDisplayCenterY + 20, lngMark, 1050, 1, "Gwen"));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 210));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01B", 28, 0, lngMark));
+                        lngMark += 175;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100108), lngDisplayCenterX - 240, lngDisplayCenterY + 155, lngMark, 900, 1, "Gwen"));
                         // The input link is added before the last animation and expressions, so
                         // those can still start at or after the link time.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 100105));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreMeh0102", 45, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 210));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 100105));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreMeh0102", 45, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 210));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
                         break;
                     case 100105:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WTH2Shame01", 40, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100109), lngDisplayCenterX - cstNPCShowHealthCounter, lngDisplayCenterY + cstDeathLinger, lngLngMark, 810, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 210));
-                        lngLngMark += 175;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100110), lngDisplayCenterX - 300, lngDisplayCenterY + 170, lngLngMark, 600, 1, "Gwen"));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WTH2Shame01", 40, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100109), lngDisplayCenterX - 150, lngDisplayCenterY + 60, lngMark, 810, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 210));
+                        lngMark += 175;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100110), lngDisplayCenterX - 300, lngDisplayCenterY + 170, lngMark, 600, 1, "Gwen"));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
                         // The store menu is offered again at the end of the dialogue chain.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
-                        lngLngMark += 20;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 210));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
+                        lngMark += 20;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 210));
                         break;
                     #endregion
 
@@ -392,26 +392,26 @@ namespace AgainstTheDead
                         }
 
                         lngGamePhase = cstGamePhase.cstGameTheatre;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStd01", 1, 0, lngLngMark));
-                        // The walk is given the side-walk frame count.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WalkFrnt01", cstAnimationWalkSideFrames, 1, lngLngMark));
-                        lngLngMark += 105;
-                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(-dirMgrHelper.lngHalfRound * 9 / 10, 6, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(-520, 1, 180, 3, 0, 1, lngLngMark));
-                        lngLngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStd01", 1, 0, lngMark));
+                        // The walk is given 14 frames per step.
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WalkFrnt01", 14, 1, lngMark));
+                        lngMark += 105;
+                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(-dirMgrHelper.lngHalfRound * 9 / 10, 6, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(-520, 1, 180, 3, 0, 1, lngMark));
+                        lngMark += 90;
                         // The animation loop for puppet 1 is stopped 195 ticks after the walk
                         // began.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimLoop(1, 1, lngLngMark));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200051), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - 180, lngLngMark, 2440, 2, "Lydia"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark + 10, 210));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandGreatHero02", 45, 1, lngLngMark));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200052));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimLoop(1, 1, lngMark));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200051), lngDisplayCenterX - 250,
+                            lngDisplayCenterY - 180, lngMark, 2440, 2, "Lydia"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark + 10, 210));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandGreatHero02", 45, 1, lngMark));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200052));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
                         pyrPlayer1.ChangeWeaponImmediate(0);
                         if (0 < lstTheatreBosses.Count)
                         {
@@ -442,38 +442,38 @@ namespace AgainstTheDead
                     case 200052:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandShowSense02", 15, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200052), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - 180, lngLngMark, 2440, 2, "Lydia"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark + 10, 210));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200053));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandShowSense02", 15, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200052), lngDisplayCenterX - 250,
+                            lngDisplayCenterY - 180, lngMark, 2440, 2, "Lydia"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark + 10, 210));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200053));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
                         break;
                     case 200053:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark + 10, cstMaxCellsToUpdateStd));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandMakeAStandUp01", 20, 0, lngLngMark));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200053), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - 180, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 120;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 25;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 600));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200054), lngDisplayCenterX + cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - 180, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200054));
-                        lngLngMark += 300;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandMakeAStandDn01", 20, 0, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark + 10, 80));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandMakeAStandUp01", 20, 0, lngMark));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200053), lngDisplayCenterX - 250,
+                            lngDisplayCenterY - 180, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 120;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 25;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 600));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200054), lngDisplayCenterX + 250,
+                            lngDisplayCenterY - 180, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200054));
+                        lngMark += 300;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandMakeAStandDn01", 20, 0, lngMark));
 
                         blnTheatreBossHasViewer = false;
                         vwrViewer.vwrCameraMan.lngZoomTarget = -680;
                         vwrViewer.vwrCameraMan.lngZoom = -580;
-                        vwrViewer.vwrCameraMan.lngHeight = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngHeight = 150;
                         vwrViewer.vwrCameraMan.lngHeightTarget = 152;
                         vwrViewer.vwrCameraMan.lngHorzDirDelta = dirMgrHelper.lngHalfRound * 6 / 5;
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = dirMgrHelper.lngHalfRound * 4 / 5;
@@ -484,14 +484,14 @@ namespace AgainstTheDead
                     case 200054:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
-                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(dirMgrHelper.lngQuarterRound * 3, 8, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 20, 0, lngLngMark));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 120));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200055), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - 180, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200055));
+                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(dirMgrHelper.lngQuarterRound * 3, 8, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 20, 0, lngMark));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 120));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200055), lngDisplayCenterX - 250,
+                            lngDisplayCenterY - 180, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200055));
                         break;
                     case 200055:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -516,22 +516,22 @@ namespace AgainstTheDead
                                 }
                             }
                         }
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("NotWhatIExpected02", 50, 1, lngLngMark));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 110));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200056), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - 180, lngLngMark, 2460, 2, "Lydia"));
-                        lngLngMark += 120;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += cstNPCShowHealthCounter;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ZombieLetsTalk02", 40, 1, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("NotWhatIExpected02", 50, 1, lngMark));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 110));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200056), lngDisplayCenterX - 250,
+                            lngDisplayCenterY - 180, lngMark, 2460, 2, "Lydia"));
+                        lngMark += 120;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 150;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ZombieLetsTalk02", 40, 1, lngMark));
                         // The same animation plays on the boss and on the staged weapon at the
                         // same tick, so the two stay in step.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ZombieLetsTalk02", 40, lngFirstWeaponIndex, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 110));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200057), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY, lngLngMark, 2460, 2, "Lydia"));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200056));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ZombieLetsTalk02", 40, lngFirstWeaponIndex, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 110));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200057), lngDisplayCenterX - 250,
+                            lngDisplayCenterY, lngMark, 2460, 2, "Lydia"));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200056));
 
                         blnTheatreBossHasViewer = true;
                         vwrViewer.vwrCameraMan.lngHorzDirDelta = dirMgrHelper.lngHalfRound * 11 / 8;
@@ -539,7 +539,7 @@ namespace AgainstTheDead
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaSpeed = 2;
                         vwrViewer.vwrCameraMan.lngZoomTarget = -680;
                         vwrViewer.vwrCameraMan.lngZoom = -682;
-                        vwrViewer.vwrCameraMan.lngHeight = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngHeight = 150;
                         vwrViewer.vwrCameraMan.lngHeightTarget = 152;
                         vwrViewer.vwrCameraMan.lngRightSideTarget = 0;
                         break;
@@ -559,8 +559,8 @@ namespace AgainstTheDead
                         lngGamePhase = cstGamePhase.cstGameTheatre;
                         BGPlaySong(cstPlayingSong.cstSongSlow);
                         WriteIniFile(ref strErrors);
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200101, true));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200101, true));
                         break;
                     // The lab interior is staged on a dedicated map. The HUD map, next-weapon and
                     // score displays are hidden first.
@@ -573,9 +573,9 @@ namespace AgainstTheDead
                         try
                         {
                             mapWorldMap = Content.Load<cls3DMap>("Labyrinths\\MovieIntroClip");
-                            // MaxCoords fills the map's extent. xIndX is the X range, and
+                            // MaxCoords fills the map's extent. lngMaxX is the X range, and
                             // lngFrontBaseZ sets where the seated character is placed.
-                            mapWorldMap.MaxCoords(ref xIndX, ref lngGateIndex, ref lngFrontBaseZ);
+                            mapWorldMap.MaxCoords(ref lngMaxX, ref lngGateIndex, ref lngFrontBaseZ);
                             // The labyrinth is created on first use and rebuilt in place
                             // afterwards, so existing references to lbrWorldMap stay valid.
                             if (lbrWorldMap == null)
@@ -586,14 +586,14 @@ namespace AgainstTheDead
                             {
                                 lbrWorldMap.ReCreate(mapWorldMap, 40, null, ref lstShaders, Content, grpGraphics.GraphicsDevice);
                             }
-                            // Cells are 650 units wide. For example, xIndX = 4 and lngFrontBaseZ =
-                            // 5 give (4, 0, 7) * 650 = (2600, 0, 4550).
-                            vecTgtLocation = new Vector3(xIndX, 0, (lngFrontBaseZ * 2) - 3) * 650;
-                            lbrWorldMap.IdentifyCellPosition(vecTgtLocation, out lngTemp21, out lngTemp22, out lngTemp23);
+                            // 650 is half a cell, as cells are 1300 units wide. For example,
+                            // lngMaxX = 4 and lngFrontBaseZ = 5 give (4, 0, 7) * 650 = (2600, 0, 4550).
+                            vecTgtLocation = new Vector3(lngMaxX, 0, (lngFrontBaseZ * 2) - 3) * 650;
+                            lbrWorldMap.IdentifyCellPosition(vecTgtLocation, out lngCellPosX, out lngCellPosY, out lngCellPosZ);
                             // The NPC count is taken before the add, so it equals the list index
                             // of the character added next.
                             lngExtraIndex = mobEnemies.lstNPChars.Count;
-                            mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstThalia, vecTgtLocation, lngTemp21, lngTemp22, lngTemp23, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
+                            mobEnemies.AddNPChar(new clsNPCDistItem(clsLevelScriptMgr.cstNPCharType.cstThalia, vecTgtLocation, lngCellPosX, lngCellPosY, lngCellPosZ, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
                             pptICrystal = mobEnemies.lstNPChars[lngExtraIndex].pptNPChar;
                             pptICrystal.lngHorzRotationIndex = dirMgrHelper.lngHalfRound;
                             pptICrystal.SetNextAnimation("SitOhMy01", 1);
@@ -716,19 +716,19 @@ namespace AgainstTheDead
                                     // -250.
                                     vecLocation = vecTgtLocation + new Vector3(200 * (3 + lngIndex), 0, 50 * rndRandomMgr.Next(-10, -4));
                                     // Each guard's facing is turned away from a half round by a
-                                    // multiple of cstDeathLinger that grows with its distance. On
+                                    // multiple of 60 that grows with its distance. On
                                     // the far side (1-i) is negative, so the turn goes the other
                                     // way.
-                                    lngHorzDir = dirMgrHelper.lngHalfRound - cstDeathLinger * (3 + lngIndex);
+                                    lngHorzDir = dirMgrHelper.lngHalfRound - 60 * (3 + lngIndex);
                                 }
                                 else
                                 {
                                     vecLocation = vecTgtLocation + new Vector3(200 * (1 - lngIndex), 0, 50 * rndRandomMgr.Next(-10, -4));
-                                    lngHorzDir = dirMgrHelper.lngHalfRound - cstDeathLinger * (1 - lngIndex);
+                                    lngHorzDir = dirMgrHelper.lngHalfRound - 60 * (1 - lngIndex);
                                 }
                                 // Every guard reuses the cell indices computed for the seated
                                 // character's position, not its own.
-                                mobEnemies.AddNPChar(new clsNPCDistItem(lngTempNPCType, vecLocation, lngTemp21, lngTemp22, lngTemp23, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
+                                mobEnemies.AddNPChar(new clsNPCDistItem(lngTempNPCType, vecLocation, lngCellPosX, lngCellPosY, lngCellPosZ, dirMgrHelper.lngHalfRound, clsLevelScriptMgr.cstNPCharType.cstNone), ref dirMgrHelper, ref libAnimations, Content, grpGraphics.GraphicsDevice);
                                 pptICrystal = mobEnemies.lstNPChars[mobEnemies.lstNPChars.Count - 1].pptNPChar;
                                 pptICrystal.lngHorzRotationIndex = lngHorzDir;
                                 // The guard pose on each side matches its placement: L for the
@@ -767,33 +767,33 @@ namespace AgainstTheDead
                         lstTheatreBosses.AddRange(lstTheatrePuppets);
                         // Two camera moves are queued at cursor +30 and +410, independent of the
                         // later cursor advances.
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(-500, 1, -33, 1, 200, 1, lngLngMark + 30)); 
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(-500, 1, 0, 1, 120, 1, lngLngMark + 410));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhMy01", 1, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200101), lngDisplayCenterX - cstMaxCellsToUpdateStd,
-                            lngDisplayCenterY - 200, lngLngMark, 330, 2, cstThalia));
-                        lngLngMark += 120;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200102), lngDisplayCenterX + cstMaxCellsToUpdateStd,
-                            lngDisplayCenterY - 100, lngLngMark, 210, 2, cstThalia));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhMyWave01", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += cstDefaultTargetWidth;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200103), lngDisplayCenterX + cstNPCShowHealthCounter,
-                            lngDisplayCenterY - 200, lngLngMark, 300, 2, cstThalia));
-                        lngLngMark += 155;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 140;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhWell01", 45, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 1, lngLngMark, 100));
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(-500, 1, -33, 1, 200, 1, lngMark + 30)); 
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(-500, 1, 0, 1, 120, 1, lngMark + 410));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhMy01", 1, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200101), lngDisplayCenterX - 80,
+                            lngDisplayCenterY - 200, lngMark, 330, 2, cstThalia));
+                        lngMark += 120;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200102), lngDisplayCenterX + 80,
+                            lngDisplayCenterY - 100, lngMark, 210, 2, cstThalia));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhMyWave01", 60, 1, lngMark));
+                        lngMark += 130;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200103), lngDisplayCenterX + 150,
+                            lngDisplayCenterY - 200, lngMark, 300, 2, cstThalia));
+                        lngMark += 155;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 150));
+                        lngMark += 140;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhWell01", 45, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 1, lngMark, 100));
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200104), lngDisplayCenterX + 100,
-                            lngDisplayCenterY - 200, lngLngMark, 300, 2, cstThalia));
-                        lngLngMark += 120;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
+                            lngDisplayCenterY - 200, lngMark, 300, 2, cstThalia));
+                        lngMark += 120;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200105), lngDisplayCenterX + 240,
-                            lngDisplayCenterY - 100, lngLngMark, 240, 2, cstThalia));
-                        lngLngMark += 180;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200102, true));
+                            lngDisplayCenterY - 100, lngMark, 240, 2, cstThalia));
+                        lngMark += 180;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200102, true));
                         vwrViewer.vwrCameraMan.lngRightSide = 201;
                         vwrViewer.vwrCameraMan.lngRightSideTarget = 200;
                         vwrViewer.vwrCameraMan.lngRightSideSpeed = 1;
@@ -816,11 +816,11 @@ namespace AgainstTheDead
                         // player, so index 1 is still the seated character.
                         BGSongCutSort();
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, cstNPCShowHealthCounter));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhSheCanTry01", cstDeathLinger, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(cstCameraAimZoom, 1, 70, 1, 120, 1, lngLngMark));
-                        lngLngMark += 15;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 150));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SitOhSheCanTry01", 60, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(cstCameraAimZoom, 1, 70, 1, 120, 1, lngMark));
+                        lngMark += 15;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
                         // Trial mode shows a different line from the full game.
                         if (blnIsTrialMode)
                         {
@@ -830,19 +830,19 @@ namespace AgainstTheDead
                         {
                             lngX = 200106;
                         }
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(lngX), lngDisplayCenterX + cstCameraHoldHeight,
-                            lngDisplayCenterY - cstViewerRearCrashChkGap, lngLngMark, 600, 2, cstThalia));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 200103));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(lngX), lngDisplayCenterX + 160,
+                            lngDisplayCenterY - 280, lngMark, 600, 2, cstThalia));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 200103));
                         // Indices 2 to 7 are the six guards staged in 200101. Each gets a laugh
                         // animation and four winks at random times within about 600 ticks.
                         for (lngIndex = 2; lngIndex < 8; lngIndex++)
                         {
-                            oTheatreMgr.lstEvents.Add(new clsTheatreAnimation(GuardLaugh(lngIndex), 10, lngIndex, lngLngMark));
-                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngLngMark + rndRandomMgr.Next(0, 140), 10));
-                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngLngMark + rndRandomMgr.Next(cstCameraHoldHeight, 300), 10));
-                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngLngMark + rndRandomMgr.Next(0, 440), 10));
-                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngLngMark + rndRandomMgr.Next(460, 600), 10));
+                            oTheatreMgr.lstEvents.Add(new clsTheatreAnimation(GuardLaugh(lngIndex), 10, lngIndex, lngMark));
+                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngMark + rndRandomMgr.Next(0, 140), 10));
+                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngMark + rndRandomMgr.Next(160, 300), 10));
+                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngMark + rndRandomMgr.Next(0, 440), 10));
+                            oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, lngIndex, lngMark + rndRandomMgr.Next(460, 600), 10));
                         }
                         // Fifteen pairs of anonymous bubbles appear on both sides. Next(5,12)
                         // gives 5 to 11, so the right-hand X offset is 160 to 352. The left-hand
@@ -850,14 +850,14 @@ namespace AgainstTheDead
                         for (lngIndex = 0; lngIndex < 15; lngIndex++)
                         {
                             oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200109), lngDisplayCenterX + 32 * rndRandomMgr.Next(5, 12),
-                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngLngMark + (cstDeathLinger * lngIndex), 300, 2, ""));
+                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngMark + (60 * lngIndex), 300, 2, ""));
                             oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(200109), lngDisplayCenterX + 32 * rndRandomMgr.Next(-12, -5),
-                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngLngMark + (cstDeathLinger * lngIndex) + 30, 300, 2, ""));
+                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngMark + (60 * lngIndex) + 30, 300, 2, ""));
                         }
-                        // The last wink is placed one intro-height constant after the input link,
+                        // The last wink is placed 125 ticks after the input link,
                         // so it only plays if the scene is not advanced first.
-                        lngLngMark += cstCameraGameIntroHeight02;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 1));
+                        lngMark += 125;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 1));
                         break;
 
                     // This leaves for the store. The curtain comes down and the on-marks phase is
@@ -903,23 +903,23 @@ namespace AgainstTheDead
                             errLoading = ex;
                             strErrors = errLoading.Message;
                         }
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark + 10, cstNPCShowHealthCounter));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Zombie02Hi502", 35, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Zombie02Hi501", 35, 2, lngLngMark));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300051), lngDisplayCenterX - cstViewerRearCrashChkGap,
-                            lngDisplayCenterY + cstCameraHoldHeight, lngLngMark, 2150, 2, "Tiffany"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngLngMark, 20));
-                        lngLngMark += 180;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark + 10, 150));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Zombie02Hi502", 35, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Zombie02Hi501", 35, 2, lngMark));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300051), lngDisplayCenterX - 280,
+                            lngDisplayCenterY + 160, lngMark, 2150, 2, "Tiffany"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngMark, 20));
+                        lngMark += 180;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300052), lngDisplayCenterX + 200,
-                            lngDisplayCenterY + cstCameraHoldHeight, lngLngMark, 2000, 2, "Lily"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 2, lngLngMark, 20));
+                            lngDisplayCenterY + 160, lngMark, 2000, 2, "Lily"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 2, lngMark, 20));
                         // The input link shares the tick of the second line, so advancing cuts
                         // that line short.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 300052));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 300052));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
 
                         blnTheatreBossHasViewer = true;
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = dirMgrHelper.lngHalfRound + dirMgrHelper.lngQuarterRound / 2;
@@ -928,9 +928,9 @@ namespace AgainstTheDead
                         vwrViewer.vwrCameraMan.lngZoomTarget = -720;
                         vwrViewer.vwrCameraMan.lngZoom = -580;
                         vwrViewer.vwrCameraMan.lngZoomSpeed = 1;
-                        vwrViewer.vwrCameraMan.lngHeight = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngHeight = 150;
                         vwrViewer.vwrCameraMan.lngHeightTarget = 152;
-                        vwrViewer.vwrCameraMan.lngRightSideTarget = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngRightSideTarget = 150;
                         vwrViewer.vwrCameraMan.lngRightSideSpeed = 1;
                         break;
                     case 300052:
@@ -940,20 +940,20 @@ namespace AgainstTheDead
                         pyrPlayer1.ChangeWeaponImmediate(0);
                         // The camera starts to rotate three quarter rounds at the cursor, together
                         // with the arrest pose.
-                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(dirMgrHelper.lngQuarterRound * 3, 8, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 20, 0, lngLngMark));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 200));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300053), lngDisplayCenterX - cstViewerRearCrashChkGap,
-                            lngDisplayCenterY - 180, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 1));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 300053));
+                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(dirMgrHelper.lngQuarterRound * 3, 8, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 20, 0, lngMark));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 200));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300053), lngDisplayCenterX - 280,
+                            lngDisplayCenterY - 180, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 1));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 300053));
 
                         blnTheatreBossHasViewer = false;
                         vwrViewer.vwrCameraMan.lngZoomTarget = -680;
                         vwrViewer.vwrCameraMan.lngZoom = -580;
-                        vwrViewer.vwrCameraMan.lngHeight = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngHeight = 150;
                         vwrViewer.vwrCameraMan.lngHeightTarget = 152;
                         vwrViewer.vwrCameraMan.lngHorzDirDelta = dirMgrHelper.lngHalfRound * 6 / 5;
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = dirMgrHelper.lngHalfRound * 4 / 5;
@@ -967,23 +967,23 @@ namespace AgainstTheDead
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
                         lngGamePhase = cstGamePhase.cstGameTheatre;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAim01Surrounded", 35, 0, lngLngMark + 30));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300056), lngDisplayCenterX - cstViewerRearCrashChkGap,
-                            lngDisplayCenterY - cstCameraHoldHeight, lngLngMark + 15, 2150, 2, "Tiffany"));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAim01Surrounded", 35, 0, lngMark + 30));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300056), lngDisplayCenterX - 280,
+                            lngDisplayCenterY - 160, lngMark + 15, 2150, 2, "Tiffany"));
                         // This uses the same crowd-bubble pattern as 200102: 15 pairs, 30 ticks
                         // apart within each pair.
                         for (lngIndex = 0; lngIndex < 15; lngIndex++)
                         {
                             oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300055), lngDisplayCenterX + 32 * rndRandomMgr.Next(5, 12),
-                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngLngMark + (cstDeathLinger * lngIndex), 300, 2, ""));
+                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngMark + (60 * lngIndex), 300, 2, ""));
                             oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300055), lngDisplayCenterX + 32 * rndRandomMgr.Next(-12, -5),
-                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngLngMark + (cstDeathLinger * lngIndex) + 30, 300, 2, ""));
+                                lngDisplayCenterY + 100 + 32 * rndRandomMgr.Next(0, 7), lngMark + (60 * lngIndex) + 30, 300, 2, ""));
                         }
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 300054));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300057), lngDisplayCenterX - cstViewerRearCrashChkGap,
-                            lngDisplayCenterY - 20, lngLngMark + 15, 2150, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 300054));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300057), lngDisplayCenterX - 280,
+                            lngDisplayCenterY - 20, lngMark + 15, 2150, 0, pyrPlayer1.strPlayerName));
                         break;
                     case 300054:
                         blnTheatreBossHasViewer = false;
@@ -996,7 +996,7 @@ namespace AgainstTheDead
                     // This only re-links to 300051 at the current cursor, which replays the guard
                     // encounter from its start.
                     case 300055:
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 300051));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 300051));
                         break;
                     #endregion
 
@@ -1006,8 +1006,8 @@ namespace AgainstTheDead
                         lngGamePhase = cstGamePhase.cstGameTheatre;
                         BGPlaySong(cstPlayingSong.cstSongStore);
                         WriteIniFile(ref strErrors);
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 300101, true));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 300101, true));
                         break;
                     case 300101:
                         pyrPlayer1.pptPlayer.lngHorzRotationIndex = -dirMgrHelper.lngQuarterRound;
@@ -1015,66 +1015,66 @@ namespace AgainstTheDead
                         pyrPlayer1.pptPlayer.Update(ref libAnimations, ref vwrViewer, ref lbrWorldMap, ref dirMgrHelper, cstPuppetViewerUpdateMode.cstNoUpdate, ref rndRandomMgr);
                         // The offset is the same as in 100101: -205 in Z from the player.
                         pptSalesGirl.vecPosition.Z = pyrPlayer1.pptPlayer.vecPosition.Z + 150 + 100 - 455;
-                        lngLngMark += 90;
+                        lngMark += 90;
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
                         oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStore02", 1, 1, 0));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100101), lngDisplayCenterX - cstPuppetAnkleGap, lngDisplayCenterY, lngLngMark, 560, 1, "Genevieve"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 90));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngLngMark));
-                        lngLngMark += 70;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300101), lngDisplayCenterX - 230, lngDisplayCenterY + 110, lngLngMark, 460, 1, "Genevieve"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100101), lngDisplayCenterX - 350, lngDisplayCenterY, lngMark, 560, 1, "Genevieve"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 90));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngMark));
+                        lngMark += 70;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300101), lngDisplayCenterX - 230, lngDisplayCenterY + 110, lngMark, 460, 1, "Genevieve"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
                         SetCameraInStoreMode(false);
                         break;
                     case 300102:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatAMess01", 35, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300102), lngDisplayCenterX - 100, lngDisplayCenterY + 40, lngLngMark, 1410, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 120));
-                        lngLngMark += 180;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300103), lngDisplayCenterX - cstRightLineControls, lngDisplayCenterY + cstNPCShowHealthCounter, lngLngMark, 1230, 1, "Genevieve"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 120));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 45, 1, lngLngMark));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300104), lngDisplayCenterX, lngDisplayCenterY + 235, lngLngMark, 1140, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstDeathLinger));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 300103));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatAMess01", 35, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300102), lngDisplayCenterX - 100, lngDisplayCenterY + 40, lngMark, 1410, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 120));
+                        lngMark += 180;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300103), lngDisplayCenterX - 220, lngDisplayCenterY + 150, lngMark, 1230, 1, "Genevieve"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 120));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 45, 1, lngMark));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300104), lngDisplayCenterX, lngDisplayCenterY + 235, lngMark, 1140, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 60));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 300103));
                         break;
                     case 300103:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300105), lngDisplayCenterX - 32*10, lngDisplayCenterY - 40, lngLngMark, 1230, 1, "Genevieve"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01", cstDeathLinger, 0, lngLngMark));
-                        lngLngMark += 65;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 90));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300106), lngDisplayCenterX - 100, lngDisplayCenterY + 70, lngLngMark, 1080, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300107), lngDisplayCenterX - 230, lngDisplayCenterY + cstCameraHoldHeight, lngLngMark, 1000, 1, "Genevieve"));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandLegend02", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 300));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
-                        lngLngMark += 20;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300105), lngDisplayCenterX - 32*10, lngDisplayCenterY - 40, lngMark, 1230, 1, "Genevieve"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01", 60, 0, lngMark));
+                        lngMark += 65;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 90));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300106), lngDisplayCenterX - 100, lngDisplayCenterY + 70, lngMark, 1080, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(300107), lngDisplayCenterX - 230, lngDisplayCenterY + 160, lngMark, 1000, 1, "Genevieve"));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandLegend02", 60, 1, lngMark));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 300));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
+                        lngMark += 20;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
                         break;
                     #endregion
 
@@ -1133,9 +1133,9 @@ namespace AgainstTheDead
 
                         // The link to 400052 is set 240 ticks from the start, before the cursor is
                         // advanced for the bubble.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark + 240, 400052, true));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400051), lngDisplayCenterX + cstViewerRearCrashChkGap, lngDisplayCenterY - 180, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark + 240, 400052, true));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400051), lngDisplayCenterX + 280, lngDisplayCenterY - 180, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
                         break;
                     case 400052:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -1169,44 +1169,44 @@ namespace AgainstTheDead
                             strErrors = errLoading.Message;
                         }
 
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatsYourName01", cstDeathLinger, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 105));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400052), lngDisplayCenterX, lngDisplayCenterY + 16, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 105;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("MyName03", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstDeathLinger));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatsYourName01", 60, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 105));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400052), lngDisplayCenterX, lngDisplayCenterY + 16, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 105;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("MyName03", 60, 1, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 60));
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400053), lngDisplayCenterX,
-                            lngDisplayCenterY + 120, lngLngMark, 2400, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400053));
+                            lngDisplayCenterY + 120, lngMark, 2400, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400053));
                         break;
                     case 400053:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("LetMeFindExit01", cstDeathLinger, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 210));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400054), lngDisplayCenterX, lngDisplayCenterY + 16, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAboutThat03", cstMaxCellsToUpdateStd, 1, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 600));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400055), lngDisplayCenterX, lngDisplayCenterY + 126, lngLngMark, 2000, 2, cstThalia));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400054));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("LetMeFindExit01", 60, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 210));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400054), lngDisplayCenterX, lngDisplayCenterY + 16, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAboutThat03", 80, 1, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 600));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400055), lngDisplayCenterX, lngDisplayCenterY + 126, lngMark, 2000, 2, cstThalia));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400054));
                         break;
                     case 400054:
                         //Start Dirt Mound scene here!
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        lngLngMark += 1;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhoahBokor01", 30, 0, lngLngMark));
+                        lngMark += 1;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhoahBokor01", 30, 0, lngMark));
 
                         // The sign of the sideways camera shift depends on which half of the turn
                         // the camera faces. For example, a rotation index from 0 to a half round
@@ -1215,94 +1215,94 @@ namespace AgainstTheDead
                         {
                             oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, vwrViewer.vwrCameraMan.lngZoomSpeed,
                                 vwrViewer.vwrCameraMan.lngHeightTarget, vwrViewer.vwrCameraMan.lngHeightSpeed,
-                                -35, 10, lngLngMark));
+                                -35, 10, lngMark));
                         }
                         else
                         {
                             oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, vwrViewer.vwrCameraMan.lngZoomSpeed,
                                 vwrViewer.vwrCameraMan.lngHeightTarget, vwrViewer.vwrCameraMan.lngHeightSpeed,
-                                35, 10, lngLngMark));
+                                35, 10, lngMark));
                         }
 
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400056), lngDisplayCenterX, lngDisplayCenterY - cstSalesGirlOffsetZ, lngLngMark, 2300, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 230));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("OnHerDefence03", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += 50;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 50;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 50;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400057), lngDisplayCenterX, lngDisplayCenterY + 16, lngLngMark, 2000, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 30));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 15;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400058), lngDisplayCenterX, lngDisplayCenterY + 120, lngLngMark, 1970, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstNPCShowHealthCounter));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400055));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400056), lngDisplayCenterX, lngDisplayCenterY - 250, lngMark, 2300, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 230));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("OnHerDefence03", 60, 1, lngMark));
+                        lngMark += 50;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 50;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 50;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400057), lngDisplayCenterX, lngDisplayCenterY + 16, lngMark, 2000, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 30));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 15;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400058), lngDisplayCenterX, lngDisplayCenterY + 120, lngMark, 1970, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 150));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400055));
                         break;
                     case 400055:
                         //Bokor Reacts to Dirt Mound referral
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        lngLngMark += 1;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("BadBokor01", 30, 0, lngLngMark));
+                        lngMark += 1;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("BadBokor01", 30, 0, lngMark));
                         // The zoom and height targets and speeds are kept, and only the side shift
                         // is reset to 0.
                         oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, vwrViewer.vwrCameraMan.lngZoomSpeed,
-                            vwrViewer.vwrCameraMan.lngHeightTarget, vwrViewer.vwrCameraMan.lngHeightSpeed, 0, 1, lngLngMark));
+                            vwrViewer.vwrCameraMan.lngHeightTarget, vwrViewer.vwrCameraMan.lngHeightSpeed, 0, 1, lngMark));
 
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400059), lngDisplayCenterX, lngDisplayCenterY - 266, lngLngMark, 2300, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("BokorToBe03", 45, 1, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 300));
-                        lngLngMark += 240;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 20;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400060), lngDisplayCenterX, lngDisplayCenterY + 48, lngLngMark, 2000, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01", 45, 0, lngLngMark));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 90));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 95;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400061), lngDisplayCenterX, lngDisplayCenterY + 152, lngLngMark, 1970, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400056));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400059), lngDisplayCenterX, lngDisplayCenterY - 266, lngMark, 2300, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("BokorToBe03", 45, 1, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 300));
+                        lngMark += 240;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 20;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400060), lngDisplayCenterX, lngDisplayCenterY + 48, lngMark, 2000, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01", 45, 0, lngMark));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 90));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 95;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400061), lngDisplayCenterX, lngDisplayCenterY + 152, lngMark, 1970, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400056));
                         break;
                     case 400056:
                         //Lydia accepts unworthiness
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        lngLngMark += 1;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400062), lngDisplayCenterX, lngDisplayCenterY - 266, lngLngMark, 2300, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("AnyChance03", 45, 1, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += cstMaxCellsToUpdateStd;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 50;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400063), lngDisplayCenterX, lngDisplayCenterY + cstControlTextSpace, lngLngMark, 2150, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01B", 45, 0, lngLngMark));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 210));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("CantYouSee03", cstDeathLinger, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400064), lngDisplayCenterX, lngDisplayCenterY + 152, lngLngMark, 1950, 2, cstThalia));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 300));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400057));
+                        lngMark += 1;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400062), lngDisplayCenterX, lngDisplayCenterY - 266, lngMark, 2300, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("AnyChance03", 45, 1, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 80;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 50;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400063), lngDisplayCenterX, lngDisplayCenterY + 24, lngMark, 2150, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheHeck01B", 45, 0, lngMark));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 210));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("CantYouSee03", 60, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400064), lngDisplayCenterX, lngDisplayCenterY + 152, lngMark, 1950, 2, cstThalia));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 300));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400057));
                         break;
                     case 400057:
                         //Confrontation conclusion
@@ -1310,11 +1310,11 @@ namespace AgainstTheDead
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
                         //Bokor
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 1;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400065), lngDisplayCenterX, lngDisplayCenterY - 266, lngLngMark, 2300, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 140));
-                        lngLngMark += cstNPCShowHealthCounter;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 1;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400065), lngDisplayCenterX, lngDisplayCenterY - 266, lngMark, 2300, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 140));
+                        lngMark += 150;
                         // The same half-round test places this bubble 340 units to the left or
                         // right of centre.
                         if (0 <= vwrViewer.vwrCameraMan.lngHorzRotationIndex && vwrViewer.vwrCameraMan.lngHorzRotationIndex <= dirMgrHelper.lngHalfRound)
@@ -1325,18 +1325,18 @@ namespace AgainstTheDead
                         {
                             lngExtraIndex = -340;
                         }
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400066), lngDisplayCenterX + lngExtraIndex, lngDisplayCenterY - 240, lngLngMark, 2160, 1, "Indie Developer"));
-                        lngLngMark += 15;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("IHeardThat01", 45, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 0, lngLngMark, 10));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400067), lngDisplayCenterX, lngDisplayCenterY + 32, lngLngMark, 2110, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 30));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 45;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400068), lngDisplayCenterX, lngDisplayCenterY + cstDisplayCtrlButtonsX, lngLngMark, 2080, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400058));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400066), lngDisplayCenterX + lngExtraIndex, lngDisplayCenterY - 240, lngMark, 2160, 1, "Indie Developer"));
+                        lngMark += 15;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("IHeardThat01", 45, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 0, lngMark, 10));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400067), lngDisplayCenterX, lngDisplayCenterY + 32, lngMark, 2110, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 30));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 45;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400068), lngDisplayCenterX, lngDisplayCenterY + 128, lngMark, 2080, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400058));
                         break;
                     case 400058:
                         //Battle Cry
@@ -1363,17 +1363,17 @@ namespace AgainstTheDead
                             strErrors = errLoading.Message;
                         }
                         pyrPlayer1.ChangeWeaponImmediate(0);
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 8));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest02", 20, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400070), lngDisplayCenterX, lngDisplayCenterY - cstSalesGirlOffsetZ, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstDeathLinger));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400071), lngDisplayCenterX, lngDisplayCenterY + 16, lngLngMark, 2220, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 90));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400059));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 8));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest02", 20, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400070), lngDisplayCenterX, lngDisplayCenterY - 250, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 60));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400071), lngDisplayCenterX, lngDisplayCenterY + 16, lngMark, 2220, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 90));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400059));
                         break;
                     // The battle starts here. All NPCs are moved to the cache, which leaves the
                     // active list empty.
@@ -1431,76 +1431,76 @@ namespace AgainstTheDead
                         lngGamePhase = cstGamePhase.cstGameTheatre;
                         BGPlaySong(cstPlayingSong.cstSongStore);
                         WriteIniFile(ref strErrors);
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400101, true));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400101, true));
                         break;
                     case 400101:
                         pyrPlayer1.pptPlayer.lngHorzRotationIndex = -dirMgrHelper.lngQuarterRound;
                         pyrPlayer1.pptPlayer.SetNextAnimation("WalkCeleb2Store01", 12);
                         pyrPlayer1.pptPlayer.Update(ref libAnimations, ref vwrViewer, ref lbrWorldMap, ref dirMgrHelper, cstPuppetViewerUpdateMode.cstNoUpdate, ref rndRandomMgr);
                         pptSalesGirl.vecPosition.Z = pyrPlayer1.pptPlayer.vecPosition.Z + 150 + 100 - 455;
-                        lngLngMark += 90;
+                        lngMark += 90;
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
                         oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStore02", 1, 1, 0));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400101), lngDisplayCenterX - cstPuppetAnkleGap, lngDisplayCenterY, lngLngMark, 660, 1, "Gina"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 90));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngLngMark));
-                        lngLngMark += 70;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400102), lngDisplayCenterX - 230, lngDisplayCenterY + 100, lngLngMark, 560, 1, "Gina"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 50;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400101), lngDisplayCenterX - 350, lngDisplayCenterY, lngMark, 660, 1, "Gina"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 90));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngMark));
+                        lngMark += 70;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400102), lngDisplayCenterX - 230, lngDisplayCenterY + 100, lngMark, 560, 1, "Gina"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 50;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400103), lngDisplayCenterX - 100, lngDisplayCenterY + 200,
-                            lngLngMark, 430, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 90));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
+                            lngMark, 430, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 90));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
                         SetCameraInStoreMode(false);
                         break;
                     case 400102:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01", 45, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400104), lngDisplayCenterX, lngDisplayCenterY + cstShowControlsBtnSizeTms2, lngLngMark, 1280, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstCameraAimHeight));
-                        lngLngMark += cstViewerRearCrashChkGap;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01", 45, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400104), lngDisplayCenterX, lngDisplayCenterY + 64, lngMark, 1280, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 260));
+                        lngMark += 280;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 10;
                         // The three bubbles below use the same message with no speaker name,
                         // spaced 90 ticks apart.
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400105), lngDisplayCenterX + 90, lngDisplayCenterY + 180, lngLngMark, 1000, 0, ""));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 70));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400105), lngDisplayCenterX + 115, lngDisplayCenterY + cstRightLineControls, lngLngMark, 920, 0, ""));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 70));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400105), lngDisplayCenterX + 140, lngDisplayCenterY + cstCameraAimHeight, lngLngMark, cstPuppetHeightGeorge, 0, ""));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 70));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 400103));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400105), lngDisplayCenterX + 90, lngDisplayCenterY + 180, lngMark, 1000, 0, ""));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 70));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400105), lngDisplayCenterX + 115, lngDisplayCenterY + 220, lngMark, 920, 0, ""));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 70));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400105), lngDisplayCenterX + 140, lngDisplayCenterY + 260, lngMark, 840, 0, ""));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 70));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 400103));
                         break;
                     case 400103:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 40, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400106), lngDisplayCenterX - 230, lngDisplayCenterY + cstDeathLinger, lngLngMark, 1150, 1, "Gina"));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += cstNPCShowHealthCounter;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01B", 45, 0, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400107), lngDisplayCenterX - 230, lngDisplayCenterY + 164, lngLngMark, 1000, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 40, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400106), lngDisplayCenterX - 230, lngDisplayCenterY + 60, lngMark, 1150, 1, "Gina"));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 150;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01B", 45, 0, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(400107), lngDisplayCenterX - 230, lngDisplayCenterY + 164, lngMark, 1000, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 150));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
                         break;
                         #endregion
                     #endregion
@@ -1517,7 +1517,7 @@ namespace AgainstTheDead
                             // Any earlier value of pptICrystal is then used to position the chair.
                             pptICrystal = lstTheatrePuppets[1];
                             pptICrystal.blnAnimationActive = false;
-                            pptICrystal.SetNextAnimation("SitThink03", cstDeathLinger);
+                            pptICrystal.SetNextAnimation("SitThink03", 60);
                         }
                         catch
                         {
@@ -1552,16 +1552,16 @@ namespace AgainstTheDead
                         if (pptChair01 != null) lstTheatrePuppets.Add(pptChair01);
 
                         blnCtrDrawMap = false;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStd01", 1, 0, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(dirMgrHelper.lngHalfRound * 9 / 8, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500051), lngDisplayCenterX + cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - cstCameraHoldHeight, lngLngMark, 2440, 2, "Carl"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark + 10, 210));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 500052));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStd01", 1, 0, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsRotateViewer(dirMgrHelper.lngHalfRound * 9 / 8, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500051), lngDisplayCenterX + 250,
+                            lngDisplayCenterY - 160, lngMark, 2440, 2, "Carl"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark + 10, 210));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 500052));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
                         pyrPlayer1.ChangeWeaponImmediate(0);
                         if (0 < lstTheatreBosses.Count)
                         {
@@ -1581,7 +1581,7 @@ namespace AgainstTheDead
                         // a slight drift rather than a cut.
                         vwrViewer.vwrCameraMan.lngZoom = vwrViewer.vwrCameraMan.lngZoomTarget - 2;
                         vwrViewer.vwrCameraMan.lngZoomSpeed = 1;
-                        vwrViewer.vwrCameraMan.lngHeightTarget = cstCurtainCounter;
+                        vwrViewer.vwrCameraMan.lngHeightTarget = 75;
                         vwrViewer.vwrCameraMan.lngHeight = vwrViewer.vwrCameraMan.lngHeightTarget + 2;
                         vwrViewer.vwrCameraMan.lngHeightSpeed = 1;
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = dirMgrHelper.lngHalfRound * 7 / 8;
@@ -1596,20 +1596,20 @@ namespace AgainstTheDead
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 30, 0, lngLngMark));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark + 10, 90));
-                        lngLngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnderArrest01", 30, 0, lngMark));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark + 10, 90));
+                        lngMark += 2;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500052), lngDisplayCenterX + 180,
-                            lngDisplayCenterY - cstCameraHoldHeight, lngLngMark, 2460, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 45;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 500053));
-                        lngLngMark += 45;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
+                            lngDisplayCenterY - 160, lngMark, 2460, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 45;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 500053));
+                        lngMark += 45;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
                         blnTheatreBossHasViewer = false;
                         vwrViewer.vwrCameraMan.lngZoomTarget = -680;
                         vwrViewer.vwrCameraMan.lngZoom = -580;
-                        vwrViewer.vwrCameraMan.lngHeight = cstNPCShowHealthCounter;
+                        vwrViewer.vwrCameraMan.lngHeight = 150;
                         vwrViewer.vwrCameraMan.lngHeightTarget = 152;
                         vwrViewer.vwrCameraMan.lngHorzDirDelta = dirMgrHelper.lngHalfRound;
                         vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = dirMgrHelper.lngQuarterRound * 3;
@@ -1625,19 +1625,19 @@ namespace AgainstTheDead
                         // The chair is added after the bosses, so its index follows theirs.
                         if (pptChair01 != null) lstTheatrePuppets.Add(pptChair01);
 
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SecretToYourGrave03", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500053), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY - cstCameraHoldHeight, lngLngMark, 2460, 2, "Carl"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 90));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SecretToYourGrave03B", 20, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500054), lngDisplayCenterX - cstSalesGirlOffsetZ,
-                            lngDisplayCenterY + 30, lngLngMark, 2460, 2, "Carl"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 110));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 500054));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SecretToYourGrave03", 60, 1, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500053), lngDisplayCenterX - 250,
+                            lngDisplayCenterY - 160, lngMark, 2460, 2, "Carl"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 90));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("SecretToYourGrave03B", 20, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500054), lngDisplayCenterX - 250,
+                            lngDisplayCenterY + 30, lngMark, 2460, 2, "Carl"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 110));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 500054));
                         blnTheatreBossHasViewer = true;
                         vwrViewer.vwrCameraMan.lngZoomTarget = -680;
                         vwrViewer.vwrCameraMan.lngZoom = vwrViewer.vwrCameraMan.lngZoomTarget - 2;
@@ -1668,67 +1668,67 @@ namespace AgainstTheDead
                         lngGamePhase = cstGamePhase.cstGameTheatre;
                         BGPlaySong(cstPlayingSong.cstSongStore);
                         WriteIniFile(ref strErrors);
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 500101, true));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 500101, true));
                         break;
                     case 500101:
                         pyrPlayer1.pptPlayer.lngHorzRotationIndex = -dirMgrHelper.lngQuarterRound;
                         pyrPlayer1.pptPlayer.SetNextAnimation("WalkCeleb2Store01", 12);
                         pyrPlayer1.pptPlayer.Update(ref libAnimations, ref vwrViewer, ref lbrWorldMap, ref dirMgrHelper, cstPuppetViewerUpdateMode.cstNoUpdate, ref rndRandomMgr);
                         pptSalesGirl.vecPosition.Z = pyrPlayer1.pptPlayer.vecPosition.Z + 150 + 100 - 455;
-                        lngLngMark += 90;
+                        lngMark += 90;
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
                         oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStore02", 1, 1, 0));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500101), lngDisplayCenterX - 340, lngDisplayCenterY, lngLngMark, 560, 1, "Gabriella"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 90));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngLngMark));
-                        lngLngMark += 70;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500102), lngDisplayCenterX - 230, lngDisplayCenterY + 100, lngLngMark, 460, 1, "Gabriella"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500101), lngDisplayCenterX - 340, lngDisplayCenterY, lngMark, 560, 1, "Gabriella"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 90));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreHi02", 20, 1, lngMark));
+                        lngMark += 70;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500102), lngDisplayCenterX - 230, lngDisplayCenterY + 100, lngMark, 460, 1, "Gabriella"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
                         SetCameraInStoreMode(false);
                         break;
                     case 500102:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandLegend02", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500103), lngDisplayCenterX - 240, lngDisplayCenterY + cstMaxCellsToUpdateStd, lngLngMark, 1260, 1, "Gabriella"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstCameraAimHeight));
-                        lngLngMark += cstViewerRearCrashChkGap;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500104), lngDisplayCenterX - 240, lngDisplayCenterY + 206, lngLngMark, 1000, 1, ""));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 110));
-                        lngLngMark += 120;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500105), lngDisplayCenterX - 240, lngDisplayCenterY + cstViewerRearCrashChkGap, lngLngMark, cstDirMgrNumberOfSlices, 1, "Gabriella"));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 180));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 500103));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandLegend02", 60, 1, lngMark));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500103), lngDisplayCenterX - 240, lngDisplayCenterY + 80, lngMark, 1260, 1, "Gabriella"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 260));
+                        lngMark += 280;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500104), lngDisplayCenterX - 240, lngDisplayCenterY + 206, lngMark, 1000, 1, ""));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 110));
+                        lngMark += 120;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500105), lngDisplayCenterX - 240, lngDisplayCenterY + 280, lngMark, 720, 1, "Gabriella"));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 180));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 500103));
                         break;
                     case 500103:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.Add(pptSalesGirl);
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01", 45, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 20));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500106), lngDisplayCenterX - 230, lngDisplayCenterY + 16, lngLngMark, 1280, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstCameraHoldHeight));
-                        lngLngMark += 180;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 40, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500107), lngDisplayCenterX - 230, lngDisplayCenterY + 210, lngLngMark, 1000, 1, "Gabriella"));
-                        lngLngMark += 5;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstCameraAimHeight));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01B", 45, 0, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01", 45, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 20));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500106), lngDisplayCenterX - 230, lngDisplayCenterY + 16, lngMark, 1280, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 160));
+                        lngMark += 180;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandStoreDontKnow02", 40, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(500107), lngDisplayCenterX - 230, lngDisplayCenterY + 210, lngMark, 1000, 1, "Gabriella"));
+                        lngMark += 5;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 260));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("Interesting01B", 45, 0, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreMenu(cstMenuPhase.cstStoreIntro, 300, 100, lngMark));
                         break;
                     #endregion
 
@@ -1739,16 +1739,16 @@ namespace AgainstTheDead
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600101), lngDisplayCenterX - 190, lngDisplayCenterY - 290, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 120;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600102), lngDisplayCenterX - cstDefaultTargetWidth, lngDisplayCenterY - 200, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 240));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 600062));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600101), lngDisplayCenterX - 190, lngDisplayCenterY - 290, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 150));
+                        lngMark += 120;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600102), lngDisplayCenterX - 130, lngDisplayCenterY - 200, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 240));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 600062));
                         break;
                     case 600062:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -1760,19 +1760,19 @@ namespace AgainstTheDead
                         {
                             txtSmokeCloud = Content.Load<Texture2D>("Textures\\SmokeCloud01");
                         }
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 1, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAngryNo", 30, 1, lngLngMark));
-                        lngLngMark += cstCurtainCounter;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAngryNoB", 30, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += cstNPCShowHealthCounter;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("TweetTweet", 30, 1, lngLngMark));
-                        lngLngMark += 50;
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 1, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAngryNo", 30, 1, lngMark));
+                        lngMark += 75;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("StandAngryNoB", 30, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 150;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("TweetTweet", 30, 1, lngMark));
+                        lngMark += 50;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600103), lngDisplayCenterX + 200,
-                            lngDisplayCenterY - cstSalesGirlOffsetZ, lngLngMark, 2270, 2, cstThalia));
+                            lngDisplayCenterY - 250, lngMark, 2270, 2, cstThalia));
                         try
                         {
                             // The boss position, relative to the camera, is projected to screen
@@ -1791,35 +1791,35 @@ namespace AgainstTheDead
                         // takes 8 ticks, so the cloud spans about 160 ticks.
                         for (lngIndex = 0; lngIndex < 20; lngIndex++)
                         {
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y + Sqrti(rndRandomMgr.Next(0, 16)), lngLngMark + lngIndex * 8,
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y + Square(rndRandomMgr.Next(0, 16)), lngMark + lngIndex * 8,
                                 12));
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y - Sqrti(rndRandomMgr.Next(0, 16)), lngLngMark + lngIndex * 8 + 2,
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y - Square(rndRandomMgr.Next(0, 16)), lngMark + lngIndex * 8 + 2,
                                 12));
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y + Sqrti(rndRandomMgr.Next(0, 16)), lngLngMark + lngIndex * 8 + 4,
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y + Square(rndRandomMgr.Next(0, 16)), lngMark + lngIndex * 8 + 4,
                                 12));
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y - Sqrti(rndRandomMgr.Next(0, 16)), lngLngMark + lngIndex * 8 + 6,
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y - Square(rndRandomMgr.Next(0, 16)), lngMark + lngIndex * 8 + 6,
                                 12));
                         }
 
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 30));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 10;
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 30));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 10;
                         oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600104), lngDisplayCenterX - 200,
-                            lngDisplayCenterY + 200, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheAim01", 30, 0, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 30));
-                        lngLngMark += 30;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 600063, true));
+                            lngDisplayCenterY + 200, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatTheAim01", 30, 0, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 30));
+                        lngMark += 30;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 600063, true));
                         break;
                     case 600063:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -1847,46 +1847,46 @@ namespace AgainstTheDead
                         // time.
                         for (lngIndex = -15; lngIndex < 15; lngIndex++)
                         {
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y + Sqrti(rndRandomMgr.Next(0, 16)), NoNeg(lngLngMark + lngIndex * 8),
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y + Square(rndRandomMgr.Next(0, 16)), NoNeg(lngMark + lngIndex * 8),
                                 12));
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y - Sqrti(rndRandomMgr.Next(0, 16)), NoNeg(lngLngMark + lngIndex * 8 + 2),
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X + Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y - Square(rndRandomMgr.Next(0, 16)), NoNeg(lngMark + lngIndex * 8 + 2),
                                 12));
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y + Sqrti(rndRandomMgr.Next(0, 16)), NoNeg(lngLngMark + lngIndex * 8 + 4),
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y + Square(rndRandomMgr.Next(0, 16)), NoNeg(lngMark + lngIndex * 8 + 4),
                                 12));
-                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Sqrti(rndRandomMgr.Next(0, 9)),
-                                (int)vecTgtLocation.Y - Sqrti(rndRandomMgr.Next(0, 16)), NoNeg(lngLngMark + lngIndex * 8 + 6),
+                            oTheatreMgr.lstEvents.Add(new clsVanishImage(txtSmokeCloud, (int)vecTgtLocation.X - Square(rndRandomMgr.Next(0, 9)),
+                                (int)vecTgtLocation.Y - Square(rndRandomMgr.Next(0, 16)), NoNeg(lngMark + lngIndex * 8 + 6),
                                 12));
                         }
 
-                        lngLngMark += 100;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 0, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnghAim01", 40, 0, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600105), lngDisplayCenterX - 190, lngDisplayCenterY - 290, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600106), lngDisplayCenterX - cstDefaultTargetWidth, lngDisplayCenterY - 200, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 600064));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
+                        lngMark += 100;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 0, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("UnghAim01", 40, 0, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600105), lngDisplayCenterX - 190, lngDisplayCenterY - 290, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600106), lngDisplayCenterX - 130, lngDisplayCenterY - 200, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 600064));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
                         break;
                     case 600064:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
-                        lngLngMark += 1;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("CityIsNowOurs", 15, 0, lngLngMark));
-                        lngLngMark += 1;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        lngLngMark += 45;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600107), lngDisplayCenterX - 190, lngDisplayCenterY - 290, lngLngMark, 2270, 0, pyrPlayer1.strPlayerName));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngLngMark, 210));
-                        lngLngMark += 210;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600108), lngDisplayCenterX, lngDisplayCenterY, lngLngMark, 2270, 1, oMsgMgr.GetMsg(35).strMessage));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngLngMark, 10));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 600065));
+                        lngMark += 1;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("CityIsNowOurs", 15, 0, lngMark));
+                        lngMark += 1;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        lngMark += 45;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600107), lngDisplayCenterX - 190, lngDisplayCenterY - 290, lngMark, 2270, 0, pyrPlayer1.strPlayerName));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, lngMark, 210));
+                        lngMark += 210;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(600108), lngDisplayCenterX, lngDisplayCenterY, lngMark, 2270, 1, oMsgMgr.GetMsg(35).strMessage));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 0, lngMark, 10));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 600065));
                         break;
                     // This closes the curtain and moves to the load-movie-clip phase.
                     case 600065:
@@ -1909,48 +1909,48 @@ namespace AgainstTheDead
                         catch
                         {
                         }
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 2;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900001), lngDisplayCenterX - cstCameraHoldHeight, lngDisplayCenterY - cstCameraAimHeight, lngLngMark, cstCellDisp, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ILost01", cstDeathLinger, 1, lngLngMark));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 120));
-                        lngLngMark += 180;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ILost02", 45, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900002), lngDisplayCenterX + cstNPCShowHealthCounter, lngDisplayCenterY - 230, lngLngMark, cstCellDisp, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 120));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("DontKnow03", 30, 2, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngLngMark, 10));
-                        lngLngMark += 40;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900003), lngDisplayCenterX + cstViewerRearCrashChkGap, lngDisplayCenterY - 120, lngLngMark, cstCellDisp, 2, cstThalia));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstNPCShowHealthCounter));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 900002));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 2;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900001), lngDisplayCenterX - 160, lngDisplayCenterY - 260, lngMark, 1300, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ILost01", 60, 1, lngMark));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 120));
+                        lngMark += 180;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ILost02", 45, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900002), lngDisplayCenterX + 150, lngDisplayCenterY - 230, lngMark, 1300, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 120));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("DontKnow03", 30, 2, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngMark, 10));
+                        lngMark += 40;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900003), lngDisplayCenterX + 280, lngDisplayCenterY - 120, lngMark, 1300, 2, cstThalia));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 150));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 900002));
                         break;
                     case 900002:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
                         lstTheatrePuppets.AddRange(lstTheatreBosses);
 
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngLngMark, 10));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900004), lngDisplayCenterX + cstNPCShowHealthCounter, lngDisplayCenterY - cstSalesGirlOffsetZ, lngLngMark, 800, 2, cstThalia));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ILost03", 35, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 1, lngLngMark, cstDeathLinger));
-                        lngLngMark += cstMaxCellsToUpdateStd;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, cstDeathLinger));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("PickUp03A", cstCurtainCounter, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, 1, 0, 1, 0, 1, lngLngMark));
-                        lngLngMark += cstMaxCellsToUpdateStd;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngMark, 10));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900004), lngDisplayCenterX + 150, lngDisplayCenterY - 250, lngMark, 800, 2, cstThalia));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ILost03", 35, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstDeath, 1, lngMark, 60));
+                        lngMark += 80;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 60));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("PickUp03A", 75, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, 1, 0, 1, 0, 1, lngMark));
+                        lngMark += 80;
                         // The true flag is passed to this input link, as in the scene entries.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 900003, true));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 900003, true));
                         break;
                     case 900003:
                         //Trigger dark sphere
@@ -1980,21 +1980,21 @@ namespace AgainstTheDead
                             strErrors = errLoading.Message;
                         }
 
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += cstDeathLinger;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 60;
                         // Puppet index 3 is that attached item, because the player at index 0
                         // shifts the three bosses to indices 1 to 3.
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ChestClose", cstDeathLinger, 3, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("PickUp03C", cstCurtainCounter, 1, lngLngMark));
-                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ChestOpen", cstCurtainCounter, 3, lngLngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ChestClose", 60, 3, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("PickUp03C", 75, 1, lngMark));
+                        oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("ChestOpen", 75, 3, lngMark));
 
-                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, 1, cstDefaultTargetWidth, 2, 0, 1, lngLngMark));
-                        lngLngMark += cstCurtainCounter;
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900005), lngDisplayCenterX + cstNPCShowHealthCounter, lngDisplayCenterY - cstSalesGirlOffsetZ, lngLngMark, 800, 2, cstThalia));
-                        lngLngMark += 10;
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngLngMark, 90));
-                        lngLngMark += 90;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 900004, true));
+                        oTheatreMgr.lstEvents.Add(new clsMoveViewerCam(vwrViewer.vwrCameraMan.lngZoomTarget, 1, 130, 2, 0, 1, lngMark));
+                        lngMark += 75;
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(900005), lngDisplayCenterX + 150, lngDisplayCenterY - 250, lngMark, 800, 2, cstThalia));
+                        lngMark += 10;
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 1, lngMark, 90));
+                        lngMark += 90;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 900004, true));
                         break;
                     case 900004:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -2008,14 +2008,14 @@ namespace AgainstTheDead
                             // not swing when the walk starts.
                             pptICrystal.lngHorzRotationIndex = 0;
                             pptICrystal.lngHairPrevPuppetRotIndex = 0;
-                            pptICrystal.SetNextAnimation("WalkEnd03", cstAnimationWalkSideFrames);
+                            pptICrystal.SetNextAnimation("WalkEnd03", 14);
                         }
                         catch
                         {
                         }
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngLngMark, 10));
-                        lngLngMark += 45;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 900005, true));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 1, lngMark, 10));
+                        lngMark += 45;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 900005, true));
                         break;
                     case 900005:
                         lstTheatrePuppets.Add(pyrPlayer1.pptPlayer);
@@ -2031,9 +2031,9 @@ namespace AgainstTheDead
                         catch
                         {
                         }
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngLngMark, 10));
-                        lngLngMark += cstDeathLinger;
-                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngLngMark, 900006));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstWink, 2, lngMark, 10));
+                        lngMark += 60;
+                        oTheatreMgr.lstEvents.Add(new clsTheatreInput(lngMark, 900006));
                         break;
                     // The curtain comes down and the game returns to the main menu.
                     case 900006:

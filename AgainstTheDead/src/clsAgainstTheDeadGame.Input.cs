@@ -40,7 +40,7 @@ namespace AgainstTheDead {
                     lngTurnMagnitude = ((((lngPointingToX * -1) * lngTurnDegrees) / lngDisplayCenterX));
                     if ((!(lngTurnMagnitude == 0))) 
                         pyrPlayer1.Turn(ref dirMgrHelper, lngTurnMagnitude);
-                    if ((kbdKeyState.IsKeyDown(((Keys)(cstPlayerMoveSideSpeed00))))) {
+                    if ((kbdKeyState.IsKeyDown(((Keys)(38))))) {
                         // WalkFrnt is called again only when the player is not already walking
                         // forward or the walk animation has stopped, so holding the key does not
                         // restart the animation every frame.
@@ -340,7 +340,7 @@ blnReleaseHoldKeyPressed = false;
                         }
 
                         if ((!(oMyMenu == null))) {
-                            if ((kbdKeyState.IsKeyDown(((Keys)(cstPlayerMoveSideSpeed00))))) {
+                            if ((kbdKeyState.IsKeyDown(((Keys)(38))))) {
                                 blnKeyPressed = true;
                                 oMyMenu.SelectedUp();
                                 blnMainAfter = true;
@@ -459,7 +459,7 @@ blnReleaseHoldKeyPressed = false;
                                 try {
                                     // Music volume comes from the window's value; any exception
                                     // from setting it or playing the click is dropped.
-                                    MediaPlayer.Volume = (float)wndSoundCtrl.dblMusicVolume;
+                                    MediaPlayer.Volume = wndSoundCtrl.dblMusicVolume;
                                     sndClave.Play();
                                 }
                                 catch {
@@ -470,7 +470,7 @@ blnReleaseHoldKeyPressed = false;
                                 wndSoundCtrl.SelectedRight();
                                 blnMainAfter = true;
                                 try {
-                                    MediaPlayer.Volume = (float)wndSoundCtrl.dblMusicVolume;
+                                    MediaPlayer.Volume = wndSoundCtrl.dblMusicVolume;
                                     sndClave.Play();
                                 }
                                 catch {
@@ -482,7 +482,7 @@ blnReleaseHoldKeyPressed = false;
                                 blnMainAfter = true;
                                 sndClave.Play();
                             }
-                            else  if ((kbdKeyState.IsKeyDown(((Keys)(cstPlayerMoveSideSpeed00))))) {
+                            else  if ((kbdKeyState.IsKeyDown(((Keys)(38))))) {
                                 blnKeyPressed = true;
                                 wndSoundCtrl.SelectedUp();
                                 blnMainAfter = true;
@@ -568,7 +568,7 @@ blnReleaseHoldKeyPressed = false;
                                 blnMainAfter = true;
                                 sndClave.Play();
                             }
-                            else  if ((kbdKeyState.IsKeyDown(((Keys)(cstPlayerMoveSideSpeed00))))) {
+                            else  if ((kbdKeyState.IsKeyDown(((Keys)(38))))) {
                                 blnKeyPressed = true;
                                 wndTurnCtrl.SelectedUp();
                                 blnMainAfter = true;
@@ -667,15 +667,15 @@ blnReleaseHoldKeyPressed = false;
             int lngCellPosZ = 0;
             clsLabGateItem oGate = null;
             int lngGateIndex = 0;
-            float lngTempHelp0 = 0;
-            int lngTempHelp1 = 0;
+            float dblLeftStickX = 0;
+            int lngLeftStickStepY = 0;
             string strMessage = "";
 
             try {
                 blnMainBefore = MainGamePadButtons(gpdState);
                 if ((!(blnMainBefore))) {
                     MainGamePadPointer(gpdState, ref dblPointingToX, ref lngPointingToY);
-                    SecondGamePadPointerBin(gpdState, ref lngTempHelp0, ref lngTempHelp1);
+                    SecondGamePadPointerBin(gpdState, ref dblLeftStickX, ref lngLeftStickStepY);
                     // The stick's X in -1..1 is scaled by lngTurnDegrees and cut to an int, with
                     // the sign flipped as for the mouse. For example, with lngTurnDegrees 10, X
                     // 0.55 gives -5.5, cut to -5. X below 1 / lngTurnDegrees gives no turn.
@@ -683,15 +683,15 @@ blnReleaseHoldKeyPressed = false;
                     if ((!(lngTurnMagnitude == 0))) {
                         pyrPlayer1.Turn(ref dirMgrHelper, lngTurnMagnitude);
                     }
-                    // lngTempHelp1 holds the forward/back direction from the left stick: 1, -1, or
+                    // lngLeftStickStepY holds the forward/back direction from the left stick: 1, -1, or
                     // 0 inside the dead zone.
-                    if ((lngTempHelp1 == 1)) {
+                    if ((lngLeftStickStepY == 1)) {
                         if (((!((0 < pyrPlayer1.pptPlayer.lngIsWalking)) || (!(pyrPlayer1.pptPlayer.blnAnimationActive))))) {
                             pyrPlayer1.WalkFrnt();
                         }
                     }
                     else  {
-                        if ((lngTempHelp1 == -1)) {
+                        if ((lngLeftStickStepY == -1)) {
                             if (((!((0 > pyrPlayer1.pptPlayer.lngIsWalking)) || (!(pyrPlayer1.pptPlayer.blnAnimationActive))))) {
                                 pyrPlayer1.WalkBack();
                             }
@@ -703,12 +703,12 @@ blnReleaseHoldKeyPressed = false;
                         }
                     }
                     pyrPlayer1.pptPlayer.dblMoveSide = 0;
-                    // lngTempHelp0 holds the left stick X, or 0 inside the dead zone. Its sign
+                    // dblLeftStickX holds the left stick X, or 0 inside the dead zone. Its sign
                     // picks the strafe direction and the value is passed through as the speed.
-                    if ((0F < lngTempHelp0)) 
-pyrPlayer1.WalkSideRgt(lngTempHelp0);
-                    else  if ((lngTempHelp0 < 0F)) 
-pyrPlayer1.WalkSideLft(lngTempHelp0);
+                    if ((0F < dblLeftStickX)) 
+pyrPlayer1.WalkSideRgt(dblLeftStickX);
+                    else  if ((dblLeftStickX < 0F)) 
+pyrPlayer1.WalkSideLft(dblLeftStickX);
                     else  if ((pyrPlayer1.pptPlayer.blnAnimationActive)) 
 pyrPlayer1.WalkSideStop();
                     if ((gpdState.Buttons.Y == ButtonState.Pressed)) {
@@ -741,7 +741,7 @@ pyrPlayer1.Reload(false, ref libAnimations);
                         else 
 blnUnFoldProcessed = true;
                     }
-                    else  if ((0.2F < gpdState.Triggers.Right)) {
+                    else  if ((cstTriggerPulled < gpdState.Triggers.Right)) {
                         if ((!((0 > pyrPlayer1.lngDrawnWeaponIndex)))) {
 pyrPlayer1.Fire(ref libAnimations);
 }
@@ -909,16 +909,16 @@ blnReleaseHoldKeyPressed = false;
                 dblPointingToX = 0;
                 lngPointingToY = 0;
                 dblLookTemp = gpdState.ThumbSticks.Left.Y;
-                if ((!((((-0.2F < dblLookTemp) 
-                                && (dblLookTemp < 0.2F)))))) {
+                if ((!((((-cstLftThumbStickZero < dblLookTemp) 
+                                && (dblLookTemp < cstLftThumbStickZero)))))) {
                     if ((0F < dblLookTemp)) 
                         lngPointingToY = 1;
                     else 
                         lngPointingToY = -1;
                 }
                 dblLookTemp = gpdState.ThumbSticks.Left.X;
-                if ((!((((-0.2F < dblLookTemp) 
-                                && (dblLookTemp < 0.2F)))))) {
+                if ((!((((-cstLftThumbStickZero < dblLookTemp) 
+                                && (dblLookTemp < cstLftThumbStickZero)))))) {
                     dblPointingToX = dblLookTemp;
                 }
             }

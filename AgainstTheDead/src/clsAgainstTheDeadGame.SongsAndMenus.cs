@@ -12,17 +12,17 @@ namespace AgainstTheDead
         private string GuardLaugh(int lngIndex)
         {
             string strOutput;
-            string strSong;
+            string strAnimation;
 
-            strSong = "";
+            strAnimation = "";
             strOutput = "Zombie01StandGuardLLaugh";
             // Indexes 0 and 1 and any index past the end of the list all fall back to the default
             // animation name. An empty strNextAnimation does the same.
             if ((1 < lngIndex) && (lngIndex < lstTheatrePuppets.Count))
             {
-                strSong = lstTheatrePuppets[lngIndex].strNextAnimation;
-                if (strSong != "")
-                    strOutput = strSong + "Laugh";
+                strAnimation = lstTheatrePuppets[lngIndex].strNextAnimation;
+                if (strAnimation != "")
+                    strOutput = strAnimation + "Laugh";
             }
             return strOutput;
         }
@@ -30,7 +30,7 @@ namespace AgainstTheDead
         /// Returns the value multiplied by itself, for example 7 gives 49. A large input overflows
         /// int silently unless checked arithmetic is on.
         /// </summary>
-        private int Sqrti(int lngValue)
+        private int Square(int lngValue)
         {
             return lngValue * lngValue;
         }
@@ -263,15 +263,14 @@ namespace AgainstTheDead
 
             oMenu = null;
             oQuickWnd = null;
-            // cstMenuPosPercent is read as a percentage of half the screen width, so 50 puts the
+            // cstMenuPosPercent is read as a percentage of the full screen width, so 50 puts the
             // menu at the centre. For example, with a centre of 640 and a percent of 25 the menu
             // sits at x = 640 * 25 / 50 = 320. Integer division rounds toward zero.
             lngMenuPosX = lngDisplayCenterX * cstMenuPosPercent / 50;
             lngMenuPosY = lngDisplayCenterY;
-            // Store menus sit further left, at 20% of half the screen width, and are raised by
-            // cstNPCShowHealthCounter.
+            // Store menus sit further left, at 20% of the screen width, and are raised by 150.
             lngMenuNTPosX = lngDisplayCenterX * 20 / 50;
-            lngMenuNTPosY = lngDisplayCenterY - cstNPCShowHealthCounter;
+            lngMenuNTPosY = lngDisplayCenterY - 150;
             oNotTrialMessage = null;
             i = 0;
             oPickItem = null;
@@ -318,8 +317,8 @@ namespace AgainstTheDead
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstTutorialLevelMenuSel)));
                         // This caps lngMaxLevel itself, not just the loop, so the field stays at 6
                         // or less afterwards.
-                        if (6 < lngMaxLevel)
-                            lngMaxLevel = 6;
+                        if (cstNumberOfLevels < lngMaxLevel)
+                            lngMaxLevel = cstNumberOfLevels;
                         // Index 0 is the tutorial, so choice i maps straight to level i in
                         // ProcessChooseLevelMenu.
                         for (i = 1; i <= lngMaxLevel; i++)
@@ -374,8 +373,8 @@ namespace AgainstTheDead
                         oQuickWnd = oWndSoundCtrl;
                         break;
                     case cstMenuPhase.cstTurnDegreesGamePlay:
-                        oWndTurnCtrl = new clsWndTurnCtrl(oMsgMgr.GetMsg((int)cstControlMessages.cstTurnCtrlMenu), lngMenuPosX, lngDisplayCenterY - cstCameraHoldHeight, 300, 140, txtBlackSquare, txtMusicVolume, oMsgMgr.GetMsg((int)cstControlMessages.cstTurnDegreesMenu), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel));
-                        // The window works in half-degrees. ProcessTurnDegreesMenu doubles the
+                        oWndTurnCtrl = new clsWndTurnCtrl(oMsgMgr.GetMsg((int)cstControlMessages.cstTurnCtrlMenu), lngMenuPosX, lngDisplayCenterY - 160, 300, 140, txtBlackSquare, txtMusicVolume, oMsgMgr.GetMsg((int)cstControlMessages.cstTurnDegreesMenu), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel));
+                        // The window works in halved degrees. ProcessTurnDegreesMenu doubles the
                         // value back, so an odd lngTurnDegrees loses 1 on the way: 45 becomes 22,
                         // then 44.
                         oWndTurnCtrl.lngTurnDegreesDiv2 = lngTurnDegrees / 2;
@@ -398,7 +397,7 @@ namespace AgainstTheDead
                         }
                         break;
                     case cstMenuPhase.cstPause:
-                        oMenu = new clsMenu(oMsgMgr.GetMsg((int)cstControlMessages.cstPausedMenu), lngDisplayCenterX, lngDisplayCenterY - cstCameraHoldHeight);
+                        oMenu = new clsMenu(oMsgMgr.GetMsg((int)cstControlMessages.cstPausedMenu), lngDisplayCenterX, lngDisplayCenterY - 160);
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstPauseResumeMenu)));
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstTurnCtrlMenu)));
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstPauseGiveUpMenu)));
@@ -419,7 +418,7 @@ namespace AgainstTheDead
                         }
                         if (armArmory.SetDowngradeStore(ref pitDowngradeStore, lngLevelTemp))
                         {
-                            oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(cstShowControlsTriggerH)));
+                            oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(57)));
                         }
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstStoreContinueMenu)));
                         // Choice indexes shift when optional items are left out, so a saved
@@ -454,11 +453,11 @@ namespace AgainstTheDead
                             {
                                 if (oPickItem.lngPrice <= pyrPlayer1.lngCash)
                                 {
-                                    oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", cstDeathLinger)));
+                                    oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", 60)));
                                 }
                                 else
                                 {
-                                    oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", cstDeathLinger), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel)));
+                                    oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", 60), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel)));
                                 }
                             }
                         }
@@ -478,28 +477,28 @@ namespace AgainstTheDead
                             oPickItem = pitUpgradeStore.lstPickItems[i];
                             if (oPickItem.lngPrice <= pyrPlayer1.lngCash)
                             {
-                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", cstDeathLinger)));
+                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", 60)));
                             }
                             else
                             {
-                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", cstDeathLinger), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel)));
+                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", 60), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel)));
                             }
                         }
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstGoBackMenu)));
                         oMenu.SetSelected(0, 0);
                         break;
                     case cstMenuPhase.cstStoreDowngrade:
-                        oMenu = new clsMenu(oMsgMgr.GetMsg(cstShowControlsTriggerH), lngMenuNTPosX, lngDisplayCenterY + 20);
+                        oMenu = new clsMenu(oMsgMgr.GetMsg(57), lngMenuNTPosX, lngDisplayCenterY + 20);
                         for (i = 0; i < pitDowngradeStore.lstPickItems.Count; i++)
                         {
                             oPickItem = pitDowngradeStore.lstPickItems[i];
                             if (oPickItem.lngPrice <= pyrPlayer1.lngCash)
                             {
-                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", cstDeathLinger)));
+                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", 60)));
                             }
                             else
                             {
-                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", cstDeathLinger), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel)));
+                                oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg(oPickItem.msgName.lngID, ": $" + oPickItem.lngPrice.ToString() + ".00", 60), oMsgMgr.GetMsg((int)cstControlMessages.cstMenuTextMsgSel)));
                             }
                         }
                         oMenu.lstChoices.Add(new clsMenuItem(oMsgMgr.GetMsg((int)cstControlMessages.cstGoBackMenu)));

@@ -48,14 +48,13 @@ namespace AgainstTheDead
                     {
                         lngMenuPhase = cstMenuPhase.cstStoreMain;
                         lngSelectedStoreMain = 0;
-                        blnRet = true;
 
                         // Events are cleared before the greeting is queued, so nothing left from
                         // the intro plays over the store dialog.
                         oTheatreMgr.lstEvents.Clear();
-                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, 0, cstNPCShowHealthCounter));
+                        oTheatreMgr.lstEvents.Add(new clsFacialExpression(cstFacialExpression.cstTalk, 0, 0, 150));
                         oTheatreMgr.lstEvents.Add(new clsTheatreAnimation("WhatYouGot01", 40, 0, 0));
-                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100106), lngDisplayCenterX + 300, lngDisplayCenterY - 100, 0, cstCheckHitRotGap0, 0, pyrPlayer1.strPlayerName));
+                        oTheatreMgr.lstEvents.Add(new clsMessageBubble(oMsgMgr.GetMsg(100106), lngDisplayCenterX + 300, lngDisplayCenterY - 100, 0, 360, 0, pyrPlayer1.strPlayerName));
                     }
                     else
                     {
@@ -308,7 +307,7 @@ namespace AgainstTheDead
                         // item list.
                         if (0 <= lngSelectedStoreBuy && lngSelectedStoreBuy < pitPurchaseItems.lstPickItems.Count)
                         {
-                            pkiChoice = (clsPickItem)pitPurchaseItems.lstPickItems[lngSelectedStoreBuy];
+                            pkiChoice = pitPurchaseItems.lstPickItems[lngSelectedStoreBuy];
                             // Cash is deducted only when ProcessItem accepts the item. No
                             // affordability check is made here.
                             if (ProcessItem(pkiChoice.lngPickItemType))
@@ -384,7 +383,7 @@ namespace AgainstTheDead
                     {
                         if (0 <= lngSelectedStoreUpgrade && lngSelectedStoreUpgrade < pitUpgradeStore.lstPickItems.Count)
                         {
-                            pkiChoice = (clsPickItem)pitUpgradeStore.lstPickItems[lngSelectedStoreUpgrade];
+                            pkiChoice = pitUpgradeStore.lstPickItems[lngSelectedStoreUpgrade];
                             // Both shotgun item types map to the shotgun. Every other item type is
                             // treated as a handgun upgrade.
                             switch (pkiChoice.lngPickItemType)
@@ -475,7 +474,7 @@ namespace AgainstTheDead
                     {
                         if (0 <= lngSelectedStoreDowngrade && lngSelectedStoreDowngrade < pitDowngradeStore.lstPickItems.Count)
                         {
-                            pkiChoice = (clsPickItem)pitDowngradeStore.lstPickItems[lngSelectedStoreDowngrade];
+                            pkiChoice = pitDowngradeStore.lstPickItems[lngSelectedStoreDowngrade];
                             switch (pkiChoice.lngPickItemType)
                             {
                                 case clsLevelScriptMgr.cstNPCharType.cstRemingtonShotgun:
@@ -641,7 +640,7 @@ namespace AgainstTheDead
 
                         for (lngIndex = 0; lngIndex < lstTheatrePuppets.Count; lngIndex++)
                         {
-                            pptMyPuppet = (clsPuppet)lstTheatrePuppets[lngIndex];
+                            pptMyPuppet = lstTheatrePuppets[lngIndex];
                             if (pptMyPuppet.blnIsVisibleToPlayer && pptMyPuppet.blnTheatreUpdate)
                             {
                                 pptMyPuppet.DrawModel(mtxView, mtxProjection, Matrix.Identity);
@@ -674,7 +673,7 @@ namespace AgainstTheDead
 
                     for (lngIndex = 0; lngIndex < mobEnemies.lstNPChars.Count; lngIndex++)
                     {
-                        nptMyNPChar = (clsNPChar)mobEnemies.lstNPChars[lngIndex];
+                        nptMyNPChar = mobEnemies.lstNPChars[lngIndex];
                         if (0 < nptMyNPChar.lngShowHealth && 0 < nptMyNPChar.lngHealthMax)
                         {
                             vecMyEnemy = nptMyNPChar.pptNPChar.vecPosition - vwrViewer.vecViewerPosition;
@@ -767,8 +766,8 @@ namespace AgainstTheDead
                 int lngMyAmmo = 0, lngStockAmmo = 0, lngAmmoInc = 0, lngTextHeight = 24;
                 // The score column sits right of center, and each row moves down by lngTextHeight,
                 // which is 24 px.
-                Vector2 vecMyControlText = new Vector2((lngDisplayCenterX + 306), (lngDisplayCenterY - cstCameraAimHeight));
-                Vector2 vecMyControlTextBG = new Vector2((lngDisplayCenterX + cstDefaultTargetWidth), (vecMyControlText.Y - 10));
+                Vector2 vecMyControlText = new Vector2((lngDisplayCenterX + 306), (lngDisplayCenterY - 260));
+                Vector2 vecMyControlTextBG = new Vector2((lngDisplayCenterX + 130), (vecMyControlText.Y - 10));
                 Texture2D txtBullet = txtBullet09mm;
                 cstAmmoType lngAmmoType = pyrPlayer1.lngAmmoType;
                 clsPickItem oPickItem = null;
@@ -822,7 +821,7 @@ namespace AgainstTheDead
                             break;
                     }
                     vecMyControlText.X = lngDisplayCenterX - 214;
-                    vecMyControlText.Y = (lngDisplayCenterY - cstCameraAimHeight);
+                    vecMyControlText.Y = (lngDisplayCenterY - 260);
                     vecMyControlTextBG.X = (lngDisplayCenterX - 390);
                     vecMyControlTextBG.Y = (vecMyControlText.Y - 10);
 
@@ -852,7 +851,7 @@ namespace AgainstTheDead
                 if (blnDrawNextWeaponBox)
                 {
                     //Display - Wpn Draw Box
-                    vecMyControlTextBG.X = lngDisplayCenterX - cstDefaultTargetWidth;
+                    vecMyControlTextBG.X = lngDisplayCenterX - 130;
                     vecMyControlTextBG.Y = lngDisplayCenterY - 270;
                     sprSpriteMgr.Draw(txtControlTextBG, vecMyControlTextBG, Color.White);
                     vecMyControlTextBG.X += 20;
@@ -864,11 +863,11 @@ namespace AgainstTheDead
                 {
                     //Display - Radar
                     sprSpriteMgr.Draw(txtRadar, vecControlRadar, Color.White);
-                    sprSpriteMgr.Draw(txtCompass, vecControlCompass, null, Color.White, (float)pyrPlayer1.dblCompassRotation, vecControlCompassCtr, 1.0f, SpriteEffects.None, 0.0f);
+                    sprSpriteMgr.Draw(txtCompass, vecControlCompass, null, Color.White, pyrPlayer1.dblCompassRotation, vecControlCompassCtr, 1.0f, SpriteEffects.None, 0.0f);
                     sprSpriteMgr.Draw(txtPlayerMapDot, new Rectangle(lngControlRadarX, lngControlRadarY, 4, 4), Color.White);
                     for (lngAmmoInc = 0; lngAmmoInc < pitPickItems.lstPickItems.Count; lngAmmoInc++)
                     {//wash through the items
-                        oPickItem = (clsPickItem)pitPickItems.lstPickItems[lngAmmoInc];
+                        oPickItem = pitPickItems.lstPickItems[lngAmmoInc];
                         // Only items and enemies within the squared radar distance are plotted,
                         // which avoids a square root for every dot.
                         if (oPickItem.dblDistanceSq < cstControlRadarDistSq)
@@ -879,7 +878,7 @@ namespace AgainstTheDead
 
                     for (lngAmmoInc = 0; lngAmmoInc < mobEnemies.lstNPChars.Count; lngAmmoInc++)
                     {//wash through the enemies
-                        oMyNPChar = (clsNPChar)mobEnemies.lstNPChars[lngAmmoInc];
+                        oMyNPChar = mobEnemies.lstNPChars[lngAmmoInc];
                         if (oMyNPChar.dblTargetDistanceSq < cstControlRadarDistSq)
                         {
                             sprSpriteMgr.Draw(txtEnemyMapDot, oMyNPChar.MapPosition(lngControlRadarX, lngControlRadarY), Color.White);
@@ -906,7 +905,7 @@ namespace AgainstTheDead
                                 lngAmmoType = pyrPlayer1.lstWeapons[bltWeaponBelt.lngDrawWeaponIndex].lngAmmoType;
                             }
                         }
-                        vecPCCursorHorz.X = (lngDisplayCenterX - 21) + vecPointingTo.X;
+                        vecPCCursorHorz.X = (lngDisplayCenterX - cstPCCursorWidthDiv2) + vecPointingTo.X;
                         break;
                     default: break;
                 }
@@ -914,13 +913,13 @@ namespace AgainstTheDead
                 switch (lngGamePhase)
                 {
                     case cstGamePhase.cstGameHoldPlay:
-                        int lngX = (lngDisplayCenterX + cstNPCShowHealthCounter);
-                        int lngY = (lngDisplayCenterY - cstDeathLinger);
+                        int lngX = (lngDisplayCenterX + 150);
+                        int lngY = (lngDisplayCenterY - 60);
                         sprSpriteMgr.Draw(txtHoldBar, new Rectangle(lngX, lngY - lngHoldBarHeight, 30, lngHoldBarHeight + 1), Color.White);
                         // The release button appears only when the countdown is negative.
                         if (lngShowHoldReleaseBtn < 0)
                         {
-                            sprSpriteMgr.Draw(txtButtonB, new Rectangle(lngX + 16, lngY - cstDeathLinger, cstDeathLinger, cstDeathLinger), Color.White);
+                            sprSpriteMgr.Draw(txtButtonB, new Rectangle(lngX + 16, lngY - 60, 60, 60), Color.White);
                         }
                         break;
                     case cstGamePhase.cstGameTheatre:
@@ -928,8 +927,8 @@ namespace AgainstTheDead
                         if (lngShowInputBtn < 0 && oTheatreMgr.thrInput != null)
                         {
                             // The button is placed as a percentage of the center coordinates,
-                            // using cstNPCShowHealthCounter as the percent.
-                            sprSpriteMgr.Draw(txtButtonA, new Rectangle(cstNPCShowHealthCounter * lngDisplayCenterX / 100, cstNPCShowHealthCounter * lngDisplayCenterY / 100, cstDeathLinger, cstDeathLinger), Color.White);
+                            // using 150 as the percent.
+                            sprSpriteMgr.Draw(txtButtonA, new Rectangle(150 * lngDisplayCenterX / 100, 150 * lngDisplayCenterY / 100, 60, 60), Color.White);
                         }
                         break;
                     default: break;
