@@ -62,7 +62,7 @@ namespace AgainstTheDead
                     pyrPlayer.AddWeapon(amiItem.wpnPlayerWeapon);
                     bltWeaponBelt.AddWeapon(amiItem.wpnBeltWeapon);
                 } //if
-            } //for lngTempIndex
+            } //for lngIndex
         } //RefreshBelt
 
         // *************************************************************************************
@@ -86,7 +86,7 @@ namespace AgainstTheDead
                         pikPickItem = new clsPickItem(amiArmoryItem.wpnBeltWeapon.pptWeapon);
                         pikPickItem.msgName = amiArmoryItem.msgName;
                         pikPickItem.pptPickItem.vecPosition 
-                            = new Vector3(0, -38, -200);
+                            = new Vector3(0, clsAgainstTheDeadGame.cstPickDisplayShellBottomY, clsAgainstTheDeadGame.cstPickDisplayShellZ);
                         // The net display height is -46.
                         pikPickItem.pptPickItem.vecPosition.Y -= 8;
 
@@ -128,7 +128,7 @@ namespace AgainstTheDead
                     pikPickItem = new clsPickItem(amiArmoryItem.wpnBeltWeapon.pptWeapon);
                     pikPickItem.msgName = amiArmoryItem.msgName;
                     pikPickItem.pptPickItem.vecPosition 
-                        = new Vector3(0, -38, -200);
+                        = new Vector3(0, clsAgainstTheDeadGame.cstPickDisplayShellBottomY, clsAgainstTheDeadGame.cstPickDisplayShellZ);
                     pikPickItem.pptPickItem.vecPosition.Y -= 8;
                     pikPickItem.pptPickItem.SetNextAnimation("WeaponBeltSetup", 1);
                     pikPickItem.lngPrice = amiArmoryItem.lngDowngradePrice;
@@ -159,7 +159,7 @@ namespace AgainstTheDead
 
             switch (lngPickItemType)
             {
-                // Phantom is offered from level 1 once the player owns the pistol.
+                // The SigSauer is offered from level 1 once the player owns the pistol.
                 case clsLevelScriptMgr.cstNPCharType.cstSigSauer:
                     if (0 < lngPlayerLevel)
                     {
@@ -204,7 +204,7 @@ namespace AgainstTheDead
 
             switch (lngPickItemType)
             {
-                // The pistol may be bought back only while the Phantom is owned; shotgun likewise
+                // The pistol may be bought back only while the SigSauer is owned; shotgun likewise
                 // requires the Mossberg.
                 case clsLevelScriptMgr.cstNPCharType.cstBeretta:
                     foreach (clsArmoryItem amiItem in lstWeapons)

@@ -133,9 +133,9 @@ namespace AgainstTheDead
 
             // Fades in from black while lngCurtainIndex is below 75. For example, an index of 30
             // gives 256*30/75 = 102 grey. At 75 or more the colour stays white.
-            if (lngCurtainIndex < 75)
+            if (lngCurtainIndex < clsAgainstTheDeadGame.cstCurtainCounter)
             {
-                lngIndex = 256 * lngCurtainIndex / 75;
+                lngIndex = 256 * lngCurtainIndex / clsAgainstTheDeadGame.cstCurtainCounter;
                 // The clamp keeps the value within 0..255, so the byte cast never drops high bits.
                 if (!(256 > lngIndex)) { lngIndex = 255; }
                 else if (lngIndex < 0) { lngIndex = 0; };

@@ -132,7 +132,7 @@ namespace AgainstTheDead
                     {
                         if (fntTitleFont != null)
                         {
-                            sprSpriteMgr.DrawString(fntTitleFont, oTitle.strMessage, new Vector2(lngLeft + 20, lngTop + 2), Color.White);
+                            sprSpriteMgr.DrawString(fntTitleFont, oTitle.strMessage, new Vector2(lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabTitle, lngTop + 2), Color.White);
                         }
                     }
                 }

@@ -9,9 +9,9 @@ namespace AgainstTheDead
         public string strValue = "";
         public int lngHeight = 0;
         /// <summary>
-        /// The fade index starts at 25 (255 / 10) and climbs to 75 for full brightness.
+        /// The fade index starts at 25 (cstCreditLowestCurtain) and climbs to 75 for full brightness.
         /// </summary>
-        public int lngCurtainIndex = 255 / 10;
+        public int lngCurtainIndex = clsAgainstTheDeadGame.cstCreditLowestCurtain;
         public int lngLineSpacing = 0;
         public clsCreditTextCol.cstCreditTextStatus lngStatus = clsCreditTextCol.cstCreditTextStatus.cstNew;
 
@@ -45,7 +45,7 @@ namespace AgainstTheDead
                     lngHeight += 2;
                     if (blnLast)
                     {
-                        if ((3 + lngLineSpacing) * 32 < lngHeight)
+                        if ((clsAgainstTheDeadGame.cstCreditNewTextLimit + lngLineSpacing) * clsAgainstTheDeadGame.cstCreditTextHeight < lngHeight)
                         {
                             blnRet = true;
                         }
@@ -64,13 +64,13 @@ namespace AgainstTheDead
                 case clsCreditTextCol.cstCreditTextStatus.cstNew:
                     lngCurtainIndex += 1;
                     // About 50 frames from 25 to 75 before the line starts rising.
-                    if (75 <= lngCurtainIndex)
+                    if (clsAgainstTheDeadGame.cstCurtainCounter <= lngCurtainIndex)
                     {
                         lngStatus = clsCreditTextCol.cstCreditTextStatus.cstNormal;
                     }
                     break;
                 case clsCreditTextCol.cstCreditTextStatus.cstVanishing:
-                    if (255 / 10 < lngCurtainIndex)
+                    if (clsAgainstTheDeadGame.cstCreditLowestCurtain < lngCurtainIndex)
                         lngCurtainIndex -= 1;
                     else
                         lngStatus = clsCreditTextCol.cstCreditTextStatus.cstToDelete;
@@ -88,9 +88,9 @@ namespace AgainstTheDead
             {
                 // Brightness ramps as index / 75; the name stays more blue than the value while
                 // fading.
-                if (lngCurtainIndex < 75)
+                if (lngCurtainIndex < clsAgainstTheDeadGame.cstCurtainCounter)
                 {
-                    Ratio = (float)lngCurtainIndex / 75.0f;
+                    Ratio = (float)lngCurtainIndex / (float)clsAgainstTheDeadGame.cstCurtainCounter;
                 }
 
                 if (0 < Ratio)
@@ -105,7 +105,7 @@ namespace AgainstTheDead
                     sprSpriteMgr.DrawString(fntCreditFont, strName, Position01, new Color(ColorSlice, ColorSlice, Ratio, 1.0f));
                     //Credit Value
                     Position01.X = lngLeftLine + 32;
-                    Position01.Y = lngBottomLine - lngHeight + 32;
+                    Position01.Y = lngBottomLine - lngHeight + clsAgainstTheDeadGame.cstCreditTextHeight;
                     sprSpriteMgr.DrawString(fntCreditFont, strValue, Position01 + Displacement, BackColor);
                     sprSpriteMgr.DrawString(fntCreditFont, strValue, Position01, new Color(Ratio, Ratio, Ratio, 1.0f));
                 }

@@ -66,11 +66,11 @@ namespace AgainstTheDead
                 oCredit.Update();
             }
 
-            // Lines are lifted only every third call: the counter runs 2, 1, 0 and triggers when
-            // it drops below zero.
+            // Lines are lifted only every fourth call: the counter runs 2, 1, 0, -1 and triggers
+            // when it is below zero.
             if (0 > lngCreditCounter)
             {
-                lngCreditCounter = 2;
+                lngCreditCounter = clsAgainstTheDeadGame.cstCreditTextCounter;
 
                 lngIndex = lstCredits.Count;
                 // Walks backwards so RemoveAt does not shift the entries still to be visited.

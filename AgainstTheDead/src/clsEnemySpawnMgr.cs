@@ -18,8 +18,8 @@ namespace AgainstTheDead
         public clsEnemySpawnMgr()
         {
             // Spawn distance is drawn from 1900 inclusive to 6500 exclusive.
-            this.lngSpawnDistanceNear = 0x76c;
-            this.lngSpawnDistanceFar = 0x1964;
+            this.lngSpawnDistanceNear = clsAgainstTheDeadGame.cstSpawnDistanceNear01;
+            this.lngSpawnDistanceFar = clsAgainstTheDeadGame.cstSpawnDistanceFar01;
             this.lstCritters = new List<clsSpawnProbItem>();
             this.spnLastKnownGood = null;
             this.strErrors = "";
@@ -66,8 +66,8 @@ namespace AgainstTheDead
         }
 
         /// <summary>
-        /// Out of 50: 2 give a trap door, 1 a fog lifter, 2 a force cloak, and the other 45 give no
-        /// pickup.
+        /// Out of 50: 2 give a 9mm bullet case, 1 a health pack, 2 a 12-gauge shell case, and the
+        /// other 45 give no pickup.
         /// </summary>
         private clsLevelScriptMgr.cstNPCharType LotteryPick(ref Random rndRandomMgr)
         {
@@ -175,7 +175,6 @@ namespace AgainstTheDead
             }
             if (item != null)
             {
-                this.spnLastKnownGood = null;
                 this.spnLastKnownGood = item;
             }
             return item;

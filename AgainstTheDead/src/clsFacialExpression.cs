@@ -37,9 +37,9 @@ namespace AgainstTheDead
         private int lngLocalStart = 0;
         private int lngLocalDuration = 100;
 
-        public clsFacialExpression(clsAgainstTheDeadGame.cstFacialExpression Exprssn, int Target, int Start, int Duration)
+        public clsFacialExpression(clsAgainstTheDeadGame.cstFacialExpression Expression, int Target, int Start, int Duration)
         {
-            lngExpression = Exprssn;
+            lngExpression = Expression;
             lngTarget = Target;
             lngStart = Start;
             lngDuration = Duration;

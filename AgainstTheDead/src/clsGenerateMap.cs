@@ -49,8 +49,8 @@ namespace AgainstTheDead
             bool blnNorthIsCornerLeft = false;
             bool blnSouthIsCornerLeft = false;
             bool blnFirstRowPass = true;
-            int lngFailFactionX = 0;
-            int lngFailFactionZ = 0;
+            int lngFailSafeX = 0;
+            int lngFailSafeZ = 0;
             bool blnGoBackToFail = false;
             bool blnGateBackToPrevious = false;
             int lngGateIndex = -1;
@@ -65,7 +65,7 @@ namespace AgainstTheDead
 
             cls3DMapCell.cstWallType wltFinalInnerWall = cls3DMapCell.cstWallType.cstMuseumInnerWall;
             cls3DMapCell.cstWallType wltFinalBossFloor = cls3DMapCell.cstWallType.cstWoodFloor;
-            cls3DMapSpecialCell specPlayerStart = new cls3DMapSpecialCell(0, 0, 0, 0);
+            cls3DMapSpecialCell specPlayerStart = new cls3DMapSpecialCell(0, 0, 0, clsAgainstTheDeadGame.cst3DMapSpcCellStart);
             cls3DMapSpecialCell specLabExit = null;
             System.Collections.Generic.List<cls3DMapSpecialCell> lstBombs = new System.Collections.Generic.List<cls3DMapSpecialCell>();
 
@@ -137,8 +137,8 @@ namespace AgainstTheDead
                                     if (gteGateMgr.IsFailSafeRow(lngZ))
                                     {
                                         blnGoBackToFail = true;
-                                        lngFailFactionX = lngX;
-                                        lngFailFactionZ = lngZ;
+                                        lngFailSafeX = lngX;
+                                        lngFailSafeZ = lngZ;
                                     }
 
                                     gteGateMgr.SetKeyLabZ(lngCurrentIteration * lngLocalMaxX + lngX, 0, lngZ, lngCurrentIteration);
@@ -155,11 +155,11 @@ namespace AgainstTheDead
                                         // section's open path, unless a link already exists.
                                         if (0 < lngCurrentIteration && !blnGateBackToPrevious && blnGoBackToFail)
                                         {
-                                            lngIterationsLeft = lngFailFactionX + (lngCurrentIteration  * lngLocalMaxX);
+                                            lngIterationsLeft = lngFailSafeX + (lngCurrentIteration  * lngLocalMaxX);
                                             while (0 <= lngIterationsLeft)
                                             {
 
-                                                if (arrCells[lngIterationsLeft, 0, lngFailFactionZ] == 0)
+                                                if (arrCells[lngIterationsLeft, 0, lngFailSafeZ] == 0)
                                                 {
                                                     // An open cell within the current section is
                                                     // skipped; an open cell in the previous section
@@ -175,7 +175,7 @@ namespace AgainstTheDead
                                                 }
                                                 else
                                                 {
-                                                    arrCells[lngIterationsLeft, 0, lngFailFactionZ] = 0;
+                                                    arrCells[lngIterationsLeft, 0, lngFailSafeZ] = 0;
                                                     lngIterationsLeft--;
                                                 }
                                             }
@@ -267,7 +267,7 @@ namespace AgainstTheDead
                                     // starts at the last cell dug.
                                     if (specLabExit == null)
                                     {
-                                        specLabExit = new cls3DMapSpecialCell(lngCurrentPosition, 0, lngZ, 1);
+                                        specLabExit = new cls3DMapSpecialCell(lngCurrentPosition, 0, lngZ, clsAgainstTheDeadGame.cst3DMapSpcCellEnd);
                                         lngCoorIterations = lngCurrentIteration;
                                     }
                                     specPlayerStart.lngIndexX = lngCurrentPosition;
@@ -330,9 +330,9 @@ namespace AgainstTheDead
                             specLabExit.lngIndexZ = 0;
                             // Bombs use doubled coordinates, unlike the cells above, because
                             // special cells are given in output cells.
-                            lstBombs.Add(new cls3DMapSpecialCell(lngCoorX00 * 2, 0, 7, 3));
-                            lstBombs.Add(new cls3DMapSpecialCell(lngCoorX00 + lngLocalValue, 0, 8, 3));
-                            lstBombs.Add(new cls3DMapSpecialCell(lngCoorX00 + lngCoorX01, 0, 8, 3));
+                            lstBombs.Add(new cls3DMapSpecialCell(lngCoorX00 * 2, 0, 7, clsAgainstTheDeadGame.cst3DMapSpcCellBossCell));
+                            lstBombs.Add(new cls3DMapSpecialCell(lngCoorX00 + lngLocalValue, 0, 8, clsAgainstTheDeadGame.cst3DMapSpcCellBossCell));
+                            lstBombs.Add(new cls3DMapSpecialCell(lngCoorX00 + lngCoorX01, 0, 8, clsAgainstTheDeadGame.cst3DMapSpcCellBossCell));
 
                         }
 

@@ -112,7 +112,7 @@ namespace AgainstTheDead
 
         public int lngSideSpeed
         {
-            get { return 25; }
+            get { return clsAgainstTheDeadGame.cstPlayerMoveSideSpeed01; }
         }
 
         public clsLevelScriptMgr.cstNPCharType lngPickItemType
@@ -125,7 +125,7 @@ namespace AgainstTheDead
         /// </summary>
         public int lngAnimationReloadFrames
         {
-            get { return 15; }
+            get { return clsAgainstTheDeadGame.cstAnimationReloadFramesHandgun; }
         }
 
         public bool LoadModel(string strPuppetModelName, float PuppetScale, clsAgainstTheDeadGame.cstPuppetShaderType lngPuppetShaderType, ref clsDirectionMgr dirMgrHelper, ref clsAnimLibrary libAnimations, ContentManager oMyContentMgr, GraphicsDevice grpGraphics)

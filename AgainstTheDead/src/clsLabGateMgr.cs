@@ -26,7 +26,7 @@ namespace AgainstTheDead
             int lngGateGap = 0;
             int lngCurrGateZ = 0;
             int lngIterToGateZ = 0;
-            int lngSectionOffset = 2;            
+            int lngSectionOffset = clsAgainstTheDeadGame.cstBossGateDefaultZDiv2;            
            
             lstGateRows.Clear();
             lstGates.Clear();
@@ -35,7 +35,7 @@ namespace AgainstTheDead
             switch (lngSpecialGateCase)
             { 
                 // Special case 1 moves the first row's gate to Z 5 instead of 2.
-                case 1: lngSectionOffset = 5; break;
+                case 1: lngSectionOffset = clsAgainstTheDeadGame.cstBossGateLevel4ZDiv2; break;
             } //switch
             
             // A boss ground at Z 2 or lower puts the first gate at the entrance.

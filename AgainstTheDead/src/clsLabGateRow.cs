@@ -13,7 +13,7 @@ namespace AgainstTheDead
         public int lngEntranceIterX = 0;       
         public int lngGateIterX = 0;           
         public int lngKeyLabZ = -1;            //Lab Z
-        public cls3DMapSpecialCell mclKeyLocation = new cls3DMapSpecialCell(-1, -1, -1, 2);
+        public cls3DMapSpecialCell mclKeyLocation = new cls3DMapSpecialCell(-1, -1, -1, clsAgainstTheDeadGame.cst3DMapSpcCellGateKey);
 
         // *************************************************************************************
         public clsLabGateRow(

@@ -133,7 +133,7 @@ namespace AgainstTheDead
 
             lngOriginalCentre = Centre;
             wndBackGnd = new clsBackGndWnd(Title, Centre, Top, 50);
-            wndBackGnd.lngCurtainFactor = 6;
+            wndBackGnd.lngCurtainFactor = clsAgainstTheDeadGame.cstMenuCurtainFactor;
         }
 
 
@@ -147,9 +147,9 @@ namespace AgainstTheDead
             {
                 // A height of 40 or less means not yet sized: 40 for the title, 32 per option,
                 // plus 2; three options give 138.
-                if (wndBackGnd.lngHeight <= 40) // processed on 1st update
+                if (wndBackGnd.lngHeight <= clsAgainstTheDeadGame.cstMenuTitleGap) // processed on 1st update
                 {
-                    wndBackGnd.lngHeight = 40 + (lstChoices.Count * 32) + 2;
+                    wndBackGnd.lngHeight = clsAgainstTheDeadGame.cstMenuTitleGap + (lstChoices.Count * clsAgainstTheDeadGame.cstChoiceGap) + 2;
                 }
 
                 // Width is the widest of title + 20 and each option + 40, recentred on the centre
@@ -283,10 +283,10 @@ namespace AgainstTheDead
 
                         if (i == lngSelectedChoice)
                         {
-                            sprSpriteMgr.Draw(txtCursor, new Rectangle(wndBackGnd.lngLeft, wndBackGnd.lngTop + 40 + 1 + 32 * i, wndBackGnd.lngWidth, 28), Color.White);
+                            sprSpriteMgr.Draw(txtCursor, new Rectangle(wndBackGnd.lngLeft, wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + 1 + clsAgainstTheDeadGame.cstChoiceGap * i, wndBackGnd.lngWidth, 28), Color.White);
                         }
 
-                        sprSpriteMgr.DrawString(fntTextFont, mnuOptn.Description(), new Vector2(wndBackGnd.lngLeft + 40, wndBackGnd.lngTop + 40 + (32 * i)), Color.White);
+                        sprSpriteMgr.DrawString(fntTextFont, mnuOptn.Description(), new Vector2(wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + (clsAgainstTheDeadGame.cstChoiceGap * i)), Color.White);
                     }
                     i++;
                 }

@@ -162,7 +162,7 @@ namespace AgainstTheDead
 
             // 26 pixels per row plus fixed padding; two rows with a speaker name give 3 * 26 + 28
             // = 106.
-            lngHeight = lngLocalHeight * 26 + 24 + 4;
+            lngHeight = lngLocalHeight * clsAgainstTheDeadGame.cstBubbleTxtRowHeight + 24 + 4;
 
         }
 
@@ -193,7 +193,7 @@ namespace AgainstTheDead
                 {
                     strPartialMessage = oMessage.strMessage;
                     // Two frames per character, so lngTextLength 7 shows 3 characters.
-                    lngCharsToDisplay = (int)(lngTextLength / 2);
+                    lngCharsToDisplay = lngTextLength / 2;
 
                     if (lngCharsToDisplay < strPartialMessage.Length)
                     {

@@ -58,11 +58,7 @@ namespace AgainstTheDead
                     break;
 
                 case 8:
-                    // The counts are built from integer literals, so the text is fixed: "Case of
-                    // 25 bullets, 9mm". If the amount per case changes elsewhere, this number has
-                    // to be changed here as well.
                     objMsg = new clsMessage(400, "Are you sure you want to exit?");
-                    // Same pattern as the 9mm case; this always reads "Case of 10 shells, 12ga".
                     break;
 
                 case 9:
@@ -99,9 +95,6 @@ namespace AgainstTheDead
 
                 case 17:
                     objMsg = new clsMessage(110, "Accept");
-                    // The trailing space lets a caller add the level number straight after the
-                    // label, for example through the overload that appends extra text, giving
-                    // "Level 3".
                     break;
 
                 case 18:
@@ -243,11 +236,14 @@ namespace AgainstTheDead
                     break;
 
                 case 52:
-                    objMsg = new clsMessage(280, "Case of " + 25.ToString() + " bullets, 9mm");
+                    // The count is built from cstCase09mmBullets, so the text follows the amount
+                    // per case: "Case of 25 bullets, 9mm".
+                    objMsg = new clsMessage(280, "Case of " + clsAgainstTheDeadGame.cstCase09mmBullets.ToString() + " bullets, 9mm");
                     break;
 
                 case 53:
-                    objMsg = new clsMessage(280, "Case of " + 10.ToString() + " shells, 12ga");
+                    // Same pattern as the 9mm case; this reads "Case of 10 shells, 12ga".
+                    objMsg = new clsMessage(280, "Case of " + clsAgainstTheDeadGame.cstCase12gaShells.ToString() + " shells, 12ga");
                     break;
 
                 case 54:
@@ -396,6 +392,9 @@ namespace AgainstTheDead
                     break;
 
                 case 89:
+                    // The trailing space lets a caller add the level number straight after the
+                    // label, for example through the overload that appends extra text, giving
+                    // "Level 3".
                     objMsg = new clsMessage(120, "Level ");
                     break;
 

@@ -21,7 +21,7 @@ namespace AgainstTheDead
     {
         public int lngAnalysisIndex1 = 0;
         public int lngAnalysisIndex2 = 0;
-        public int lngStressThreshold = 5;
+        public int lngStressThreshold = clsAgainstTheDeadGame.cstDefaultStressThreshold;
 
         public List<clsNPChar> lstNPChars = new List<clsNPChar>();
         public List<clsNPChar> lstCachedChars = new List<clsNPChar>();
@@ -33,7 +33,7 @@ namespace AgainstTheDead
         private int lngNextHitID = 1;
         private bool blnFlockToRightAdd = true;
         public int lngSpawnGapCounter = 0;
-        public int lngTeleportCounter = 31;
+        public int lngTeleportCounter = clsAgainstTheDeadGame.cstTeleportCounter;
         public int lngBossIndex = 0;
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace AgainstTheDead
             bool blnLoaded = false; //Flags if model is loaded
             int i = 0; //Collection loop variable
 
-            int lngCachedIndex = 0; //Index of char in the cache
+            int lngCachedCount = 0; //Count of chars of this type in the cache
             clsPuppet pptCharacter = null;
             clsNPChar npcCharacter = null;
             IWeapon wpnWhip = null;
@@ -86,22 +86,22 @@ namespace AgainstTheDead
             {
                 // Counts the cached characters of this type so that only the shortfall is built.
                 // Asking for 3 when 2 are cached builds 1.
-                if (lstCachedChars[i].lngNPCharType == lngNPCharType) lngCachedIndex++;
+                if (lstCachedChars[i].lngNPCharType == lngNPCharType) lngCachedCount++;
             }
-            if (lngCachedIndex < lngTimes)
+            if (lngCachedCount < lngTimes)
             {
-                for (i = lngCachedIndex; i < lngTimes; i++)
+                for (i = lngCachedCount; i < lngTimes; i++)
                 {
                     switch (lngNPCharType)
                     {
                         case clsLevelScriptMgr.cstNPCharType.cstZombie02D: //7
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie02D", .52F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie02D", clsAgainstTheDeadGame.cstZombie02Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(865 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 865 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             // The scale is taken to thousandths, then cut back to whole units by
@@ -129,12 +129,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstThalia: //8
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Thalia", .475F,
+                            blnLoaded = pptCharacter.LoadModel("Thalia", clsAgainstTheDeadGame.cstThaliaScale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(865 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 865 * pptCharacter.dblPuppetScale;
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
                             npcCharacter.lngTargetWidth /= 1000;
@@ -146,12 +146,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstZombie01C: //4
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie01C", .55F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie01C", clsAgainstTheDeadGame.cstZombie01Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(840 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 840 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -164,12 +164,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstZombie01D: //5
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie01D", .575F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie01D", clsAgainstTheDeadGame.cstZombie01Scale2,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(840 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 840 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -182,12 +182,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstZombie02A: //6
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie02A", .52F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie02A", clsAgainstTheDeadGame.cstZombie02Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(865 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 865 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -200,12 +200,12 @@ namespace AgainstTheDead
                             break;
                         default:
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie01A", .55F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie01A", clsAgainstTheDeadGame.cstZombie01Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(840 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 840 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -221,7 +221,7 @@ namespace AgainstTheDead
                 }
                 if (npcCharacter != null && pptCharacter != null)
                 {
-                    pptCharacter.CacheAnimation("Zombie" + npcCharacter.ZombieType() + "UnEarth",22, ref libAnimations);
+                    pptCharacter.CacheAnimation("Zombie" + npcCharacter.ZombieType() + "UnEarth",clsAgainstTheDeadGame.cstAnimationUnEarthFrames, ref libAnimations);
                 }
             }
         }
@@ -236,7 +236,7 @@ namespace AgainstTheDead
                               ContentManager oMyContentMgr,
                               GraphicsDevice grpGraphics)
         {
-            bool blnEncounterAtLimes = false;
+            bool blnAdded = false;
             bool blnLoaded = false; //Flags if model is loaded
             clsPuppet pptCharacter = null;
             clsNPChar npcCharacter = null;
@@ -273,12 +273,12 @@ namespace AgainstTheDead
                     {
                         case clsLevelScriptMgr.cstNPCharType.cstZombie02D: //7
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie02D", .52F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie02D", clsAgainstTheDeadGame.cstZombie02Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(865 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 865 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -303,12 +303,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstThalia: //8
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Thalia", .475F,
+                            blnLoaded = pptCharacter.LoadModel("Thalia", clsAgainstTheDeadGame.cstThaliaScale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(865 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 865 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -321,12 +321,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstZombie01C: //4
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie01C", .55F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie01C", clsAgainstTheDeadGame.cstZombie01Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(840 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 840 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -338,12 +338,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstZombie01D: //5
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie01D", .575F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie01D", clsAgainstTheDeadGame.cstZombie01Scale2,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(840 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 840 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -356,12 +356,12 @@ namespace AgainstTheDead
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstZombie02A: //6
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie02A", .52F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie02A", clsAgainstTheDeadGame.cstZombie02Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(865 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 865 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -374,12 +374,12 @@ namespace AgainstTheDead
                             break;
                         default:
                             pptCharacter = new clsPuppet();
-                            blnLoaded = pptCharacter.LoadModel("Zombie01A", .55F,
+                            blnLoaded = pptCharacter.LoadModel("Zombie01A", clsAgainstTheDeadGame.cstZombie01Scale,
                                                                clsAgainstTheDeadGame.cstPuppetShaderType.cstPuppet4Faces,
                                                                ref dirMgrHelper, ref libAnimations,
                                                                oMyContentMgr, grpGraphics);
                             pptCharacter.GetComplement();
-                            pptCharacter.dblPuppetHeight = (float)(840 * pptCharacter.dblPuppetScale);
+                            pptCharacter.dblPuppetHeight = 840 * pptCharacter.dblPuppetScale;
 
                             npcCharacter = new clsNPChar(pptCharacter);
                             npcCharacter.lngTargetWidth = (int)(.13 * pptCharacter.dblPuppetScale * 1000000.0);
@@ -423,10 +423,10 @@ namespace AgainstTheDead
                 npcCharacter.dblNPCharDistanceSq = 100000000F;
                 npcCharacter.UnEarth();
                 lstNPChars.Add(npcCharacter);
-                blnEncounterAtLimes = true;
+                blnAdded = true;
                 blnFlockToRightAdd = !blnFlockToRightAdd;
             }
-            return blnEncounterAtLimes;
+            return blnAdded;
         }
         /// <summary>
         /// Puts an existing character back into play. Unlike the overload above, it keeps its
@@ -491,18 +491,18 @@ namespace AgainstTheDead
                 // With fewer than 5 characters only the second cursor retargets, and it covers all
                 // of them. From 5 to 14 the threshold is 1 + Count / 3: with 9 characters that
                 // gives 4. At 15 or more it stays at 5.
-                if (lstNPChars.Count < 5) 
+                if (lstNPChars.Count < clsAgainstTheDeadGame.cstDefaultStressThreshold) 
                 {
                     blnSetTargetFlag = false;
-                    lngStressThreshold = 5;
+                    lngStressThreshold = clsAgainstTheDeadGame.cstDefaultStressThreshold;
                 }
-                else if (lstNPChars.Count < 15)
+                else if (lstNPChars.Count < clsAgainstTheDeadGame.cstDefaultStressThresholdx3)
                 {
                     lngStressThreshold = (1 + lstNPChars.Count / 3);
                 }
                 else
                 {
-                    lngStressThreshold = 5;
+                    lngStressThreshold = clsAgainstTheDeadGame.cstDefaultStressThreshold;
                 }
             }
             catch (Exception e) 
@@ -593,7 +593,7 @@ namespace AgainstTheDead
                                                             lngHitID, true);
                             lstImpactPoints.Add(ipt2Point);
                             // Steps, wind and weapon sounds get one point only. Every other impact
-                            // also adds copies at 0.7, 0.4 and 0.1 strength, flagged false.
+                            // also adds copies at 0.7, 0.4 and 0.1 of the reach, flagged false.
                             if ((ipt2Point.lngImpactType != clsAgainstTheDeadGame.cstImpactType.cstFmStep) &&
                                 (ipt2Point.lngImpactType != clsAgainstTheDeadGame.cstImpactType.cstMlStep) &&
                                 (ipt2Point.lngImpactType != clsAgainstTheDeadGame.cstImpactType.cstStrikeWind) &&
@@ -652,7 +652,7 @@ namespace AgainstTheDead
                         // Once its animation has stopped, a body lingers for 60 calls and then
                         // goes back to the cache for reuse.
                         npcCharacter.lngDeathLingerCount++;
-                        if (60 <= npcCharacter.lngDeathLingerCount)
+                        if (clsAgainstTheDeadGame.cstDeathLinger <= npcCharacter.lngDeathLingerCount)
                         {
                             lstNPChars.RemoveAt(lngHitPointIndex);
                             lstCachedChars.Add(npcCharacter);
@@ -746,7 +746,7 @@ namespace AgainstTheDead
             lngTeleportCounter--;
             if (lngTeleportCounter <= 0)
             {
-                lngTeleportCounter = 31;
+                lngTeleportCounter = clsAgainstTheDeadGame.cstTeleportCounter;
                 if (0 < lngBackStabberRate) blnDoTeletranspot = mobEnemies.DoTeleport(lngBackStabberRate);
 
                 for (lngHitPointIndex = mobEnemies.lstNPChars.Count - 1; lngHitPointIndex >= 0; lngHitPointIndex--)
@@ -756,7 +756,7 @@ namespace AgainstTheDead
                     // A character that has bumped walls 120 or more times is always moved.
                     // Otherwise it is moved only if it has been alive more than 90 and sits beyond
                     // index lngBackStabberRate in the sorted list, which means it is farther away.
-                    if (120 <= npcCharacter.lngWallBumpCounter)
+                    if (clsAgainstTheDeadGame.cstWallBumpThreshold <= npcCharacter.lngWallBumpCounter)
                         blnDoIt = true;
                     else if (90 < npcCharacter.lngTimeAlive &&
                              0 < lngBackStabberRate &&
@@ -856,7 +856,7 @@ namespace AgainstTheDead
             int i = 0; //Collection loop variable
             int j = 0; //Collection loop variable
 
-            int lngThisDistanceSq = 0;
+            int lngCloserRotIndex = 0;
 
             bool blnInsertedInOrder = false;
             clsNPChar npcNPChar = null;
@@ -895,14 +895,12 @@ namespace AgainstTheDead
                         for (j = 0; j < i; j++)
                         {
                             lngFlockSideAngle = FlockSideAngle(lstNPChars[j].dblTargetDistanceSq);
-                            // Despite its name, this variable holds the closer character's
-                            // rotation index toward the target.
-                            lngThisDistanceSq = lstNPChars[j].lngTargetHorzRotationIndex;
+                            lngCloserRotIndex = lstNPChars[j].lngTargetHorzRotationIndex;
                             {
                                 // Side-steps only when a closer character lies within the angle
                                 // band given by that character's distance. The band does not wrap
                                 // around a full turn.
-                                if (AbsI(npcNPChar.lngTargetHorzRotationIndex - lngThisDistanceSq) <= lngFlockSideAngle)
+                                if (AbsI(npcNPChar.lngTargetHorzRotationIndex - lngCloserRotIndex) <= lngFlockSideAngle)
                                 {
                                     blnFoundClose = true;
                                     break;
@@ -931,10 +929,10 @@ namespace AgainstTheDead
         /// </summary>
         private int FlockSideAngle(float dblFlockSideDist)
         {
-            int lngFlockSideAngle = 50;
-            if (dblFlockSideDist < 579400F) lngFlockSideAngle = 240;
-            else if (dblFlockSideDist < 2272500F) lngFlockSideAngle = 134;
-            else if (dblFlockSideDist < 9028900F) lngFlockSideAngle = 74;
+            int lngFlockSideAngle = clsAgainstTheDeadGame.cstFlockSideRangeAngle3;
+            if (dblFlockSideDist < clsAgainstTheDeadGame.cstFlockSideRangeDistSq0) lngFlockSideAngle = clsAgainstTheDeadGame.cstFlockSideRangeAngle0;
+            else if (dblFlockSideDist < clsAgainstTheDeadGame.cstFlockSideRangeDistSq1) lngFlockSideAngle = clsAgainstTheDeadGame.cstFlockSideRangeAngle1;
+            else if (dblFlockSideDist < clsAgainstTheDeadGame.cstFlockSideRangeDistSq2) lngFlockSideAngle = clsAgainstTheDeadGame.cstFlockSideRangeAngle2;
             return lngFlockSideAngle;
         }
 
@@ -1074,10 +1072,10 @@ namespace AgainstTheDead
         /// </summary>
         private int IdentifyHitGap(float dblLengthSq)
         {
-            int lngFullHitGap = 120;
-            if (dblLengthSq < 422500F) lngFullHitGap = 360;
-            else if (dblLengthSq < 1690000F) lngFullHitGap = 240;
-            else if (dblLengthSq < 6760000F) lngFullHitGap = 180;
+            int lngFullHitGap = clsAgainstTheDeadGame.cstCheckHitRotGap3;
+            if (dblLengthSq < clsAgainstTheDeadGame.cstCheckHitLengthSq0) lngFullHitGap = clsAgainstTheDeadGame.cstCheckHitRotGap0;
+            else if (dblLengthSq < clsAgainstTheDeadGame.cstCheckHitLengthSq1) lngFullHitGap = clsAgainstTheDeadGame.cstCheckHitRotGap1;
+            else if (dblLengthSq < clsAgainstTheDeadGame.cstCheckHitLengthSq2) lngFullHitGap = clsAgainstTheDeadGame.cstCheckHitRotGap2;
             return lngFullHitGap;
         }
 
@@ -1101,7 +1099,7 @@ namespace AgainstTheDead
                                     ContentManager oMyContentMgr,
                                     GraphicsDevice grpGraphics)
         {
-            int lngOldDeada = 0;
+            int lngDeadCount = 0;
             int lngCollectionIndex = 0;
             clsNPChar npcCharacter = null;
             if (0 < lstCharsToPass.Count)
@@ -1113,7 +1111,7 @@ namespace AgainstTheDead
                     lstNPChars.Add(npcCharacter);
                     if (npcCharacter.lngNPCStatus == clsAgainstTheDeadGame.cstNPCharStatus.cstDead)
                     {
-                        lngOldDeada++;
+                        lngDeadCount++;
                     }
                     switch (npcCharacter.lngAfterDeathPickup)
                     {
@@ -1132,8 +1130,8 @@ namespace AgainstTheDead
                     }//End: switch (npcCharacter.lngAfterDeathPickup)
                 }//End: for (lngCollectionIndex = lstCharsToPass.Count - 1; lngCollectionIndex >= 0; lngCollectionIndex--)
             }//End: if (0 < lstCharsToPass.Count)
-            return lngOldDeada;
-        }//End: public void FlushDeadCount(
+            return lngDeadCount;
+        }//End: public int FlushDeadCount(
 
         public void ClearSelectedHold()
         {
@@ -1147,25 +1145,25 @@ namespace AgainstTheDead
         {
             bool blnHasDone = false;
             int lngMobIndex = 0; //index loop variable
-            clsNPChar blnHoldCollar = null; //enemy puppet container
+            clsNPChar npcHoldCollar = null; //enemy puppet container
 
             try
             {
                 for (lngMobIndex = lstNPChars.Count - 1; lngMobIndex >= 0; lngMobIndex--)
                 {
-                    blnHoldCollar = lstNPChars[lngMobIndex];
+                    npcHoldCollar = lstNPChars[lngMobIndex];
 
                     // Keeps only the first selected character found scanning from the end. Every
                     // other one, selected or not, calls Dig and goes to mobHoldTimeOut. Returns
                     // whether one was kept.
-                    if (blnHoldCollar.blnSelectedHold && !blnHasDone) blnHasDone = true;
+                    if (npcHoldCollar.blnSelectedHold && !blnHasDone) blnHasDone = true;
                     else
                     {
                         lstNPChars.RemoveAt(lngMobIndex);
-                        blnHoldCollar.Dig();
-                        mobHoldTimeOut.lstNPChars.Add(blnHoldCollar);
+                        npcHoldCollar.Dig();
+                        mobHoldTimeOut.lstNPChars.Add(npcHoldCollar);
                     }
-                    blnHoldCollar = null;
+                    npcHoldCollar = null;
                 }//End: for (lngMobIndex = lstNPChars.Count - 1; lngMobIndex >= 0; lngMobIndex--)
             }//End: try
             catch (Exception e)
@@ -1184,18 +1182,18 @@ namespace AgainstTheDead
         {
             bool blnHasDone = false;
             int lngMobIndex = 0; //index loop variable
-            clsNPChar blnHoldCollar = null; //enemy puppet container
+            clsNPChar npcHoldCollar = null; //enemy puppet container
 
             try
             {
                 for (lngMobIndex = lstNPChars.Count - 1; lngMobIndex >= 0; lngMobIndex--)
                 {
-                    blnHoldCollar = lstNPChars[lngMobIndex];
+                    npcHoldCollar = lstNPChars[lngMobIndex];
 
                     lstNPChars.RemoveAt(lngMobIndex);
-                    blnHoldCollar.Dig();
-                    mobHoldTimeOut.lstNPChars.Add(blnHoldCollar);
-                    blnHoldCollar = null;
+                    npcHoldCollar.Dig();
+                    mobHoldTimeOut.lstNPChars.Add(npcHoldCollar);
+                    npcHoldCollar = null;
                 }//End: for (lngMobIndex = lstNPChars.Count - 1; lngMobIndex >= 0; lngMobIndex--)
                 blnHasDone = true;
             }//End: try

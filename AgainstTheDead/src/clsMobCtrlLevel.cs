@@ -19,22 +19,15 @@ namespace AgainstTheDead
         public int lngStandardCrowd;
 
         /// <summary>
-        /// The fixed values set first are overwritten by the arguments. Only lngSpawnRotDelta is
-        /// derived.
+        /// The settings come from the arguments. Only lngSpawnRotDelta is derived.
         /// </summary>
         public clsMobCtrlLevel(int StandardCrowd, int PenaltyCrowdPerRow, int BackStabberRate, int SpawnGap, int RowIncrement, int MaxConcurrentNPC)
         {
             this.lngLocalCurrentLevelRow = 0;
-            this.lngLocalRowIncrement = 1;
             this.lngLocalPenaltyCrowd = 0;
             this.lngLocalEnemiesKilled = 0;
             this.lngLocalEnemiesToKill = 0;
-            this.lngStandardCrowd = 4;
-            this.lngPenaltyIncrCrowdPerRow = 1;
-            this.lngBackStabberRate = 3;
-            this.lngSpawnGap = 1;
-            this.lngSpawnRotDelta = 0x48;
-            this.lngMaxConcurrentNPC = 7;
+            this.lngSpawnRotDelta = clsAgainstTheDeadGame.cstSpawnRotDelta;
             this.lngStandardCrowd = StandardCrowd;
             this.lngPenaltyIncrCrowdPerRow = PenaltyCrowdPerRow;
             this.lngBackStabberRate = BackStabberRate;

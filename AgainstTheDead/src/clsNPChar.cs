@@ -56,7 +56,7 @@ namespace AgainstTheDead
         public bool Update(ref clsAnimLibrary libAnimations, ref clsViewer vwrViewer, ref clsLabyrinth lbrWorldMap,
                             ref clsDirectionMgr dirMgrHelper, bool blnUpdateAI, ref Random rndRandomMgr)
         {
-            bool strReturn = false;
+            bool blnReturn = false;
             int lngDir = 0;
 
             try
@@ -78,21 +78,21 @@ namespace AgainstTheDead
                         {
                             // Turns at most 12 rotation steps per update; when within 12 it snaps
                             // exactly onto the target so it never overshoots and oscillates.
-                            if (12 >= lngDir)
+                            if (clsAgainstTheDeadGame.cstNPCharTurnSpeed >= lngDir)
                                 pptNPChar.lngHorzRotationIndex = lngTargetHorzRotationIndex;
                             else
-                                pptNPChar.lngHorzRotationIndex += 12;
+                                pptNPChar.lngHorzRotationIndex += clsAgainstTheDeadGame.cstNPCharTurnSpeed;
                         }
                         else if (lngDir < 0)
                         {
-                            if (-12 <= lngDir)
+                            if (-clsAgainstTheDeadGame.cstNPCharTurnSpeed <= lngDir)
                                 pptNPChar.lngHorzRotationIndex = lngTargetHorzRotationIndex;
                             else
-                                pptNPChar.lngHorzRotationIndex -= 12;
+                                pptNPChar.lngHorzRotationIndex -= clsAgainstTheDeadGame.cstNPCharTurnSpeed;
                         }
                     }
 
-                    //handle the update of AI every 25 frames.
+                    //handle the AI update when requested.
                     if (blnUpdateAI)
                     {
                         if (lngNextAttackType == clsAgainstTheDeadGame.cstNPCharAttackType.cstNone)
@@ -138,7 +138,7 @@ namespace AgainstTheDead
                     {
                         // Saturates at 120, so the counter measures continuous wall contact up to
                         // a ceiling and resets as soon as contact ends.
-                        if (lngWallBumpCounter < 120)
+                        if (lngWallBumpCounter < clsAgainstTheDeadGame.cstWallBumpThreshold)
                             lngWallBumpCounter++;
                     }
                     else
@@ -162,17 +162,17 @@ namespace AgainstTheDead
             if (0 < lngShowHealth)
                 lngShowHealth--;
 
-            return strReturn;
+            return blnReturn;
         }
 
         public bool UpdateTheatre(ref clsAnimLibrary libAnimations, ref clsViewer vwrViewer, ref clsLabyrinth lbrWorldMap, ref clsDirectionMgr dirMgrHelper, clsAgainstTheDeadGame.cstPuppetViewerUpdateMode lngUpdateViewer, ref Random rndRandomMgr)
         {
-            bool strReturn = false;
+            bool blnReturn = false;
             try
             {
                 if (pptNPChar != null)
                 {
-                    strReturn = pptNPChar.Update(ref libAnimations, ref vwrViewer, ref lbrWorldMap,
+                    blnReturn = pptNPChar.Update(ref libAnimations, ref vwrViewer, ref lbrWorldMap,
                                                         ref dirMgrHelper, lngUpdateViewer , ref rndRandomMgr);
                     blnUnEarthing = false;
 
@@ -183,7 +183,7 @@ namespace AgainstTheDead
                 strErrors = eError.Message;
             }
 
-            return strReturn;
+            return blnReturn;
         }
 
 
@@ -215,8 +215,8 @@ namespace AgainstTheDead
                 {
                     // Converts world X/Z into mini-map pixels from the given top-left corner. At
                     // the 0.010769 scale, a world X of 1000 moves the 4x4 marker about 10 pixels.
-                    recMapPosition.X += (int)((float)pptNPChar.mtxMyWorld.M41 * 0.010769f);
-                    recMapPosition.Y += (int)((float)pptNPChar.mtxMyWorld.M43 * 0.010769f);
+                    recMapPosition.X += (int)(pptNPChar.mtxMyWorld.M41 * clsAgainstTheDeadGame.cstCellDispMapPct);
+                    recMapPosition.Y += (int)(pptNPChar.mtxMyWorld.M43 * clsAgainstTheDeadGame.cstCellDispMapPct);
                 }
             }
             catch { }
@@ -257,10 +257,10 @@ namespace AgainstTheDead
             {
                 // Squared distance on the ground plane only; height is ignored and no square root
                 // is taken.
-                dblNPCharDistanceSq = (float)(vecNPCharTarget.X * vecNPCharTarget.X) + (float)(vecNPCharTarget.Z * vecNPCharTarget.Z);
+                dblNPCharDistanceSq = (vecNPCharTarget.X * vecNPCharTarget.X) + (vecNPCharTarget.Z * vecNPCharTarget.Z);
                 //Calculate distance
                 vecNPCharTarget = vecNPCharTarget + (vecTargetSpeed * lngNextAttackAnimFrame * 2);
-                dblTargetDistanceSq = (float)(vecNPCharTarget.X * vecNPCharTarget.X) + (float)(vecNPCharTarget.Z * vecNPCharTarget.Z);
+                dblTargetDistanceSq = (vecNPCharTarget.X * vecNPCharTarget.X) + (vecNPCharTarget.Z * vecNPCharTarget.Z);
                 //need to turn the player coordinates into tangents, beware sign change from
                 //player to NPC and 'x' controls 'z' and visa-verse.
                 dirItem = dirMgrHelper.GetItemByTangent(-vecNPCharTarget.X, -vecNPCharTarget.Z, out lngTargetHorzRotationIndex);
@@ -319,8 +319,8 @@ namespace AgainstTheDead
             bool blnMelee = true;
             // Melee reach is kept squared so it can be compared with squared distances. Each
             // candidate is later multiplied by the square of the puppet scale.
-            int lngMeleeDistSq = (int)(650 * 650);
-            int lngSpeedNeeded = 8;
+            int lngMeleeDistSq = 650 * 650;
+            int lngSpeedNeeded = clsAgainstTheDeadGame.cstAnimationZmb01MleFrames;
 
             try
             {
@@ -349,18 +349,18 @@ namespace AgainstTheDead
                                 case 0:
                                     strLR = "L";
                                     strM1M2 = "01";
-                                    lngSpeedNeeded = 4;
+                                    lngSpeedNeeded = clsAgainstTheDeadGame.cstAnimationZmb02MleFrames01;
                                     break;
                                 case 1:
                                     strLR = "R";
                                     strM1M2 = "02";
-                                    lngSpeedNeeded = 10;
+                                    lngSpeedNeeded = clsAgainstTheDeadGame.cstAnimationZmb02MleFrames02;
                                     break;
                             }
                             break;
                         default:
                             lngRnd = rndRandomMgr.Next(0, 4);
-                            lngMeleeDistSq = (int)(650 * 650);
+                            lngMeleeDistSq = 650 * 650;
                             switch (lngRnd)
                             {
                                 case 0:
@@ -424,7 +424,7 @@ namespace AgainstTheDead
         public float MoveSideSpeed()
         {
             // Sidestep speed grows in proportion to the puppet scale; at scale 1 it is 16.
-            float dblMoveSpeedToPlayer = (float)16 * pptNPChar.dblPuppetScale;
+            float dblMoveSpeedToPlayer = (float)clsAgainstTheDeadGame.cstZombie01MoveSideSpeed * pptNPChar.dblPuppetScale;
 
             return dblMoveSpeedToPlayer;
         }
@@ -446,7 +446,7 @@ namespace AgainstTheDead
             blnUnEarthing = true;
             // Stopping the current animation lets the new one start at once instead of queuing.
             pptNPChar.blnAnimationActive = false;
-            pptNPChar.SetNextAnimation(strAnimUnEarth, 22);
+            pptNPChar.SetNextAnimation(strAnimUnEarth, clsAgainstTheDeadGame.cstAnimationUnEarthFrames);
         }
 
         public void Stand()
@@ -572,7 +572,7 @@ namespace AgainstTheDead
                     pptNPChar.pptComplement.SetNextAnimation("HurtZombieMild" + strSide + "01", 10);
                     pptNPChar.SetNextExpression(clsAgainstTheDeadGame.cstFacialExpression.cstWink, 10);
                     // Keeps the health display up for 150 updates; Update counts it down.
-                    lngShowHealth = 150;
+                    lngShowHealth = clsAgainstTheDeadGame.cstNPCShowHealthCounter;
                 }
                 else
                 {

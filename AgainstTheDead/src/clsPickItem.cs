@@ -87,8 +87,8 @@ namespace AgainstTheDead
                     // World X and Z offsets from the viewer are scaled to map pixels, and the int
                     // cast truncates toward zero. For example, 928 units times 0.010769 gives
                     // 9.99, which becomes 9 pixels.
-                    recMapPos.X += (int)((pptPickItem.mtxMyWorld.M41 - vecViewerOffset.X) * 0.010769f);
-                    recMapPos.Y += (int)((pptPickItem.mtxMyWorld.M43 - vecViewerOffset.Y) * 0.010769f);
+                    recMapPos.X += (int)((pptPickItem.mtxMyWorld.M41 - vecViewerOffset.X) * clsAgainstTheDeadGame.cstCellDispMapPct);
+                    recMapPos.Y += (int)((pptPickItem.mtxMyWorld.M43 - vecViewerOffset.Y) * clsAgainstTheDeadGame.cstCellDispMapPct);
                 }
             }
             catch

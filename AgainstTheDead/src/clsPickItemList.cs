@@ -79,7 +79,7 @@ namespace AgainstTheDead
                             pptPickItem.dblPuppetHeight = 130;
                             oPickItem = new clsPickItem(pptPickItem);
                             oPickItem.lngPickItemType = chrPickItem.lngNPCharType;
-                            oPickItem.lngEffect01 = 25;
+                            oPickItem.lngEffect01 = clsAgainstTheDeadGame.cstCase09mmBullets;
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstBulletCase12ga:
                             pptPickItem = new clsPuppet();
@@ -87,7 +87,7 @@ namespace AgainstTheDead
                             pptPickItem.dblPuppetHeight = 130;
                             oPickItem = new clsPickItem(pptPickItem);
                             oPickItem.lngPickItemType = chrPickItem.lngNPCharType;
-                            oPickItem.lngEffect01 = 10;
+                            oPickItem.lngEffect01 = clsAgainstTheDeadGame.cstCase12gaShells;
                             break;
                         case clsLevelScriptMgr.cstNPCharType.cstHealthPack01:
                             pptPickItem = new clsPuppet();
@@ -166,7 +166,7 @@ namespace AgainstTheDead
             {
                 vecDist = (lstPickItems[i].pptPickItem.vecPosition - vecPickPossition);
                 dblDistSq = vecDist.X * vecDist.X + vecDist.Z * vecDist.Z;
-                if (dblDistSq < 160000f)
+                if (dblDistSq < clsAgainstTheDeadGame.cstPickLengthLengthSq)
                 {
                     Index = i;
                     break;

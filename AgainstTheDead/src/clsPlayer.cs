@@ -19,8 +19,8 @@ namespace AgainstTheDead
         public int lngDrawnWeaponIndex = -1; 
         public int lngNextWeaponIndex = -1;
 
-        public int lngHealthMax = 20;
-        public int lngHealth = 20;
+        public int lngHealthMax = clsAgainstTheDeadGame.cstPlayerHealthMaxDefault;
+        public int lngHealth = clsAgainstTheDeadGame.cstPlayerHealthMaxDefault;
         public int lngHitDamage = 1;
         public int lngFireWait = 0;
 
@@ -113,7 +113,7 @@ namespace AgainstTheDead
         {
             get
             {
-                int result = 38;
+                int result = clsAgainstTheDeadGame.cstPlayerMoveSideSpeed00;
                 if (0 <= lngDrawnWeaponIndex && lngDrawnWeaponIndex < lstWeapons.Count)
                 {
                     result = lstWeapons[lngDrawnWeaponIndex].lngSideSpeed;
@@ -264,7 +264,7 @@ namespace AgainstTheDead
                 // then counts down one per update to 0; Fire and Reload do nothing until it
                 // reaches 0.
                 if (blnIsFiring)
-                    lngFireWait = 12;
+                    lngFireWait = clsAgainstTheDeadGame.cstFireWait;
                 else if (0 < lngFireWait)
                     lngFireWait--;
             }
@@ -286,7 +286,7 @@ namespace AgainstTheDead
 
                     // Change the animation variations if any (aiming, confused pointing, etc).
                     blnIsChangingWeapons = false;
-                    pptPlayer.pptComplement.SetNextAnimation("Draw" + AnimationWeaponSufix(), 8);
+                    pptPlayer.pptComplement.SetNextAnimation("Draw" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationDrawFrames);
                     pptPlayer.pptComplement.blnAnimationActive = false;
                     pptPlayer.pptComplement.UpdateCurrentAnimation();
                     // If the body is mid-animation, the same animation is restarted under the new
@@ -586,7 +586,7 @@ namespace AgainstTheDead
                 if (blnUpdateAnimation)
                 {
 
-                    pptPlayer.SetNextAnimation("WalkFrnt" + AnimationWeaponSufix(), 5);
+                    pptPlayer.SetNextAnimation("WalkFrnt" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationWalkFrntFrames);
                 }
             }
             catch (Exception ex)
@@ -623,7 +623,7 @@ namespace AgainstTheDead
 
                 if (blnUpdateAnimation)
                 {
-                    pptPlayer.SetNextAnimation("WalkBack" + AnimationWeaponSufix(), 7);
+                    pptPlayer.SetNextAnimation("WalkBack" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationWalkBackFrames);
                 }
             }
             catch (Exception ex)
@@ -655,12 +655,12 @@ namespace AgainstTheDead
                     if (0 < pptPlayer.lngIsWalking)
                     {
                         strNewAnimation = "WalkFrnt2Stand" + AnimationWeaponSufix();
-                        lngStandFrames = 5;
+                        lngStandFrames = clsAgainstTheDeadGame.cstAnimationWalkFrntFrames;
                     }
                     else if (pptPlayer.lngIsWalking < 0)
                     {
                         strNewAnimation = "WalkBack2Stand" + AnimationWeaponSufix();
-                        lngStandFrames = 7;
+                        lngStandFrames = clsAgainstTheDeadGame.cstAnimationWalkBackFrames;
                     }
                     else if (strPrefix.Substring(0, 6) == "StandT")
                     {
@@ -686,39 +686,39 @@ namespace AgainstTheDead
         /// </summary>
         public void Turn(ref clsDirectionMgr dirMgrHelper, int lngTurnMagnitude)
         {
-            int lngFrames = 16;
-            int lngAbsMagnitude = lngTurnMagnitude / 2;
+            int lngFrames = clsAgainstTheDeadGame.cstAnimationPlayerTurnFrames2;
+            int lngHalfMagnitude = lngTurnMagnitude / 2;
 
             // Frame speed is picked from the halved size: up to 4 gives 30, up to 8 gives 22,
             // larger gives 16.
-            int lngTurnDegress = lngAbsMagnitude;
+            int lngTurnDegress = lngHalfMagnitude;
 
-            if (lngTurnMagnitude != 0 && lngAbsMagnitude == 0)
+            if (lngTurnMagnitude != 0 && lngHalfMagnitude == 0)
             {
                 blnSmallStepToogle = !blnSmallStepToogle;
                 if (blnSmallStepToogle)
                 {
-                    lngAbsMagnitude = lngTurnMagnitude;
+                    lngHalfMagnitude = lngTurnMagnitude;
                 }
             }
 
             if (lngTurnDegress < 0) lngTurnDegress = -lngTurnDegress;
             if (lngTurnDegress <= 4)
-                lngFrames = 30;
+                lngFrames = clsAgainstTheDeadGame.cstAnimationPlayerTurnFrames0;
             else if (lngTurnDegress <= 8)
-                lngFrames = 22;
+                lngFrames = clsAgainstTheDeadGame.cstAnimationPlayerTurnFrames1;
 
-            if (lngAbsMagnitude != 0)
+            if (lngHalfMagnitude != 0)
             {
                 // Keeps lngHorzRotationIndex in [0, full round).
-                pptPlayer.lngHorzRotationIndex += lngAbsMagnitude;
+                pptPlayer.lngHorzRotationIndex += lngHalfMagnitude;
                 while (pptPlayer.lngHorzRotationIndex < 0)
                     pptPlayer.lngHorzRotationIndex += dirMgrHelper.lngFullRound;
                 while (dirMgrHelper.lngFullRound <= pptPlayer.lngHorzRotationIndex)
                     pptPlayer.lngHorzRotationIndex -= dirMgrHelper.lngFullRound;
 
                 // A negative step turns right, which matches TurnRight taking 8 off the index.
-                if (lngAbsMagnitude < 0)
+                if (lngHalfMagnitude < 0)
                     TurnRight(ref dirMgrHelper, false, lngFrames);
                 else
                     TurnLeft(ref dirMgrHelper, false, lngFrames);
@@ -727,7 +727,7 @@ namespace AgainstTheDead
 
         public void TurnRight(ref clsDirectionMgr dirMgrHelper)
         {
-            TurnRight(ref dirMgrHelper, true, 16);
+            TurnRight(ref dirMgrHelper, true, clsAgainstTheDeadGame.cstAnimationPlayerTurnFrames2);
         }
 
         /// <summary>
@@ -772,7 +772,7 @@ namespace AgainstTheDead
 
         public void TurnLeft(ref clsDirectionMgr dirMgrHelper)
         {
-            TurnLeft(ref dirMgrHelper, true, 16);
+            TurnLeft(ref dirMgrHelper, true, clsAgainstTheDeadGame.cstAnimationPlayerTurnFrames2);
         }
 
         /// <summary>
@@ -824,7 +824,7 @@ namespace AgainstTheDead
                 }
                 if (blnUpdateAnimation)
                 {
-                    pptPlayer.SetNextAnimation("Turn180" + AnimationWeaponSufix(), 12);
+                    pptPlayer.SetNextAnimation("Turn180" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationTurn180Frames);
                 }
             }
             catch (Exception ex)
@@ -865,7 +865,7 @@ namespace AgainstTheDead
 
                 if (blnUpdateAnimation)
                 {
-                    pptPlayer.SetNextAnimation("WalkSideRgt" + AnimationWeaponSufix(), 14);
+                    pptPlayer.SetNextAnimation("WalkSideRgt" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationWalkSideFrames);
                 }
 
                 pptPlayer.dblMoveSide = 0.0f;
@@ -909,7 +909,7 @@ namespace AgainstTheDead
 
                 if (blnUpdateAnimation)
                 {
-                    pptPlayer.SetNextAnimation("WalkSideLft" + AnimationWeaponSufix(), 14);
+                    pptPlayer.SetNextAnimation("WalkSideLft" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationWalkSideFrames);
                 }
 
                 pptPlayer.dblMoveSide = 0.0f;
@@ -979,7 +979,7 @@ namespace AgainstTheDead
 
         public int AnimationReloadFrames()
         {
-            int lngReloadFrames = 15;
+            int lngReloadFrames = clsAgainstTheDeadGame.cstAnimationReloadFramesHandgun;
 
             try
             {
@@ -1169,7 +1169,7 @@ namespace AgainstTheDead
             String strNewAnim = "";
             String strDeadAnim = "";
             clsAgainstTheDeadGame.cstFacialExpression lngExpression = clsAgainstTheDeadGame.cstFacialExpression.cstWink;
-            int lngFrames = 7;
+            int lngFrames = clsAgainstTheDeadGame.cstAnimationHurtMleFrames;
             // The difference between the two headings is wrapped into [0, full round]: within half
             // a quarter of 0 counts as behind, and otherwise side or front.
             int lngVictimDrctnIndex = pptPlayer.lngHorzRotationIndex - lngAttHorzRotIndex;
@@ -1311,7 +1311,7 @@ namespace AgainstTheDead
                             CommitChangeWeapon();
                             lngResult = clsAgainstTheDeadGame.cstHitType.cstFatalHit;
                             strNewAnim = strDeadAnim;
-                            lngFrames = 18;
+                            lngFrames = clsAgainstTheDeadGame.cstAnimationDeadMleFrames;
                             lngExpression = clsAgainstTheDeadGame.cstFacialExpression.cstDeath;
                         }
                         else {
@@ -1423,7 +1423,7 @@ namespace AgainstTheDead
                         lngNextWeaponIndex = -1;
 
                         blnIsChangingWeapons = false;
-                        pptPlayer.pptComplement.SetNextAnimation("Draw" + AnimationWeaponSufix(), 8);
+                        pptPlayer.pptComplement.SetNextAnimation("Draw" + AnimationWeaponSufix(), clsAgainstTheDeadGame.cstAnimationDrawFrames);
                         pptPlayer.pptComplement.blnAnimationActive = false;
                         pptPlayer.pptComplement.UpdateCurrentAnimation();
                         if (pptPlayer.blnAnimationActive)
@@ -1530,13 +1530,13 @@ namespace AgainstTheDead
             if (lngRotOffsetIndex < 0) lngRotOffsetIndex = -lngRotOffsetIndex;
 
             // Turn halves its magnitude, so 12 gives steps of 6.
-            if (12 < lngRotOffsetIndex)
+            if (clsAgainstTheDeadGame.cstAnimationVictorTurnSpeed < lngRotOffsetIndex)
             {
 
                 if (lngTargetHorzRotationIndex < 0)
-                    lngTargetHorzRotationIndex = 12;
+                    lngTargetHorzRotationIndex = clsAgainstTheDeadGame.cstAnimationVictorTurnSpeed;
                 else
-                    lngTargetHorzRotationIndex = -12;
+                    lngTargetHorzRotationIndex = -clsAgainstTheDeadGame.cstAnimationVictorTurnSpeed;
 
                 Turn(ref dirMgrHelper, lngTargetHorzRotationIndex);
             }

@@ -53,7 +53,7 @@ namespace AgainstTheDead
         public string strAnimationSetupFold { get { return "ShotgunSetupFold"; } }
         public string strBoneSetupDrawn { get { return "fplLeftHand"; } }
         public string strBoneSetupFold { get { return "fplTorax"; } }
-        public int lngSideSpeed { get { return 25; } }
+        public int lngSideSpeed { get { return clsAgainstTheDeadGame.cstPlayerMoveSideSpeed01; } }
 
         // *************************************************************************************
         private int lngLocalDamage = 15;
@@ -62,7 +62,7 @@ namespace AgainstTheDead
         public clsLevelScriptMgr.cstNPCharType lngPickItemType { get { return lngLocalPickItemType; } }
 
         // *************************************************************************************
-        public int lngAnimationReloadFrames { get { return 10; } }
+        public int lngAnimationReloadFrames { get { return clsAgainstTheDeadGame.cstAnimationReloadFramesShotgun; } }
 
         private string strErrors = "";
 

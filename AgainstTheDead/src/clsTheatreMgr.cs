@@ -69,7 +69,7 @@ namespace AgainstTheDead
                                     {
                                         // Animation failures inside the puppet are swallowed so
                                         // one bad event cannot stop the cutscene.
-                                        lstPuppets[lngPuppetIndex].SetNextAnimation(thrItem.strText01, (int)thrItem.lngValue01);
+                                        lstPuppets[lngPuppetIndex].SetNextAnimation(thrItem.strText01, thrItem.lngValue01);
                                     }
                                     catch { }
                                 }
@@ -91,7 +91,7 @@ namespace AgainstTheDead
                                 {
                                     try
                                     {
-                                        lstPuppets[lngPuppetIndex].SetNextExpression((int)thrItem.lngValue01, (int)thrItem.lngDuration);
+                                        lstPuppets[lngPuppetIndex].SetNextExpression(thrItem.lngValue01, thrItem.lngDuration);
                                     }
                                     catch { }
                                 }
@@ -102,7 +102,7 @@ namespace AgainstTheDead
                             // grows each frame.
                             case clsAgainstTheDeadGame.cstTheatreEventType.cstMessageBubble:
                                 thrItem.lngDuration -= 1;
-                                if (thrItem.lngValue01 < 10)
+                                if (thrItem.lngValue01 < clsAgainstTheDeadGame.cstBubblePopAnimation)
                                     thrItem.lngValue01 += 1;
                                 else
                                     thrItem.lngValue02 += 1; //increasing the length of the message
@@ -116,7 +116,7 @@ namespace AgainstTheDead
                             case clsAgainstTheDeadGame.cstTheatreEventType.cstRotateViewer:
                                 vwrViewer.vwrCameraMan.lngHorzDirDeltaTarget = thrItem.lngValue01;
                                 // lngDuration is reused here as the turn speed, not as a lifetime.
-                                vwrViewer.vwrCameraMan.lngHorzDirDeltaSpeed = (int)thrItem.lngDuration;
+                                vwrViewer.vwrCameraMan.lngHorzDirDeltaSpeed = thrItem.lngDuration;
                                 lstEvents.RemoveAt(lngIndex);
                                 break;
                             case clsAgainstTheDeadGame.cstTheatreEventType.cstMoveViewerCam:
@@ -258,7 +258,7 @@ namespace AgainstTheDead
                         switch (thrItem.lngType)
                         {
                             case clsAgainstTheDeadGame.cstTheatreEventType.cstMessageBubble:
-                                lngBubbleIndex = (int)thrItem.lngValue03; //Bubble type
+                                lngBubbleIndex = thrItem.lngValue03; //Bubble type
                                 // A bubble type past the end falls back to the last texture.
                                 if (lstBubbles.Count <= lngBubbleIndex)
                                     lngBubbleIndex = lstBubbles.Count - 1;
@@ -310,10 +310,10 @@ namespace AgainstTheDead
                                 // Pop-in: frame n of 10 draws the whole texture scaled to n/10 of
                                 // the bubble, centred on the final box; at 5 a 200-wide bubble is
                                 // 100 wide and moved 50 right.
-                                if (thrMessage.lngPopAnimation < 10)
+                                if (thrMessage.lngPopAnimation < clsAgainstTheDeadGame.cstBubblePopAnimation)
                                 {
-                                    lngCurrentWidth = thrMessage.lngPopAnimation * thrMessage.oMessage.lngWidth / 10;
-                                    lngCurrentHeight = thrMessage.lngPopAnimation * thrMessage.lngHeight / 10;
+                                    lngCurrentWidth = thrMessage.lngPopAnimation * thrMessage.oMessage.lngWidth / clsAgainstTheDeadGame.cstBubblePopAnimation;
+                                    lngCurrentHeight = thrMessage.lngPopAnimation * thrMessage.lngHeight / clsAgainstTheDeadGame.cstBubblePopAnimation;
                                     rctFrame = new Rectangle(thrMessage.lngPositionX + ((thrMessage.oMessage.lngWidth - lngCurrentWidth) / 2), 
                                                              thrMessage.lngPositionY + ((thrMessage.lngHeight - lngCurrentHeight) / 2),
                                                              lngCurrentWidth, lngCurrentHeight);
@@ -383,7 +383,7 @@ namespace AgainstTheDead
                                         sprSpriteMgr.DrawString(fntBubbleSpeaker, thrMessage.strSpeakerName + ":", tmpPosition, Color.DarkRed);
                                         // Moves the message under the speaker line by a fixed 26
                                         // pixels.
-                                        tmpPosition.Y += 26.0f;
+                                        tmpPosition.Y += (float)clsAgainstTheDeadGame.cstBubbleTxtRowHeight;
                                     }
                                     //Text of the message
                                     sprSpriteMgr.DrawString(fntBubbleFont, thrMessage.strMessage, tmpPosition, Color.Black);

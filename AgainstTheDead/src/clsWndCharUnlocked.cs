@@ -48,7 +48,7 @@ namespace AgainstTheDead
 
             wndBackGnd = new clsBackGndWnd(oTitle, Center - (lngWidth / 2), Top, lngWidth);
             wndBackGnd.lngHeight = lngHeight;
-            wndBackGnd.lngCurtainFactor = 6;
+            wndBackGnd.lngCurtainFactor = clsAgainstTheDeadGame.cstMenuCurtainFactor;
 
             lngLocalNextPhase = NextPhase;
         }

@@ -90,7 +90,7 @@ namespace AgainstTheDead
             this.wndBackGnd = new clsBackGndWnd(Title, (Centre - (Width / 2)), Top, Width);
             this.wndBackGnd.lngHeight = Height;
             // Curtain factor sets how fast the background window opens.
-            this.wndBackGnd.lngCurtainFactor = 6;
+            this.wndBackGnd.lngCurtainFactor = clsAgainstTheDeadGame.cstMenuCurtainFactor;
 
             this.txtBlackFrame = BlackFrame;
             this.txtMusicVolume = MusicVolume;
@@ -122,7 +122,7 @@ namespace AgainstTheDead
         public void Draw(ref SpriteBatch sprSpriteMgr, ref SpriteFont fntTitleFont, ref SpriteFont fntTextFont, ref Texture2D txtMenuBox, ref Texture2D txtTextBox, ref Texture2D txtCursor, ref Texture2D txtButtonA, ref Texture2D txtButtonB, clsMessage msgBack, clsMessage msgNext)
         {
             int lngExtraLeft = this.wndBackGnd.lngLeft + 20;
-            int lngExtraInTop = this.wndBackGnd.lngTop + (5 * 8);
+            int lngExtraInTop = this.wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap;
             int lngExtraInLeft = this.wndBackGnd.lngLeft + this.wndBackGnd.lngWidth - (25 * 10);
             int lngExtraBottom = this.wndBackGnd.lngTop + this.wndBackGnd.lngHeight - 32;
             int lngVolume = 0, lngIndex = 0;
@@ -151,13 +151,13 @@ namespace AgainstTheDead
                             if (lngIndex == lngSelectedChoice)
                             {
                                 sprSpriteMgr.Draw(txtCursor,
-                                                    new Rectangle(this.wndBackGnd.lngLeft, this.wndBackGnd.lngTop + (5 * 8) + 1 + (32 * lngIndex), this.wndBackGnd.lngWidth, 28),
+                                                    new Rectangle(this.wndBackGnd.lngLeft, this.wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + 1 + (clsAgainstTheDeadGame.cstChoiceGap * lngIndex), this.wndBackGnd.lngWidth, 28),
                                                     Color.White);
                             }
                             if (lngIndex == 2)
-                                sprSpriteMgr.DrawString(fntTextFont, strExtraText, new Vector2(this.wndBackGnd.lngLeft + 40, this.wndBackGnd.lngTop + (5 * 8) + (32 * lngIndex)), Color.White);
+                                sprSpriteMgr.DrawString(fntTextFont, strExtraText, new Vector2(this.wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, this.wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + (clsAgainstTheDeadGame.cstChoiceGap * lngIndex)), Color.White);
                             else
-                                sprSpriteMgr.DrawString(fntTextFont, oItem.Description(), new Vector2(this.wndBackGnd.lngLeft + 40, this.wndBackGnd.lngTop + (5 * 8) + (32 * lngIndex)), Color.White);
+                                sprSpriteMgr.DrawString(fntTextFont, oItem.Description(), new Vector2(this.wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, this.wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + (clsAgainstTheDeadGame.cstChoiceGap * lngIndex)), Color.White);
                         }
 
                         lngIndex += 1;
@@ -168,7 +168,7 @@ namespace AgainstTheDead
                     sprSpriteMgr.Draw(this.txtBlackFrame,
                         new Rectangle(this.wndBackGnd.lngLeft + 39, lngExtraInTop + 32 - 1, 3 + lngVolume, 32), new Rectangle(0, 0, 2, 2), Color.White);
                     sprSpriteMgr.Draw(this.txtMusicVolume,
-                        new Rectangle(this.wndBackGnd.lngLeft + 40, lngExtraInTop + 32, 1 + lngVolume, 30), new Rectangle(0, 0, 30, 30), Color.White);
+                        new Rectangle(this.wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, lngExtraInTop + 32, 1 + lngVolume, 30), new Rectangle(0, 0, 30, 30), Color.White);
                 }
             }
             catch (Exception Ex)
@@ -226,14 +226,14 @@ namespace AgainstTheDead
         void IncBGVolume()
         {
             // Steps of 0.1 clamped to 1, so float rounding cannot go past the range.
-            this.dblMusicVolume += 0.1f;
+            this.dblMusicVolume += clsAgainstTheDeadGame.cstVolumeIncrement;
             if (1.0f < this.dblMusicVolume)
                 this.dblMusicVolume = 1.0f;
         }
 
         void DecBGVolume()
         {
-            this.dblMusicVolume -= 0.1f;
+            this.dblMusicVolume -= clsAgainstTheDeadGame.cstVolumeIncrement;
             if (this.dblMusicVolume < 0.0f)
                 this.dblMusicVolume = 0.0f;
         }

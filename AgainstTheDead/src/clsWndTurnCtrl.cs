@@ -83,7 +83,7 @@ namespace AgainstTheDead
         {
             wndBackGnd = new clsBackGndWnd(Title, Centre - Width / 2, Top, Width);
             wndBackGnd.lngHeight = Height;
-            wndBackGnd.lngCurtainFactor = 6;
+            wndBackGnd.lngCurtainFactor = clsAgainstTheDeadGame.cstMenuCurtainFactor;
 
             txtBlackFrame = BlackFrame;
             txtTurnDegrees = TurnDegrees;
@@ -112,13 +112,13 @@ namespace AgainstTheDead
             string strBlankSpace = "";
 
             // Content starts 40 pixels below the window top, leaving room for the title.
-            lngTop = wndBackGnd.lngTop + 40;
+            lngTop = wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap;
 
             try
             {
                 // Maps the 4..25 range onto 0..(width - 80) pixels. For example, width 500 and
                 // value 8 give 420 * 4 / 21 = 80 pixels.
-                lngBarWidth = (wndBackGnd.lngWidth - 80) * (lngTurnDegreesDiv2 - 4) / 21;
+                lngBarWidth = (wndBackGnd.lngWidth - 80) * (lngTurnDegreesDiv2 - clsAgainstTheDeadGame.cstTurnDegreesMinDiv2) / (clsAgainstTheDeadGame.cstTurnDegreesMaxDiv2 - clsAgainstTheDeadGame.cstTurnDegreesMinDiv2);
                 strBlankSpace = lstChoices[2].Description();
             }
             catch 
@@ -142,16 +142,16 @@ namespace AgainstTheDead
                             {
                                 // The cursor highlight spans the full window width and starts one
                                 // pixel below its text row.
-                                sprSpriteMgr.Draw(txtCursor, new Rectangle(wndBackGnd.lngLeft, wndBackGnd.lngTop + 40 + 1 + 32 * lngItemIndex, wndBackGnd.lngWidth, 28), Color.White);
+                                sprSpriteMgr.Draw(txtCursor, new Rectangle(wndBackGnd.lngLeft, wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + 1 + clsAgainstTheDeadGame.cstChoiceGap * lngItemIndex, wndBackGnd.lngWidth, 28), Color.White);
                             }
 
                             if (lngItemIndex == 2)
                             {
-                                sprSpriteMgr.DrawString(fntTextFont, strBlankSpace, new Vector2(wndBackGnd.lngLeft + 40, wndBackGnd.lngTop + 40 + 32 * lngItemIndex), Color.White);
+                                sprSpriteMgr.DrawString(fntTextFont, strBlankSpace, new Vector2(wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + clsAgainstTheDeadGame.cstChoiceGap * lngItemIndex), Color.White);
                             }
                             else
                             {
-                                sprSpriteMgr.DrawString(fntTextFont, item.Description() + ": " + lngTurnDegreesDiv2.ToString(), new Vector2(wndBackGnd.lngLeft + 40, wndBackGnd.lngTop + 40 + 32 * lngItemIndex), Color.White);
+                                sprSpriteMgr.DrawString(fntTextFont, item.Description() + ": " + lngTurnDegreesDiv2.ToString(), new Vector2(wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, wndBackGnd.lngTop + clsAgainstTheDeadGame.cstMenuTitleGap + clsAgainstTheDeadGame.cstChoiceGap * lngItemIndex), Color.White);
                             }
                         }
                         lngItemIndex++;
@@ -160,10 +160,10 @@ namespace AgainstTheDead
                     // The frame is stretched from a 2x2 corner of its texture. It sits one pixel
                     // outside the bar on the top and left and is two pixels wider, so a thin
                     // border surrounds the bar.
-                    sprSpriteMgr.Draw(txtBlackFrame, new Rectangle(wndBackGnd.lngLeft + 40 - 1, lngTop + 32 - 1, 3 + lngBarWidth, 32), new Rectangle(0, 0, 2, 2), Color.White);
+                    sprSpriteMgr.Draw(txtBlackFrame, new Rectangle(wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice - 1, lngTop + 32 - 1, 3 + lngBarWidth, 32), new Rectangle(0, 0, 2, 2), Color.White);
                     // One pixel of bar is drawn even at the minimum value of 4, where the computed
                     // width is 0.
-                    sprSpriteMgr.Draw(txtTurnDegrees, new Rectangle(wndBackGnd.lngLeft + 40, lngTop + 32, 1 + lngBarWidth, 30), new Rectangle(0, 0, 30, 30), Color.White);
+                    sprSpriteMgr.Draw(txtTurnDegrees, new Rectangle(wndBackGnd.lngLeft + clsAgainstTheDeadGame.cstMenuLeftTabChoice, lngTop + 32, 1 + lngBarWidth, 30), new Rectangle(0, 0, 30, 30), Color.White);
                 }
             }
             catch (Exception excError)
@@ -218,21 +218,21 @@ namespace AgainstTheDead
         private void IncSensitivity()
         {
             // Caps the value at 25; a value already above the cap is pulled back to 25.
-            if (lngTurnDegreesDiv2 < 0x19)
+            if (lngTurnDegreesDiv2 < clsAgainstTheDeadGame.cstTurnDegreesMaxDiv2)
             {
                 lngTurnDegreesDiv2++;
             }
-            else lngTurnDegreesDiv2 = 0x19;
+            else lngTurnDegreesDiv2 = clsAgainstTheDeadGame.cstTurnDegreesMaxDiv2;
         }
         
         private void DecSensitivity()
         {
             // Floors the value at 4; a value already below the floor is pulled back to 4.
-            if (lngTurnDegreesDiv2 > 0x4)
+            if (lngTurnDegreesDiv2 > clsAgainstTheDeadGame.cstTurnDegreesMinDiv2)
             {
                 lngTurnDegreesDiv2--;
             }
-            else lngTurnDegreesDiv2 = 0x4;
+            else lngTurnDegreesDiv2 = clsAgainstTheDeadGame.cstTurnDegreesMinDiv2;
         }
     }
 }
