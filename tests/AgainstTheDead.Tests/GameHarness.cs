@@ -59,8 +59,12 @@ namespace AgainstTheDead.Tests
         {
             var cells = Get<cls3DMap>("mapWorldMap").lstFloors[0].lstRows[lngRow].lstCells;
             int x = cells.FindIndex(c => c.wltFloor != cls3DMapCell.cstWallType.cstNone && c.wltFloor != cls3DMapCell.cstWallType.cstBalk);
-            Place(1300f * (x + 0.5f), 1300f * (lngRow + 0.5f));
+            PlaceOnCell(x, lngRow);
         }
+
+        // The centre of a map cell.
+        public void PlaceOnCell(int lngX, int lngZ) =>
+            Place(clsAgainstTheDeadGame.cstCellDisp * (lngX + 0.5f), clsAgainstTheDeadGame.cstCellDisp * (lngZ + 0.5f));
 
         public string MenuPhase => Get<object>("lngMenuPhase").ToString();
         internal clsMenu Menu => Get<object>("oMyCurrentWnd") as clsMenu;

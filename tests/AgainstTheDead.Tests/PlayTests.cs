@@ -293,7 +293,7 @@ namespace AgainstTheDead.Tests
 
             // Without a key the gate nearest the start refuses: "I need a key."
             var gate = gates.lstGates.OrderByDescending(g => g.lngLabZ).First();
-            h.Place(1300f * (gate.lngLabX + 0.5f), 1300f * (gate.lngLabZ + 0.5f));
+            h.PlaceOnCell(gate.lngLabX, gate.lngLabZ);
             h.Hold(Keys.Up, 60);
             h.Press(Keys.Enter);
             h.Run(30);
@@ -310,7 +310,7 @@ namespace AgainstTheDead.Tests
             Assert.DoesNotContain(key, items.lstPickItems);
 
             // With the key the gate swings open and the player walks through.
-            h.Place(1300f * (gate.lngLabX + 0.5f), 1300f * (gate.lngLabZ + 0.5f));
+            h.PlaceOnCell(gate.lngLabX, gate.lngLabZ);
             h.Hold(Keys.Up, 60);
             h.Press(Keys.Enter);
             h.Run(30);

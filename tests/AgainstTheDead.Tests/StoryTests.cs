@@ -80,7 +80,7 @@ namespace AgainstTheDead.Tests
         static void PlaceAliciaOnTheEndCell(GameHarness harness)
         {
             var end = harness.Get<cls3DMapSpecialCell>("mclEndCell");
-            harness.Place(1300f * (end.lngIndexX + 0.5f), 1300f * (end.lngIndexZ + 0.5f));
+            harness.PlaceOnCell(end.lngIndexX, end.lngIndexZ);
         }
 
         [Fact]
