@@ -577,9 +577,9 @@ namespace AgainstTheDead
                 {
                     // Determine stick direction
                     if (myGamePadState.ThumbSticks.Left.Y > 0)
-                        lngStickDir = 1;
-                    else
                         lngStickDir = -1;
+                    else
+                        lngStickDir = 1;
 
                     if (lngLeftThumbStickVertical != lngStickDir)
                     {
@@ -823,9 +823,9 @@ namespace AgainstTheDead
                 {
                     // Determine stick direction
                     if (myGamePadState.ThumbSticks.Left.Y > 0.0f)
-                        lngStickDir = 1;
-                    else
                         lngStickDir = -1;
+                    else
+                        lngStickDir = 1;
 
                     if (lngLeftThumbStickVertical != lngStickDir)
                     {

@@ -251,8 +251,8 @@ namespace AgainstTheDead
 
                     mapWorldMap = Content.Load<cls3DMap>("Labyrinths\\GameIntroLabyrinth");
 
-                    // The intro labyrinth counts as level 1. A cleared intro then moves on to
-                    // level 2 through the increment below.
+                    // The intro labyrinth counts as level 1. Its closing scene leaves the cleared
+                    // flag unset, so the next on-marks pass builds level 1 itself.
                     lngGameLevel = 1;
 
                     //in case the player died before in the first game level
